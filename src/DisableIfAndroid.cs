@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DisableIfAndroid : MonoBehaviour
+{
+    void Awake()
+    {
+        // Runs in Awake, so the object is inactive before Start or its first frame.
+        gameObject.SetActive(false);
+    }
+}
