@@ -3756,6 +3756,11 @@ public class DataManager : MonoBehaviour
 	/// </summary>
 	private void LoadGame()
 	{
+		// The saved setting is read first: the field still holds the default until a loader runs.
+		if(EncryptedPlayerPrefs.HasKey("SETCS"))
+		{
+			mCloudSync = EncryptedPlayerPrefs.GetInt("SETCS") == 1;
+		}
 		if(!Instance.CloudSync)
 		{
 			LoadGameLocal();

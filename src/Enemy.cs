@@ -522,7 +522,7 @@ public class Enemy : Actor
 		return true;
 	}
 
-	protected virtual bool IsPlayerCloseEnoughToAttack(float overrideXDistance)
+	protected virtual bool IsPlayerCloseEnoughToAttack(float overrideXDistance = 0f)
 	{
 		float num = 0f;
 		float num2 = 0f;
@@ -1389,7 +1389,7 @@ public class Enemy : Actor
 		}
 	}
 
-	protected IEnumerator BloodDrops(MeleeHitType hitType, bool noExtraBlood, bool inCartoonPlane, bool halfTheInitialBlood = false)
+	protected IEnumerator BloodDrops(MeleeHitType hitType, bool noExtraBlood = true, bool inCartoonPlane = true, bool halfTheInitialBlood = false)
 	{
 		// Three hits in four bleed from the torso and one in four from the head.
 		int randVal = UnityEngine.Random.Range(0, 4);
@@ -2337,7 +2337,7 @@ public class Enemy : Actor
 		mTransform.position = pos;
 	}
 
-	public void MoveTo(Vector3 pos, Action reachedDestinationCallback)
+	public void MoveTo(Vector3 pos, Action reachedDestinationCallback = null)
 	{
 		if (pos.x > mTransform.position.x)
 		{

@@ -12,6 +12,8 @@ public abstract class Entity : MonoBehaviour
     #region MEMBER_VARIABLES
     Dictionary<long, Job> mActiveJobHashtable;
     bool mIsPaused = false;
+    /// <summary>Yielded to wait one frame.</summary>
+    protected const object Nil = null;
     #endregion
     #region ACCESSORS
     public bool IsPaused

@@ -1420,7 +1420,7 @@ public class Mortok : Enemy
         if(!DataManager.Instance.SavedTheWorld)
         {
             DataManager.Instance.SavedTheWorld = true;
-            DataManager.Instance.EarnAchievement("grp.SavedTheWorld");
+            DataManager.Instance.EarnAchievement("grp.SavedTheWorld", 100);
         }
 
         yield return new WaitForSeconds(0.1f);

@@ -313,7 +313,7 @@ public partial class Player : Actor
 			
 			if(s != null && s != string.Empty)
 			{
-				AnimationClip impact = (AnimationClip) Resources.Load("Frank anims/" + s, typeof(UIAtlas));
+				AnimationClip impact = (AnimationClip) Resources.Load("Frank anims/" + s, typeof(AnimationClip));
 				ActorBA.animation.AddClip(impact, s);
 			}
 		}

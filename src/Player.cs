@@ -77,7 +77,6 @@ public partial class Player : Actor
     private bool mIsAirAttacking;
     private bool mIsFiring;
     private bool mIsStartShooting;
-    private bool mIsStopShooting;
     private bool mIsJumping;
     private bool mIsJumpingHigher;
     private bool mIsSpinning;
@@ -149,7 +148,6 @@ public partial class Player : Actor
     private long mContinuousShotJobId;
     private long mContinuousShotSoundsJobId;
     private long mStopContinuousShotJobId;
-    private float mStopContinuousAnimationTime;
 
     private long mMinigunDamageAndAmmoJobId;
     private long mMachinegunDamageAndAmmoJobId;
@@ -309,27 +307,17 @@ public partial class Player : Actor
 
     private long mBlinkRedJobId;
 
-    private delegate void SingleShotDelegate();
-
-    private delegate void SingleShotCancelDelegate();
-
     private SingleShotDelegate SingleShotWorker;
     private SingleShotCancelDelegate SingleShotCancelWorker;
     private bool SingleShotKillable = true;
     private long SingleShotWorkerJobId;
 
-    private delegate void ContinuousShotDelegate();
-
     private ContinuousShotDelegate ContinuousShotPressWorker;
     private ContinuousShotDelegate ContinuousShotStopPressWorker;
-
-    private delegate void PressReleaseWorkerDelegate();
 
     private PressReleaseWorkerDelegate PressWorker;
 
     private PressReleaseWorkerDelegate ReleaseWorker;
-
-    private delegate void CancelShotDelegate();
 
     private CancelShotDelegate CancelPressReleaseWorker;
 

@@ -425,8 +425,8 @@ public class StoreWeapon : MonoBehaviour
 				inventWeapon.Owned = true;
 				DataManager.Instance.NumberOfCoins -= inventWeapon.Price[inventWeapon.CurrentLevel - 1];
 				
-				// Mechanical weapons get no ammo. Others start with MaxAmountOfAmmo[0].
-				if(inventWeapon.WType != WeaponType.Mechanical)
+				// Melee weapons get no ammo. Others start with MaxAmountOfAmmo[0].
+				if(inventWeapon.WType != WeaponType.Melee)
 					inventWeapon.CurrentAmmo = inventWeapon.MaxAmountOfAmmo[0];
 				//Instantly update for now, no animation
 				SetEquipUnequipButton();

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of a warehouse Slot; the code names no member.
+/// </summary>
+public enum SlotType
+{
+}

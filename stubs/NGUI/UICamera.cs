@@ -1,0 +1,66 @@
+// Stand-in for NGUI's UICamera, UIDraggableCamera and UIDragCamera (NGUI 2.x), written from this game's calls; not NGUI's code.
+using UnityEngine;
+
+/// <summary>
+/// A GUI camera. The touch being handled is told through its static members, which the host or
+/// a test sets before it sends a message (OnPress, OnClick, OnDrag) to a widget's object.
+/// </summary>
+public class UICamera : MonoBehaviour
+{
+	/// <summary>A mouse button or finger: the object it pressed.</summary>
+	public class MouseOrTouch
+	{
+		public GameObject pressed;
+	}
+
+	/// <summary>Layers whose objects get this camera's events.</summary>
+	public LayerMask eventReceiverMask = -1;
+
+	public static int currentTouchID = -1;
+	public static MouseOrTouch currentTouch;
+	public static RaycastHit lastHit;
+	public static Vector2 lastTouchPosition;
+
+	static UICamera()
+	{
+		Engine.Resetting += () =>
+		{
+			currentTouchID = -1;
+			currentTouch = null;
+			lastHit = new RaycastHit();
+			lastTouchPosition = Vector2.zero;
+		};
+	}
+}
+
+/// <summary>
+/// A camera moved by drags (UIDragCamera) and scrolls, scale units per unit moved on each axis.
+/// </summary>
+public class UIDraggableCamera : MonoBehaviour
+{
+	public Vector2 scale = new Vector2(1f, 0f);
+
+	/// <summary>Moves the view along with the drag.</summary>
+	internal void Drag(Vector2 delta)
+	{
+		transform.localPosition -= new Vector3(delta.x * scale.x, delta.y * scale.y, 0f);
+	}
+
+	public void Scroll(float delta)
+	{
+		Drag(new Vector2(delta, delta));
+	}
+}
+
+/// <summary>
+/// Passes the drags on its object to draggableCamera.
+/// </summary>
+public class UIDragCamera : MonoBehaviour
+{
+	public UIDraggableCamera draggableCamera;
+
+	void OnDrag(Vector2 delta)
+	{
+		if (draggableCamera != null) draggableCamera.Drag(delta);
+	}
+}

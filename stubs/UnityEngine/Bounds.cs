@@ -1,0 +1,52 @@
+// Stand-in for Unity's Bounds and Ray (Unity 4), written from this game's calls; not Unity's code.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>An axis-aligned box: centre and size.</summary>
+	public struct Bounds
+	{
+		public Vector3 center, size;
+
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+
+		public Vector3 extents
+		{
+			get { return size * 0.5f; }
+			set { size = value * 2f; }
+		}
+		public Vector3 min => center - extents;
+		public Vector3 max => center + extents;
+
+		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
+		public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
+
+		/// <summary>Grows the box to hold the point.</summary>
+		public void Encapsulate(Vector3 p)
+		{
+			Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p);
+			center = (lo + hi) * 0.5f;
+			size = hi - lo;
+		}
+
+		public override string ToString() => "Center: " + center + ", Extents: " + extents;
+	}
+
+	/// <summary>A half-line: origin and unit direction.</summary>
+	public struct Ray
+	{
+		Vector3 mDirection;
+
+		public Vector3 origin;
+		public Vector3 direction
+		{
+			get { return mDirection; }
+			set { mDirection = value.normalized; }
+		}
+
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; mDirection = direction.normalized; }
+
+		public Vector3 GetPoint(float distance) => origin + mDirection * distance;
+		public override string ToString() => "Origin: " + origin + ", Dir: " + mDirection;
+	}
+}

@@ -1,0 +1,55 @@
+// Stand-in for the Unity engine's coroutine and yield types, written from this game's calls; not Unity's code.
+using System.Collections;
+
+namespace UnityEngine
+{
+	/// <summary>What a coroutine may yield to be held.</summary>
+	public class YieldInstruction
+	{
+	}
+
+	/// <summary>Holds a coroutine for the given seconds of scaled time.</summary>
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float mSeconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			mSeconds = seconds;
+		}
+	}
+
+	/// <summary>Holds a coroutine until the end of the current frame.</summary>
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	/// <summary>A running coroutine; yielding it holds the yielder until it ends.</summary>
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour mOwner;
+		internal IEnumerator mRoutine;
+		internal string mMethodName;
+		internal bool mDone;
+		internal object mWait;
+		internal double mWaitUntil;
+		internal int mLastStepFrame;
+		internal Coroutine mParent;
+	}
+
+	/// <summary>A level load under way; done once the level has been put in.</summary>
+	public class AsyncOperation : YieldInstruction
+	{
+		internal bool mDone;
+
+		public bool isDone
+		{
+			get { return mDone; }
+		}
+
+		public float progress
+		{
+			get { return mDone ? 1f : 0f; }
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in's state is global, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test gets a fresh engine, its own empty data folder, the start's scene loader, and the log.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	protected readonly List<string> Logs = new List<string>();
+	protected readonly List<string> LevelsLoaded = new List<string>();
+
+	protected GameTest()
+	{
+		Engine.Reset(DataDir);
+		Engine.LogSink = Logs.Add;
+		Engine.SceneLoader = level =>
+		{
+			LevelsLoaded.Add(level);
+			Scenes.Load(level);
+		};
+	}
+
+	public virtual void Dispose()
+	{
+		Engine.Reset();
+		Engine.SceneLoader = null;
+		if (Directory.Exists(DataDir))
+		{
+			Directory.Delete(DataDir, true);
+		}
+	}
+
+	/// <summary>Runs frames until the condition holds; fails after the given seconds of game time.</summary>
+	protected static void RunUntil(Func<bool> condition, float seconds = 30f)
+	{
+		for (float t = 0; !condition(); t += Engine.FrameStep)
+		{
+			Assert.True(t < seconds, "timed out");
+			Engine.Step();
+		}
+	}
+
+	/// <summary>The first active object of type T.</summary>
+	protected static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>A click as NGUI delivers it.</summary>
+	protected static void Click(GameObject button)
+	{
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+}
