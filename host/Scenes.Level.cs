@@ -1,12 +1,260 @@
 // The scenes the start puts in and the tests use (see Scenes.cs): the levels.
 using System;
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>A level: its DataManager.</summary>
+	/// <summary>The tags of the eight bullet collision planes (Player's *Tag fields name them the same, plus "Tag").</summary>
+	static readonly string[] sBulletPlanes = { "BulletCollisionPlaneLeft", "BulletCollisionPlaneRight", "BulletCollisionPlaneCenterLeft",
+		"BulletCollisionPlaneRightLeft", "BulletCollisionPlaneLeftLeft", "BulletCollisionPlaneCenterRight",
+		"BulletCollisionPlaneRightRight", "BulletCollisionPlaneLeftRight" };
+
+	/// <summary>
+	/// A level: the shared objects, the in-game GUI, the actor camera, the hero, his bullet planes,
+	/// the effects, the enemy system and the checkpoint manager. The level's own checkpoints,
+	/// enemies and cut-scenes go under <see cref="LevelRoot"/> (made inactive: the caller activates
+	/// it with <see cref="Activate"/>, so every Awake finds the whole scene).
+	/// </summary>
 	public static void Level(string level)
 	{
-		Make("DataManager", null, null, typeof(DataManager));
+		Activate(LevelRoot(level));
+	}
+
+	/// <summary>Wakes the level's objects (all at once, as a scene load does).</summary>
+	public static void Activate(GameObject root)
+	{
+		root.SetActive(true);
+	}
+
+	/// <summary>The level's objects under one inactive root.</summary>
+	public static GameObject LevelRoot(string level)
+	{
+		Common();
+		// The loader names the level in the save before loading it; a level started without it
+		// (as tests do) names itself.
+		DataManager.Instance.LevelToLoad = DataManager.Instance.LevelToLoad ?? level;
+		GameObject root = new GameObject(level);
+		root.SetActive(false);
+		Hero(root.transform);
+		InGameGUI(root.transform);
+		Make("HUD Root", root.transform, null, typeof(HUDRoot));
+		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
+		camera.camera.orthographic = true;
+		camera.transform.position = new Vector3(0f, 1f, -10f);
+		foreach (string plane in sBulletPlanes)
+		{
+			Make(plane, root.transform, plane, typeof(BoxCollider));
+		}
+		BazookaMissile(root.transform);
+		Effects(root.transform);
+		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
+		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
+		return root;
+	}
+
+	/// <summary>The hero as the level holds him: Frank's bones under a BoneAnimation, every weapon, a controller.</summary>
+	public static Player Hero(Transform parent)
+	{
+		GameObject go = Make("Player", parent, "Player", typeof(CharacterController));
+		go.layer = LayerMask.NameToLayer("Player");
+		GameObject frank = Make("Frank", go.transform);
+		Transform motion = Path(frank.transform, "Root/Motion");
+		Path(motion, "Shadow/Shadow_Sprite");
+		Path(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
+		Path(motion, "Everything/Weapon back").localPosition = new Vector3(0.2f, 1f, 0f);
+		Path(motion, "Everything/Upper part/Left arm/Weapon/WeaponGlow");
+		Path(motion, "Everything/Upper part/Head");
+		Player player = go.AddComponent<Player>();
+		player.TextTransform = Make("Text", go.transform).transform;
+		player.ActorBA = frank.AddComponent<SmoothMoves.BoneAnimation>();
+		foreach (FieldInfo f in typeof(Player).GetFields())
+		{
+			if (f.FieldType == typeof(string))
+			{
+				f.SetValue(player, f.Name.EndsWith("Tag") ? f.Name.Substring(0, f.Name.Length - 3) : "frank " + f.Name);
+			}
+		}
+		WeaponName[] names = (WeaponName[])Enum.GetValues(typeof(WeaponName));
+		player.AllWeapons = Array.ConvertAll(names[..(int)WeaponName.None], Weapon);
+		player.EquippedWeapons = new WeaponName[0];
+		return player;
+	}
+
+	/// <summary>A weapon's entry in Player.AllWeapons (Nada, the empty hand, as melee): its clips named after it, two melee swings that hit.</summary>
+	public static Weapon Weapon(WeaponName name)
+	{
+		Weapon w = Serialized<Weapon>(name + " ");
+		w.Name = name;
+		w.WType = name == WeaponName.Nada ? WeaponType.Melee : DataManager.Instance.GetWeapon(name).WType;
+		w.FireArmAnimations.AdditionalRunBaseLoop = w.BackgroundSound = "";
+		w.FireArmAnimations.ShootingObjectTag = "Bazooka missile";
+		w.MeleeSwings = new[] { Swing(name + " swing 1 "), Swing(name + " swing 2 ") };
+		return w;
+	}
+
+	static MeleeWeaponSwing Swing(string prefix)
+	{
+		MeleeWeaponSwing s = Serialized<MeleeWeaponSwing>(prefix);
+		s.Anim_PreSwing = new[] { Serialized<WeaponAnimation>(prefix + "pre ") };
+		s.Anim_Swing = new[] { Serialized<WeaponAnimation>(prefix + "strike ") };
+		s.Anim_Swing[0].Collide = true;
+		s.Anim_Swing[0].CollisionRange = 1f;
+		s.Anim_Swing[0].CollisionDelay = 0.5f;
+		s.Anim_StopStriking = new[] { Serialized<WeaponAnimation>(prefix + "stop ") };
+		return s;
+	}
+
+	/// <summary>
+	/// A serialized class as a scene holds it: strings named prefix + field name (clips and
+	/// sounds), arrays empty, nested classes made the same way.
+	/// </summary>
+	static T Serialized<T>(string prefix) where T : new()
+	{
+		T value = new T();
+		foreach (FieldInfo f in typeof(T).GetFields())
+		{
+			if (f.FieldType == typeof(string))
+			{
+				f.SetValue(value, prefix + f.Name);
+			}
+			else if (f.FieldType.IsArray)
+			{
+				f.SetValue(value, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			}
+			else if (f.FieldType.IsClass && f.FieldType.IsSerializable)
+			{
+				f.SetValue(value, typeof(Scenes).GetMethod("Serialized", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(f.FieldType).Invoke(null, new object[] { prefix }));
+			}
+		}
+		return value;
+	}
+
+	/// <summary>The transform at the path below parent, made as needed.</summary>
+	static Transform Path(Transform parent, string path)
+	{
+		foreach (string name in path.Split('/'))
+		{
+			parent = parent.Find(name) ?? Make(name, parent).transform;
+		}
+		return parent;
+	}
+
+	/// <summary>The rocket the bazooka fires: the level holds one, tagged, that the pool copies.</summary>
+	static void BazookaMissile(Transform parent)
+	{
+		GameObject go = Make("Bazooka missile", parent, "Bazooka missile");
+		BazookaMissile missile = go.AddComponent<BazookaMissile>();
+		missile.Missile = Make("Missile", go.transform, null, typeof(Animation));
+		missile.Smoke = Make("Smoke", go.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		missile.Jet = Make("Jet", go.transform);
+	}
+
+	/// <summary>The particle controller: every emitter a particle system of its own, every prefab kept inactive.</summary>
+	static void Effects(Transform parent)
+	{
+		GameObject go = Make("Game Particle Controller", parent);
+		GameObject prefabs = Make("Prefabs", parent);
+		prefabs.SetActive(false);
+		GameParticleController gpc = go.AddComponent<GameParticleController>();
+		foreach (FieldInfo f in typeof(GameParticleController).GetFields())
+		{
+			bool prefab = f.Name.EndsWith("Prefab") || f.Name == "BloodSplats";
+			Func<GameObject> emitter = () => Make(f.Name, (prefab ? prefabs : go).transform, null, typeof(ParticleSystem));
+			if (f.FieldType == typeof(GameObject))
+			{
+				f.SetValue(gpc, emitter());
+			}
+			else if (f.FieldType == typeof(GameObject[]))
+			{
+				f.SetValue(gpc, new[] { emitter() });
+			}
+			else if (f.FieldType == typeof(ParticleSystem))
+			{
+				f.SetValue(gpc, emitter().GetComponent<ParticleSystem>());
+			}
+			else if (f.FieldType == typeof(ParticleSystem[]))
+			{
+				f.SetValue(gpc, new[] { emitter().GetComponent<ParticleSystem>() });
+			}
+		}
+		gpc.ScreenTextPrefab.AddComponent<HUDText>();
+		gpc.ScreenTextLevelUpPrefab.AddComponent<HUDText>();
+	}
+
+	/// <summary>The in-game GUI: bars, the controls the hero listens to, the weapon wheel, ammo, score, menus.</summary>
+	static void InGameGUI(Transform root)
+	{
+		Transform gui = Make("Ingame GUI", root).transform;
+		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
+		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
+		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));
+		Make("Direction wheel", gui, "DirectionWheel", typeof(BoxCollider), typeof(DragSpin));
+		Make("Jump", gui, "JumpButton", typeof(BoxCollider), typeof(JumpButton));
+		Make("Attack", gui, "AttackButton", typeof(BoxCollider), typeof(AttackButton));
+		Make("Pause", gui, "PauseButton", typeof(BoxCollider));
+		GameObject shift = Make("Weapon shift", gui, "WeaponShiftButton", typeof(BoxCollider), typeof(WeaponShift));
+		for (int i = 0; i < 5; i++)
+		{
+			Make("Icon " + i, Make("Icon container " + i, shift.transform, "WeaponIconContainer" + i, typeof(Animation)).transform, "WeaponIcon" + i, typeof(UISprite));
+		}
+		Chooser(Make("Ammo panel", gui, "AmmoPanel", typeof(Animation)));
+		Make("Ammo sprite", gui, "AmmoSprite", typeof(UISprite));
+		Chooser(Make("Score", gui, "ScoreContainer"));
+		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
+		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
+		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
+		controller.ArrowMovement = Make("Arrow movement", gui, "ArrowMovement", typeof(Animation));
+		PauseMenu(gui);
+		DeathMenu(gui);
+	}
+
+	/// <summary>The pause menu the HUD finds by tag.</summary>
+	public static PauseMenuViewController PauseMenu(Transform parent)
+	{
+		PauseMenuViewController menu = Make("Pause menu", parent, "PauseMenu").AddComponent<PauseMenuViewController>();
+		Faded(menu.gameObject);
+		menu.ButtonsPanel = Make("Buttons", menu.transform).transform;
+		menu.ResumeButton = Button("Resume", menu.ButtonsPanel);
+		menu.RestartButton = Button("Restart", menu.ButtonsPanel);
+		menu.ReplayLevelButton = Button("Replay", menu.ButtonsPanel);
+		menu.QuitButton = Button("Quit", menu.ButtonsPanel);
+		return menu;
+	}
+
+	/// <summary>The death menu the HUD finds by tag.</summary>
+	public static DeathMenuViewController DeathMenu(Transform parent)
+	{
+		DeathMenuViewController menu = Make("Death menu", parent, "DeathMenu").AddComponent<DeathMenuViewController>();
+		Faded(menu.gameObject);
+		menu.ButtonsPanel = Make("Buttons", menu.transform).transform;
+		menu.ContinueButton = Button("Continue", menu.ButtonsPanel);
+		menu.RestartButton = Button("Restart", menu.ButtonsPanel);
+		menu.ReplayLevelButton = Button("Replay", menu.ButtonsPanel);
+		menu.QuitButton = Button("Quit", menu.ButtonsPanel);
+		return menu;
+	}
+
+	/// <summary>A FadeScreen with its panel, as the menus fade in and out.</summary>
+	static void Faded(GameObject go)
+	{
+		FadeScreen fade = go.AddComponent<FadeScreen>();
+		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));
+		fade.FadeSprite = Make("Fade sprite", fade.FadePanel.transform, null, typeof(UISprite));
+	}
+
+	/// <summary>A ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
+	static void Chooser(GameObject go)
+	{
+		ResolutionObjectChooser chooser = go.AddComponent<ResolutionObjectChooser>();
+		chooser.SDObject = Make("SD", go.transform);
+		chooser.HDObject = Make("HD", go.transform);
+		chooser.UHDObject = Make("UHD", go.transform);
+		foreach (Transform t in new[] { chooser.SDObject.transform, chooser.HDObject.transform, chooser.UHDObject.transform })
+		{
+			Make("Label", t, null, typeof(UILabel));
+		}
 	}
 }
