@@ -45,12 +45,16 @@ public static partial class Scenes
 		camera.transform.position = new Vector3(0f, 1f, -10f);
 		foreach (string plane in sBulletPlanes)
 		{
-			Make(plane, root.transform, plane, typeof(BoxCollider));
+			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
 		Effects(root.transform);
 		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
+		AtlasSwitch atlases = Make("Atlas Switch", root.transform).AddComponent<AtlasSwitch>();
+		atlases.Atlases = new AtlasSet[0];
+		atlases.Fonts = new FontSet[0];
+		atlases.Materials = new MaterialSet[0];
 		return root;
 	}
 
@@ -59,7 +63,8 @@ public static partial class Scenes
 	{
 		GameObject go = Make("Player", parent, "Player", typeof(CharacterController));
 		go.layer = LayerMask.NameToLayer("Player");
-		GameObject frank = Make("Frank", go.transform);
+		GameObject frank = Make("Frank", go.transform, null, typeof(SkinnedMeshRenderer));
+		frank.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		Transform motion = Path(frank.transform, "Root/Motion");
 		Path(motion, "Shadow/Shadow_Sprite");
 		Path(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
@@ -131,6 +136,67 @@ public static partial class Scenes
 		return value;
 	}
 
+	/// <summary>A breakable prop on the Props layer: a sprite that cracks at half its energy, pieces and smoke.</summary>
+	public static Prop Prop(Transform parent, Vector3 position, int energy)
+	{
+		GameObject go = Make("Prop", parent, "Prop", typeof(BoxCollider));
+		go.layer = LayerMask.NameToLayer("Props");
+		go.transform.position = position;
+		Prop prop = go.AddComponent<Prop>();
+		prop.Energy = energy;
+		prop.Hittable = prop.PlayHitAnimation = true;
+		prop.Sprite = Make("Sprite", go.transform, null, typeof(tk2dSprite), typeof(Animation));
+		prop.PiecesFlying = Make("Pieces", go.transform, null, typeof(ParticleSystem));
+		prop.DestructionSmoke = Make("Smoke", go.transform, null, typeof(ParticleSystem));
+		prop.PiecesFlying.SetActive(false);
+		prop.DestructionSmoke.SetActive(false);
+		prop.DestructionStages = new[] { new DestructionStage { Energy = energy / 2, Image = "cracked" }, new DestructionStage { Image = "broken" } };
+		return prop;
+	}
+
+	/// <summary>A pick-up: a trigger holding food (energy), cash or ammo (a fraction of a clip).</summary>
+	public static Collectable Collectable(Transform parent, Vector3 position, int energy, int cash, float ammo)
+	{
+		GameObject go = Make("Collectable", parent, "Collectable", typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.transform.position = position;
+		Collectable c = go.AddComponent<Collectable>();
+		c.Energy = energy;
+		c.Cash = cash;
+		c.Ammo = ammo;
+		return c;
+	}
+
+	/// <summary>A checkpoint: a trigger the hero crosses, with its wave (a prefab spawned count times) or its cut-scene.</summary>
+	public static Checkpoint Checkpoint(Transform parent, float x, int count, GameObject enemy, CinematicScene scene = null)
+	{
+		GameObject go = Make("Checkpoint", parent, "Checkpoint", typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<BoxCollider>().size = new Vector3(0.2f, 10f, 20f);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		Checkpoint checkpoint = go.AddComponent<Checkpoint>();
+		checkpoint.TotalNumEnemies = count;
+		checkpoint.SimultaneousEnemies = 2;
+		checkpoint.BackDeltaX = checkpoint.FrontDeltaX = 2f;
+		checkpoint.EnemyTypes = new[] { new ManagedEnemyType { EnemyPrefab = enemy } };
+		checkpoint.mCinematicScene = scene;
+		return checkpoint;
+	}
+
+	/// <summary>The level's end: the hero runs to x, then the next level (the map, with GoToMapScreen) loads.</summary>
+	public static CinematicPlayerRunToPos LevelEnd(Transform parent, float x, string next, bool toMap)
+	{
+		CinematicPlayerRunToPos end = Make("Run to end", parent).AddComponent<CinematicPlayerRunToPos>();
+		end.Pos = new Vector3(x, 0f, 0f);
+		end.UseY = end.UseZ = false;
+		end.LevelToLoad = next;
+		end.GoToMapScreen = toMap;
+		end.LoadingUIIn = Make("Loading UI In", parent);
+		end.LoadingUIIn.SetActive(false);
+		Faded(end.LoadingUIIn);
+		return end;
+	}
+
 	/// <summary>The transform at the path below parent, made as needed.</summary>
 	static Transform Path(Transform parent, string path)
 	{
@@ -187,7 +253,7 @@ public static partial class Scenes
 	static void InGameGUI(Transform root)
 	{
 		Transform gui = Make("Ingame GUI", root).transform;
-		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera)).camera.orthographic = true;
 		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
 		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
 		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));
@@ -204,11 +270,17 @@ public static partial class Scenes
 		Make("Ammo sprite", gui, "AmmoSprite", typeof(UISprite));
 		Chooser(Make("Score", gui, "ScoreContainer"));
 		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
+		Chooser(Make("Timer", gui, "TimerContainer"));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
+		controller.ShowTimer = true;
+		controller.LevelTime = 300;
 		controller.ArrowMovement = Make("Arrow movement", gui, "ArrowMovement", typeof(Animation));
 		PauseMenu(gui);
 		DeathMenu(gui);
+		// NGUI's root sits away from the world, out of the way of its rays.
+		gui.position = new Vector3(0f, 100f, 0f);
+		Make("GUIManager", root, null, typeof(GUIManager)).GetComponent<GUIManager>().GUIs = new[] { gui.gameObject };
 	}
 
 	/// <summary>The pause menu the HUD finds by tag.</summary>
@@ -237,12 +309,13 @@ public static partial class Scenes
 		return menu;
 	}
 
-	/// <summary>A FadeScreen with its panel, as the menus fade in and out.</summary>
-	static void Faded(GameObject go)
+	/// <summary>A FadeScreen with its panel and sprite, as the menus and loading screens fade in and out.</summary>
+	public static FadeScreen Faded(GameObject go)
 	{
 		FadeScreen fade = go.AddComponent<FadeScreen>();
 		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));
-		fade.FadeSprite = Make("Fade sprite", fade.FadePanel.transform, null, typeof(UISprite));
+		fade.FadeSprite = Make("Fade sprite", go.transform, null, typeof(tk2dSprite));
+		return fade;
 	}
 
 	/// <summary>A ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>

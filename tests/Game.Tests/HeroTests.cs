@@ -1,18 +1,208 @@
+using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The hero in a level.</summary>
+/// <summary>
+/// The hero in a level, driven through the in-game GUI as NGUI delivers touches: he walks, jumps,
+/// hits, shoots and changes weapon.
+/// </summary>
 public class HeroTests : GameTest
 {
-	[Fact]
-	public void HeroStandsInTheLevel()
+	/// <summary>Puts in the level with the saved weapon in hand and lets it start.</summary>
+	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null)
 	{
-		Scenes.Level("level1.0");
-		Engine.Step(60);
-		Player hero = Find<Player>();
-		Assert.Equal(WeaponName.Shotgun, hero.WeaponBeingUsed);
-		Assert.True(hero.IsIdlingOrRunning());
+		GameObject root = Scenes.LevelRoot("level1.0");
+		DataManager.Instance.WeaponBeingUsed = weapon;
+		extra?.Invoke(root.transform);
+		Scenes.Activate(root);
+		// The first weapon comes in with its one-second clip.
+		Engine.Run(1.5f);
+		return Find<Player>();
+	}
+
+	/// <summary>A touch (id 0) pressed on or released from the tagged control.</summary>
+	protected static void Press(string tag, bool pressed)
+	{
+		UICamera.currentTouchID = 0;
+		GameObject.FindGameObjectWithTag(tag).SendMessage("OnPress", pressed);
+	}
+
+	/// <summary>A touch pressed on the direction wheel, dx pixels right of its centre.</summary>
+	protected static void PressWheel(float dx)
+	{
+		GameObject wheel = GameObject.FindGameObjectWithTag("DirectionWheel");
+		Vector3 centre = GameObject.FindGameObjectWithTag("Ingame GUI Camera").camera.WorldToScreenPoint(wheel.transform.position);
+		UICamera.lastTouchPosition = new Vector2(centre.x + dx, centre.y);
+		Press("DirectionWheel", true);
+	}
+
+	protected static void AssertNoErrors()
+	{
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
-		System.Console.WriteLine(string.Join("\n", Logs));
+	}
+
+	[Fact]
+	public void WheelWalksBothWaysAndJumpButtonJumpsAndLands()
+	{
+		Player hero = StartLevel();
+		float x = hero.Position.x;
+		PressWheel(-100f);
+		Engine.Run(1f);
+		Assert.True(hero.IsMoving());
+		Assert.True(hero.Position.x < x - 0.5f);
+		Press("DirectionWheel", false);
+		Engine.Run(1f);
+		Assert.False(hero.IsMoving());
+		x = hero.Position.x;
+		PressWheel(100f);
+		Engine.Run(1f);
+		Assert.True(hero.Position.x > x + 0.5f);
+		Press("DirectionWheel", false);
+
+		float energy = hero.VariableEnergy, ground = hero.Position.y, top = ground;
+		Press("JumpButton", true);
+		Press("JumpButton", false);
+		Assert.True(hero.IsJumping());
+		Assert.True(hero.VariableEnergy < energy);
+		RunUntil(() => { top = Math.Max(top, hero.Position.y); return !hero.IsJumping(); }, 5f);
+		Assert.True(top > ground + 0.5f);
+		Assert.Equal(ground, hero.Position.y, 3);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void MeleeSwingTakesPropEnergy()
+	{
+		Prop prop = null;
+		Player hero = StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(4f);
+		Assert.Equal(1000 - DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
+		Assert.True(hero.IsIdlingOrRunning());
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ShotgunShotTakesPropEnergyAndUsesAmmo()
+	{
+		Prop prop = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root => prop = Scenes.Prop(root, new Vector3(1f, 1f, 0f), 1000));
+		int ammo = DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(2f);
+		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+		Assert.True(prop.Energy < 1000);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void WheelFlickChangesWeapon()
+	{
+		Player hero = StartLevel(WeaponName.Shotgun);
+		GameObject wheel = GameObject.FindGameObjectWithTag("WeaponShiftButton");
+		Press("WeaponShiftButton", true);
+		for (int i = 0; i < 8; i++)
+		{
+			wheel.SendMessage("OnDrag", new Vector2(0f, 5f));
+		}
+		Press("WeaponShiftButton", false);
+		Engine.Run(3f);
+		Assert.Equal(WeaponName.Bat, hero.WeaponBeingUsed);
+		Assert.Equal(WeaponName.Bat, DataManager.Instance.WeaponBeingUsed);
+		Assert.Equal(DataManager.Instance.GetWeaponIconString(WeaponName.Bat), GameObject.FindGameObjectWithTag("WeaponIcon2").GetComponent<UISprite>().spriteName);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void DryFirearmSwitchesToMostPowerfulWeaponWithAmmo()
+	{
+		Player hero = StartLevel(WeaponName.Shotgun);
+		DataManager.Instance.SetWeaponAmmo(WeaponName.Shotgun, 0, true);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(2f);
+		Assert.Equal(WeaponName.Pistol, hero.WeaponBeingUsed);
+		Assert.Equal(DataManager.Instance.GetWeaponIconString(WeaponName.Pistol), GameObject.FindGameObjectWithTag("WeaponIcon2").GetComponent<UISprite>().spriteName);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void WalkingIntoCashAddsCoins()
+	{
+		Collectable cash = null;
+		StartLevel(WeaponName.Shotgun, root => cash = Scenes.Collectable(root, new Vector3(1.2f, 0.5f, 0f), 0, 25, 0f));
+		int coins = DataManager.Instance.NumberOfCoins;
+		PressWheel(100f);
+		RunUntil(() => cash == null, 3f);
+		Assert.Equal(coins + 25, DataManager.Instance.NumberOfCoins);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
+	{
+		Checkpoint checkpoint = null;
+		GameObject vamp = null;
+		StartLevel(WeaponName.Shotgun, root =>
+		{
+			vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 1.5f, 3, vamp);
+		});
+		ActorCamera camera = Find<ActorCamera>();
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 3f);
+		Press("DirectionWheel", false);
+		Assert.True(checkpoint.CurrentlyBeingEnforced);
+		Assert.Same(checkpoint.EnemyTypes, EnemyManagementSystem.Instance.Enemies);
+		RunUntil(() => !checkpoint.CurrentlyBeingEnforced, 5f);
+		Assert.Equal(3, Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length);
+		Assert.Equal(1.5f - checkpoint.BackDeltaX, camera.CameraMinX);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ContinueAfterDeathPutsHeroBackAtTheCheckpoint()
+	{
+		Checkpoint checkpoint = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 1.5f, 1, vamp);
+		});
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 3f);
+		float crossedAt = hero.Position.x;
+		Engine.Run(1f);
+		Press("DirectionWheel", false);
+		Assert.True(hero.Position.x > crossedAt + 0.5f);
+		hero.Hit1Event(1000f);
+		DeathMenuViewController menu = null;
+		RunUntil(() => (menu = Find<DeathMenuViewController>()) != null, 5f);
+		Engine.Run(1f);
+		Click(menu.ContinueButton);
+		Engine.Run(1f);
+		Assert.InRange(hero.Position.x, crossedAt - 0.55f, crossedAt - 0.45f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.True(checkpoint.DetectCollisions);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void LevelEndUnlocksNextLevelSavesAndLoadsIt()
+	{
+		StartLevel(WeaponName.Shotgun, root => Scenes.Checkpoint(root, 1.5f, 0, null, Scenes.LevelEnd(root, 4f, "MainMenu", true)));
+		DataManager.Instance.Score = 1234;
+		PressWheel(100f);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 20f);
+		Engine.Step();
+		Assert.Equal(1, DataManager.Instance.MaxLevelUnlocked);
+		Assert.Equal("MainMenu", DataManager.Instance.LevelToLoad);
+		Assert.True(DataManager.Instance.StartMainMenuInMap);
+		Assert.Equal(1234, DataManager.Instance.CumulativeCampaignHighscore);
+		AssertNoErrors();
 	}
 }
