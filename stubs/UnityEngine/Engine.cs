@@ -30,7 +30,7 @@ namespace UnityEngine
 		static readonly List<GameObject> sObjects = new List<GameObject>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
-		static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> sMethods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static string sPendingLevel;
 		static AsyncOperation sPendingOperation;
 
@@ -273,7 +273,7 @@ namespace UnityEngine
 
 		static MethodInfo FindMethod(Type type, string name, object arg)
 		{
-			string key = type.FullName + ":" + name + ":" + (arg == null ? "" : arg.GetType().FullName);
+			(Type, string, Type) key = (type, name, arg?.GetType());
 			MethodInfo found;
 			if (sMethods.TryGetValue(key, out found))
 			{
