@@ -1,6 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -177,5 +182,136 @@ public class SaveTests : GameTest
 		dm = Restart();
 		Assert.Equal(0, dm.NumberOfCoins);
 		Assert.Equal(3, dm.PlayerStrengthLevel);
+	}
+
+	[Fact]
+	public void AchievementsAreEarnedOnceWithProgressReported()
+	{
+		DataManager dm = Begin();
+		dm.TotalKills = 1;
+		Assert.Equal(100, Social.Achievements["grp.FirstKill"]);
+		dm.TotalKills = 250;
+		dm.UpdateKillsAchievements();
+		Assert.Equal(25, Social.Achievements["grp.VampBeater"]);
+		Assert.Equal(5, Social.Achievements["grp.VampSlayer"]);
+		Assert.Equal(7, Logs.Count(l => l == "Successfully reported achievement"));
+		dm.SaveGame();
+
+		// The flag comes back with the save: the next start does not earn it again.
+		dm = Restart();
+		dm.TotalKills = 300;
+		Assert.False(Social.Achievements.ContainsKey("grp.FirstKill"));
+	}
+
+	[Fact]
+	public void ReportScoresSendsTheTotalsAndThePlayedSurvivalLevels()
+	{
+		DataManager dm = Begin();
+		dm.TotalPoints = 500;
+		dm.TotalKills = 3;
+		dm.SetCampaignHighscore(0, 40);
+		dm.SetCampaignHighscore(1, 60);
+		dm.SetSurvivalHighscore(2, 300);
+		dm.ReportScores();
+		Assert.Equal(500, Social.Scores["grp.TotalPointsInGame"]);
+		Assert.Equal(3, Social.Scores["grp.TotalVampiresKilled"]);
+		Assert.Equal(100, Social.Scores["grp.CampaignHighScore"]);
+		Assert.Equal(300, Social.Scores["grp.VamptasiaSurvivalHighScore"]);
+		Assert.Equal(4, Social.Scores.Count);
+	}
+
+	[Fact]
+	public void ShowAchievementsAndLeaderboardsSignInOnlyWhenSignedOut()
+	{
+		// Awake signs in, so the menu's buttons show the UIs without signing in again.
+		Scenes.MainMenu();
+		MainMenuViewController menu = Find<MainMenuViewController>();
+		Click(menu.AchievementsButton);
+		Click(menu.LeaderboardButton);
+		Assert.Equal(1, Logs.Count(l => l == "Authenticated"));
+
+		// The stand-in's sign-in never fails: a DataManager whose object is not active yet (no
+		// Awake) is one not signed in. Its first call signs in, its second shows the UI.
+		Engine.Reset(DataDir);
+		GameObject go = new GameObject("DataManager");
+		go.SetActive(false);
+		DataManager dm = go.AddComponent<DataManager>();
+		dm.ShowLeaderboards();
+		Assert.True(Social.localUser.authenticated);
+		dm.ShowAchievements();
+		Assert.Equal(2, Logs.Count(l => l == "Authenticated"));
+		Assert.Empty(Engine.Errors);
+	}
+}
+
+/// <summary>MainMenuViewController.Start registers the device once through WWW.</summary>
+public class RegistrationTests : GameTest
+{
+	readonly string mServer = WWW.ServerOverride;
+	readonly int mPort;
+	int mRequests;
+
+	public RegistrationTests()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		mPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		WWW.ServerOverride = "127.0.0.1:" + mPort;
+	}
+
+	public override void Dispose()
+	{
+		WWW.ServerOverride = mServer;
+		base.Dispose();
+	}
+
+	/// <summary>Steps frames in real time until the condition holds (the request runs in the background).</summary>
+	static void WaitFor(Func<bool> condition, int ms = 5000)
+	{
+		for (int t = 0; !condition() && t < ms; t += 10)
+		{
+			Engine.Step();
+			Thread.Sleep(10);
+		}
+	}
+
+	[Fact]
+	public void DeviceIsRegisteredOnceWhenTheServerAnswers()
+	{
+		using (HttpListener http = new HttpListener())
+		{
+			http.Prefixes.Add("http://127.0.0.1:" + mPort + "/");
+			http.Start();
+			Task.Run(() =>
+			{
+				while (true)
+				{
+					HttpListenerContext c = http.GetContext();
+					Interlocked.Increment(ref mRequests);
+					c.Response.StatusCode = 200;
+					c.Response.Close();
+				}
+			});
+			Scenes.MainMenu();
+			WaitFor(() => DataManager.Instance.RegisteredAtObtenix);
+			Assert.True(DataManager.Instance.RegisteredAtObtenix);
+			Engine.SendToAll("OnApplicationQuit");
+
+			Engine.Reset(DataDir);
+			Scenes.MainMenu();
+			WaitFor(() => false, 300);
+			Assert.True(DataManager.Instance.RegisteredAtObtenix);
+			Assert.Equal(1, mRequests);
+		}
+	}
+
+	[Fact]
+	public void DeviceStaysUnregisteredWithNoServer()
+	{
+		Scenes.MainMenu();
+		WaitFor(() => Logs.Exists(l => l.StartsWith("WWW Error")));
+		Assert.Contains("WWW Error: couldn't connect to host", Logs);
+		Assert.False(DataManager.Instance.RegisteredAtObtenix);
 	}
 }
