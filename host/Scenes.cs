@@ -65,6 +65,8 @@ public static partial class Scenes
 	public static void Common()
 	{
 		Make("DataManager", null, null, typeof(DataManager));
+		Atlases();
+		Sound("Theme", "GUI/Button Tap");
 		Make("Fade", null, "Fade", typeof(tk2dSprite));
 		Make("Lightning", null, "Lightning", typeof(tk2dSprite));
 		Make("God", null, null, typeof(God));
