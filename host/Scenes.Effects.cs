@@ -135,12 +135,13 @@ public static partial class Scenes
 		return new SoundSet { AudioCat = category, AudioName = name, Loop = loop, AudioFilenames = new[] { file } };
 	}
 
-	/// <summary>The AtlasSwitch with one atlas, font and material to switch.</summary>
-	public static AtlasSwitch Atlases()
+	/// <summary>The AtlasSwitch with one atlas, font and material to switch; a tablet if forced so.</summary>
+	public static AtlasSwitch Atlases(bool forceIsTablet = false)
 	{
 		GameObject go = new GameObject("AtlasSwitch");
 		go.SetActive(false);
 		AtlasSwitch s = go.AddComponent<AtlasSwitch>();
+		s.ForceIsTablet = forceIsTablet;
 		s.Atlases = new[] { new AtlasSet { dummyAtlas = Make("GUI", go.transform, null, typeof(UIAtlas)).GetComponent<UIAtlas>(), SDAtlas = "Atlases/GUI SD", HDAtlas = "Atlases/GUI HD", HDLowColorAtlas = "Atlases/GUI HDLC", UHDAtlas = "Atlases/GUI UHD" } };
 		s.Fonts = new[] { new FontSet { dummyFont = Make("Font", go.transform, null, typeof(UIFont)).GetComponent<UIFont>(), SDFont = "Fonts/Font SD", HDFont = "Fonts/Font HD", HDLowColorFont = "Fonts/Font HDLC", UHDFont = "Fonts/Font UHD" } };
 		s.Materials = new[] { new MaterialSet { dummyMaterial = new Material((Shader)null) { name = "Hero" }, SDTexture = "Textures/Hero SD", HDTexture = "Textures/Hero HD", HDLowColorTexture = "Textures/Hero HDLC", UHDTexture = "Textures/Hero UHD" } };
