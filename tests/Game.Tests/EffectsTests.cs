@@ -37,6 +37,11 @@ public class EffectsTests : GameTest
 		GameParticleController.Instance.Explosion(Vector3.zero);
 		Assert.Same(boom, Assert.Single(Pooled(gpc.ExplosionPrefab)));
 		Assert.True(boom.activeSelf);
+		// God calls this as a level load starts: the pools are emptied.
+		gpc.UnloadEverything();
+		Engine.Step();
+		Assert.True(boom == null);
+		Assert.Empty(Pooled(gpc.ExplosionPrefab));
 		Assert.Empty(Engine.Errors);
 	}
 
