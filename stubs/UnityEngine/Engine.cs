@@ -243,6 +243,7 @@ namespace UnityEngine
 			{
 				return;
 			}
+			Transform[] children = go.transform.mChildren.ToArray();
 			foreach (Component c in go.mComponents.ToArray())
 			{
 				if (c is Transform || c.mDestroyed || go.activeInHierarchy != nowActive)
@@ -262,7 +263,7 @@ namespace UnityEngine
 					StopCoroutines(c as MonoBehaviour, null);
 				}
 			}
-			foreach (Transform child in go.transform.mChildren.ToArray())
+			foreach (Transform child in children)
 			{
 				if (child.gameObject.mActiveSelf)
 				{
