@@ -1,6 +1,5 @@
 // The scenes the start puts in and the tests use (see Scenes.cs): the levels.
 using System;
-using System.Collections;
 using System.Reflection;
 using UnityEngine;
 
@@ -22,10 +21,11 @@ public static partial class Scenes
 		Activate(LevelRoot(level));
 	}
 
-	/// <summary>Wakes the level's objects (all at once, as a scene load does).</summary>
+	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>
 	public static void Activate(GameObject root)
 	{
 		root.SetActive(true);
+		ParticleController();
 	}
 
 	/// <summary>The level's objects under one inactive root.</summary>
@@ -39,7 +39,6 @@ public static partial class Scenes
 		root.SetActive(false);
 		Hero(root.transform);
 		InGameGUI(root.transform);
-		Make("HUD Root", root.transform, null, typeof(HUDRoot));
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
@@ -48,13 +47,8 @@ public static partial class Scenes
 			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
-		Effects(root.transform);
 		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
-		AtlasSwitch atlases = Make("Atlas Switch", root.transform).AddComponent<AtlasSwitch>();
-		atlases.Atlases = new AtlasSet[0];
-		atlases.Fonts = new FontSet[0];
-		atlases.Materials = new MaterialSet[0];
 		return root;
 	}
 
@@ -65,14 +59,14 @@ public static partial class Scenes
 		go.layer = LayerMask.NameToLayer("Player");
 		GameObject frank = Make("Frank", go.transform, null, typeof(SkinnedMeshRenderer));
 		frank.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
-		Transform motion = Path(frank.transform, "Root/Motion");
-		Path(motion, "Shadow/Shadow_Sprite");
-		Path(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
-		Path(motion, "Everything/Weapon back").localPosition = new Vector3(0.2f, 1f, 0f);
-		Path(motion, "Everything/Upper part/Left arm/Weapon/WeaponGlow");
-		Path(motion, "Everything/Upper part/Head");
+		Transform motion = Child(frank.transform, "Root/Motion");
+		Child(motion, "Shadow/Shadow_Sprite");
+		Child(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
+		Child(motion, "Everything/Weapon back").localPosition = new Vector3(0.2f, 1f, 0f);
+		Child(motion, "Everything/Upper part/Left arm/Weapon/WeaponGlow");
+		Child(motion, "Everything/Upper part/Head");
 		Player player = go.AddComponent<Player>();
-		player.TextTransform = Make("Text", go.transform).transform;
+		player.TextTransform = Child(go.transform, "Text");
 		player.ActorBA = frank.AddComponent<SmoothMoves.BoneAnimation>();
 		foreach (FieldInfo f in typeof(Player).GetFields())
 		{
@@ -191,20 +185,8 @@ public static partial class Scenes
 		end.UseY = end.UseZ = false;
 		end.LevelToLoad = next;
 		end.GoToMapScreen = toMap;
-		end.LoadingUIIn = Make("Loading UI In", parent);
-		end.LoadingUIIn.SetActive(false);
-		Faded(end.LoadingUIIn);
+		end.LoadingUIIn = LoadingScreen(parent);
 		return end;
-	}
-
-	/// <summary>The transform at the path below parent, made as needed.</summary>
-	static Transform Path(Transform parent, string path)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			parent = parent.Find(name) ?? Make(name, parent).transform;
-		}
-		return parent;
 	}
 
 	/// <summary>The rocket the bazooka fires: the level holds one, tagged, that the pool copies.</summary>
@@ -215,38 +197,6 @@ public static partial class Scenes
 		missile.Missile = Make("Missile", go.transform, null, typeof(Animation));
 		missile.Smoke = Make("Smoke", go.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		missile.Jet = Make("Jet", go.transform);
-	}
-
-	/// <summary>The particle controller: every emitter a particle system of its own, every prefab kept inactive.</summary>
-	static void Effects(Transform parent)
-	{
-		GameObject go = Make("Game Particle Controller", parent);
-		GameObject prefabs = Make("Prefabs", parent);
-		prefabs.SetActive(false);
-		GameParticleController gpc = go.AddComponent<GameParticleController>();
-		foreach (FieldInfo f in typeof(GameParticleController).GetFields())
-		{
-			bool prefab = f.Name.EndsWith("Prefab") || f.Name == "BloodSplats";
-			Func<GameObject> emitter = () => Make(f.Name, (prefab ? prefabs : go).transform, null, typeof(ParticleSystem));
-			if (f.FieldType == typeof(GameObject))
-			{
-				f.SetValue(gpc, emitter());
-			}
-			else if (f.FieldType == typeof(GameObject[]))
-			{
-				f.SetValue(gpc, new[] { emitter() });
-			}
-			else if (f.FieldType == typeof(ParticleSystem))
-			{
-				f.SetValue(gpc, emitter().GetComponent<ParticleSystem>());
-			}
-			else if (f.FieldType == typeof(ParticleSystem[]))
-			{
-				f.SetValue(gpc, new[] { emitter().GetComponent<ParticleSystem>() });
-			}
-		}
-		gpc.ScreenTextPrefab.AddComponent<HUDText>();
-		gpc.ScreenTextLevelUpPrefab.AddComponent<HUDText>();
 	}
 
 	/// <summary>The in-game GUI: bars, the controls the hero listens to, the weapon wheel, ammo, score, menus.</summary>

@@ -131,8 +131,8 @@ public class HeroTests : GameTest
 	[Fact]
 	public void WalkingIntoCashAddsCoins()
 	{
-		Collectable cash = null;
-		StartLevel(WeaponName.Shotgun, root => cash = Scenes.Collectable(root, new Vector3(1.2f, 0.5f, 0f), 0, 25, 0f));
+		StartLevel();
+		Collectable cash = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 0, 25, 0f);
 		int coins = DataManager.Instance.NumberOfCoins;
 		PressWheel(100f);
 		RunUntil(() => cash == null, 3f);
