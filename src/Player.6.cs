@@ -673,7 +673,7 @@ public partial class Player : Actor
 						
 						hitInfo[i].collider.SendMessageUpwards("ParticleCollision", new WeaponDamageInfo(hitInfo[hitInfo.Length-3].point, RecalculateDamage(damage, dist), shotIntervalSpeed, shotGun.IsCriticalHit(), WeaponName.Nada), SendMessageOptions.DontRequireReceiver);
 						
-						if(GetPropComponent(hitInfo[0].transform))
+						if(GetPropComponent(hitInfo[hitInfo.Length - 1].transform))
 						{
 							break;
 						}
@@ -691,7 +691,7 @@ public partial class Player : Actor
 						
 						hitInfo[i].collider.SendMessageUpwards("ParticleCollision", new WeaponDamageInfo(hitInfo[0].point, RecalculateDamage(damage, dist), shotIntervalSpeed, shotGun.IsCriticalHit(), WeaponName.Nada), SendMessageOptions.DontRequireReceiver);
 						
-						if(GetPropComponent(hitInfo[0].transform))
+						if(GetPropComponent(hitInfo[hitInfo.Length - 1].transform))
 						{
 							break;
 						}

@@ -250,4 +250,31 @@ public class HeroTests : GameTest
 		Assert.Equal(1, used);
 		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
 	}
+
+	/// <summary>Pellets go through an enemy (its shotgun collider) to the prop behind it, whichever way the hero faces.</summary>
+	[Fact]
+	public void ShotgunPelletsPassAnEnemyToThePropBehindFacingEitherWay()
+	{
+		Player hero = StartLevel();
+		foreach (float side in new[] { 1f, -1f })
+		{
+			PressWheel(100f * side);
+			Engine.Run(0.2f);
+			Press("DirectionWheel", false);
+			Engine.Run(1.5f);
+			float x = hero.Position.x;
+			GameObject enemy = Scenes.Make("Enemy shotgun collider", null, null, typeof(BoxCollider));
+			enemy.layer = LayerMask.NameToLayer("EnemyShotgunCollider");
+			enemy.transform.position = new Vector3(x + 1.2f * side, 1f, 0f);
+			Prop prop = Scenes.Prop(null, new Vector3(x + 2.4f * side, 1f, 0f), 1000);
+			Engine.Step();
+			Press("AttackButton", true);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.True(prop.Energy < 1000, "facing " + side);
+			UnityEngine.Object.Destroy(enemy);
+			UnityEngine.Object.Destroy(prop.gameObject);
+		}
+		AssertNoErrors();
+	}
 }
