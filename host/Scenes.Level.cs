@@ -96,6 +96,7 @@ public static partial class Scenes
 		w.FireArmAnimations.AdditionalRunBaseLoop = w.BackgroundSound = "";
 		w.FireArmAnimations.ShootingObjectTag = "Bazooka missile";
 		w.MeleeSwings = new[] { Swing(name + " swing 1 "), Swing(name + " swing 2 ") };
+		w.MeleeAttackAnimations.AirSwing01Range = w.MeleeAttackAnimations.AirSwing02Range = 1f;
 		return w;
 	}
 
@@ -113,7 +114,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A serialized class as a scene holds it: strings named prefix + field name (clips and
-	/// sounds), arrays empty, nested classes made the same way.
+	/// sounds), string arrays holding one such name, other arrays empty, nested classes made the
+	/// same way.
 	/// </summary>
 	static T Serialized<T>(string prefix) where T : new()
 	{
@@ -123,6 +125,10 @@ public static partial class Scenes
 			if (f.FieldType == typeof(string))
 			{
 				f.SetValue(value, prefix + f.Name);
+			}
+			else if (f.FieldType == typeof(string[]))
+			{
+				f.SetValue(value, new[] { prefix + f.Name });
 			}
 			else if (f.FieldType.IsArray)
 			{

@@ -89,6 +89,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void SecondPressDuringASwingChainsTheComboSwing()
+	{
+		Prop prop = null;
+		StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(1.5f);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(6f);
+		Assert.Equal(1000 - 2 * DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void ShotgunShotTakesPropEnergyAndUsesAmmo()
 	{
 		Prop prop = null;
