@@ -161,6 +161,22 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void FoodRestoresEnergyUpToTheMaximum()
+	{
+		Player hero = StartLevel();
+		hero.Hit1Event(30f);
+		Engine.Run(1f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy - 30f, hero.Energy, 3);
+		Collectable food = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 50, 0, 0f);
+		PressWheel(100f);
+		RunUntil(() => food == null, 3f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.Equal(hero.Energy, hero.VariableEnergy);
+		Assert.Equal(1f, GameObject.FindGameObjectWithTag("EnergyBar").GetComponent<UIFilledSprite>().fillAmount);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
 	{
 		Checkpoint checkpoint = null;
@@ -248,6 +264,26 @@ public class HeroTests : GameTest
 		gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
 		Assert.InRange(used, gun.RoundsPerSecond[0] * 0.8f, gun.RoundsPerSecond[0] * 1.2f);
 		Assert.True(damage >= used * gun.DamagePerRound[0] / 2);
+	}
+
+	[Fact]
+	public void MachinegunRunningDryAutoSwitchesOnlyWithAutoWeapon()
+	{
+		foreach (bool auto in new[] { true, false })
+		{
+			Engine.Reset(DataDir);
+			Player hero = StartLevel(WeaponName.Machinegun);
+			DataManager.Instance.AutoWeapon = auto;
+			DataManager.Instance.SetWeaponAmmo(WeaponName.Machinegun, 3, true);
+			Press("AttackButton", true);
+			Engine.Run(3f);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.Equal(0, DataManager.Instance.GetWeapon(WeaponName.Machinegun).CurrentAmmo);
+			Assert.Equal(auto ? DataManager.Instance.GetMostPowerfulWeaponWithAmmo() : WeaponName.Machinegun, hero.WeaponBeingUsed);
+			Assert.NotEqual(WeaponName.Machinegun, DataManager.Instance.GetMostPowerfulWeaponWithAmmo());
+			AssertNoErrors();
+		}
 	}
 
 	[Fact]
