@@ -11,7 +11,7 @@ public static partial class Scenes
 		"BulletCollisionPlaneRightRight", "BulletCollisionPlaneLeftRight" };
 
 	/// <summary>
-	/// A level: the shared objects, the in-game GUI, the actor camera, the hero, his bullet planes,
+	/// A level: the shared objects, the in-game GUI, the actor and background cameras, the hero, his bullet planes,
 	/// the effects, the enemy system and the checkpoint manager. The level's own checkpoints,
 	/// enemies and cut-scenes go under <see cref="LevelRoot"/> (made inactive: the caller activates
 	/// it with <see cref="Activate"/>, so every Awake finds the whole scene).
@@ -48,6 +48,11 @@ public static partial class Scenes
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
+		ParallaxCamera background = Make("Background Camera", root.transform, null, typeof(Camera), typeof(ParallaxCamera)).GetComponent<ParallaxCamera>();
+		background.CameraToFollowTag = "Actor Camera";
+		background.XOffset = 0f;
+		background.SpeedX = 0.5f;
+		background.SpeedY = 0f;
 		foreach (string plane in sBulletPlanes)
 		{
 			Make(plane, root.transform, plane);

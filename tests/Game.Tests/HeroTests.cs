@@ -200,6 +200,63 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void CameraFollowsTheHeroButNotOutOfALockedArena()
+	{
+		Checkpoint checkpoint = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 3f, 100, vamp);
+		});
+		Transform camera = Find<ActorCamera>().transform;
+		float start = camera.position.x;
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 5f);
+		Assert.True(camera.position.x > start + 1f);
+		Engine.Run(4f);
+		Assert.True(checkpoint.CurrentlyBeingEnforced);
+		Assert.InRange(camera.position.x, 3f, 3f + checkpoint.FrontDeltaX);
+		Assert.True(camera.camera.WorldToViewportPoint(hero.Position).x <= 0.91f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void GodShakesTheCameraFlashesLightningAndFades()
+	{
+		StartLevel();
+		Transform camera = Find<ActorCamera>().transform;
+		Transform background = Find<ParallaxCamera>().transform;
+		Engine.Run(3f);
+		Vector3 rest = camera.position;
+		God.Instance.ShakeCamera(1.5f, 0.1f);
+		Engine.Step(5);
+		Assert.NotEqual(rest, camera.position);
+		Engine.Run(3f);
+		Assert.Equal(rest.x, camera.position.x, 2);
+		Assert.InRange(background.position.x, camera.position.x * 0.5f - 0.01f, camera.position.x * 0.5f + 0.01f);
+
+		GameObject lightning = Array.Find(Engine.SceneObjects(), go => go.tag == "Lightning");
+		God.Instance.Lightning(1, 0f);
+		Engine.Step(2);
+		Assert.True(lightning.activeSelf);
+		Assert.True(lightning.GetComponent<tk2dSprite>().color.a > 0f);
+		Engine.Run(1f);
+		Assert.False(lightning.activeSelf);
+
+		GameObject fade = Array.Find(Engine.SceneObjects(), go => go.tag == "Fade");
+		God.Instance.FadeOut(0.5f);
+		Engine.Run(1f);
+		Assert.True(fade.activeSelf);
+		Assert.Equal(1f, fade.GetComponent<tk2dSprite>().color.a);
+		God.Instance.FadeIn(0.5f);
+		Engine.Run(1f);
+		Assert.False(fade.activeSelf);
+		Assert.Equal(0f, fade.GetComponent<tk2dSprite>().color.a);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void ContinueAfterDeathPutsHeroBackAtTheCheckpoint()
 	{
 		Checkpoint checkpoint = null;
