@@ -206,6 +206,28 @@ public static partial class Scenes
 		return end;
 	}
 
+	/// <summary>The level's end by subway: a train that pulls in behind the hero, opens its doors and takes him on.</summary>
+	public static CinematicPlayerRunToSubway SubwayEnd(Transform parent, string next, bool toMap)
+	{
+		Transform train = Make("Subway train", parent).transform;
+		SubwayWithDoors subway = Make("Subway", train, null, typeof(Animation)).AddComponent<SubwayWithDoors>();
+		SubwayCar car = Make("Car", subway.transform).AddComponent<SubwayCar>();
+		car.LeftDoors = new[] { Make("Left door", car.transform, null, typeof(Animation)) };
+		car.RightDoors = new[] { Make("Right door", car.transform, null, typeof(Animation)) };
+		Make("Door", car.transform, "SubwayDoorWaypoint").transform.localPosition = new Vector3(6f, 0f, 0f);
+		subway.Cars = new[] { car };
+		// The train seen passing (on the way back) before this one stops: out of sight here.
+		Transform roundtrip = Make("Roundtrip subway", parent).transform;
+		roundtrip.position = new Vector3(0f, -100f, 0f);
+		subway.RoundtripSubway = new[] { Make("Roundtrip car", roundtrip, null, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>() };
+		CinematicPlayerRunToSubway end = Make("Run to subway", parent).AddComponent<CinematicPlayerRunToSubway>();
+		end.Subway = subway;
+		end.LevelToLoad = next;
+		end.GoToMapScreen = toMap;
+		end.LoadingUIIn = LoadingScreen(parent);
+		return end;
+	}
+
 	/// <summary>The rocket the bazooka fires: the level holds one, tagged, that the pool copies.</summary>
 	static void BazookaMissile(Transform parent)
 	{

@@ -385,4 +385,21 @@ public class HeroTests : GameTest
 		}
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void SubwayEndTakesTheHeroToTheDoorAndLoadsTheNextLevel()
+	{
+		CinematicPlayerRunToSubway end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root => Scenes.Checkpoint(root, 1.5f, 0, null, end = Scenes.SubwayEnd(root, "level1.1", false)));
+		PressWheel(100f);
+		RunUntil(() => hero.DontAnswerToInput, 5f);
+		float x = hero.Position.x;
+		Assert.Equal(x - 7f, end.Subway.transform.parent.position.x, 3);
+		RunUntil(() => Math.Abs(hero.Position.x - (x - 1f)) < 0.2f, 30f);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 10f);
+		Engine.Step();
+		Assert.Equal("level1.1", DataManager.Instance.LevelToLoad);
+		Assert.Equal(0, DataManager.Instance.MaxLevelUnlocked);
+		AssertNoErrors();
+	}
 }
