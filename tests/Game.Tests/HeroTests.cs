@@ -200,6 +200,31 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void VampireCounterCountsDownAndStartsTheEndAtZero()
+	{
+		CheckpointManager manager = null;
+		CinematicScene end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowVamps = true;
+			manager = root.GetComponentsInChildren<CheckpointManager>(true)[0];
+			manager.TotalEnemiesTarget = 2;
+			manager.EndOfNonBlockingLevelCinematicScene = end = Scenes.LevelEnd(root, 4f, "MainMenu", true);
+		});
+		UILabel label = GameObject.FindGameObjectWithTag("VampsContainer").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>();
+		Assert.Equal("002", label.text);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("001", label.text);
+		Assert.False(hero.DontAnswerToInput);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("000", label.text);
+		Assert.True(hero.DontAnswerToInput);
+		Assert.Same(end, manager.CurrentCinematicScene);
+		RunUntil(() => hero.Position.x > 3.5f, 10f);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void CameraFollowsTheHeroButNotOutOfALockedArena()
 	{
 		Checkpoint checkpoint = null;
