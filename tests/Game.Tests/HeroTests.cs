@@ -76,6 +76,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void HintArrowShowsAfterIdlingAndHidesOnWalkingRight()
+	{
+		StartLevel();
+		GameObject arrow = Find<InGameGUIViewController>().ArrowMovement;
+		Engine.Run(3f);
+		Assert.False(arrow.activeSelf);
+		Engine.Run(5f);
+		Assert.True(arrow.activeSelf);
+		PressWheel(100f);
+		Engine.Run(0.5f);
+		Assert.False(arrow.activeSelf);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void MeleeSwingTakesPropEnergy()
 	{
 		Prop prop = null;
@@ -113,6 +128,7 @@ public class HeroTests : GameTest
 		Press("AttackButton", false);
 		Engine.Run(2f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+		Assert.Equal((ammo - 1) + "/" + ammo, GameObject.FindGameObjectWithTag("AmmoPanel").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text);
 		Assert.True(prop.Energy < 1000);
 		AssertNoErrors();
 	}
