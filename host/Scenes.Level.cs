@@ -58,7 +58,13 @@ public static partial class Scenes
 			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
-		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
+		EnemyManagementSystem ems = Make("EMS", root.transform, null, typeof(EnemyManagementSystem)).GetComponent<EnemyManagementSystem>();
+		ems.FloorHeight = 0f;
+		ems.LevelMinZ = -1f;
+		ems.LevelMaxZ = 1f;
+		ems.FoodCollectables = new[] { Collectable(Prefab("Food"), Vector3.zero, 20, 0, 0f).gameObject };
+		ems.ValuableCollectables = new[] { Collectable(Prefab("Cash"), Vector3.zero, 0, 10, 0f).gameObject };
+		ems.AmmoCollectables = new[] { Collectable(Prefab("Ammo"), Vector3.zero, 0, 0, 0.5f).gameObject };
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
 		return root;
 	}
@@ -147,7 +153,7 @@ public static partial class Scenes
 		return value;
 	}
 
-	/// <summary>A breakable prop on the Props layer: a sprite that cracks at half its energy, pieces and smoke.</summary>
+	/// <summary>A breakable prop on the Props layer: a sprite ("intact") that cracks at half its energy and breaks, pieces and smoke.</summary>
 	public static Prop Prop(Transform parent, Vector3 position, int energy)
 	{
 		GameObject go = Make("Prop", parent, "Prop", typeof(BoxCollider));
@@ -157,6 +163,7 @@ public static partial class Scenes
 		prop.Energy = energy;
 		prop.Hittable = prop.PlayHitAnimation = true;
 		prop.Sprite = Make("Sprite", go.transform, null, typeof(tk2dSprite), typeof(Animation));
+		prop.Sprite.GetComponent<tk2dSprite>().spriteId = prop.Sprite.GetComponent<tk2dSprite>().GetSpriteIdByName("intact");
 		prop.PiecesFlying = Make("Pieces", go.transform, null, typeof(ParticleSystem));
 		prop.DestructionSmoke = Make("Smoke", go.transform, null, typeof(ParticleSystem));
 		prop.PiecesFlying.SetActive(false);
@@ -168,8 +175,15 @@ public static partial class Scenes
 	/// <summary>A pick-up: a trigger holding food (energy), cash or ammo (a fraction of a clip).</summary>
 	public static Collectable Collectable(Transform parent, Vector3 position, int energy, int cash, float ammo)
 	{
-		GameObject go = Make("Collectable", parent, "Collectable", typeof(BoxCollider));
-		go.GetComponent<BoxCollider>().isTrigger = true;
+		return Collectable(Make("Collectable", parent), position, energy, cash, ammo);
+	}
+
+	/// <summary>Makes the object a pick-up (a pooled one, as the enemy system drops them).</summary>
+	static Collectable Collectable(GameObject go, Vector3 position, int energy, int cash, float ammo)
+	{
+		go.tag = "Collectable";
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<PoolableObject>();
 		go.transform.position = position;
 		Collectable c = go.AddComponent<Collectable>();
 		c.Energy = energy;

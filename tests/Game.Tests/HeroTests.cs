@@ -134,6 +134,33 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void PropCracksBreaksAndDropsCashTheHeroPicksUp()
+	{
+		Prop prop = null;
+		StartLevel(WeaponName.Shotgun, root =>
+		{
+			prop = Scenes.Prop(root, new Vector3(1.2f, 1f, 0f), 200);
+			prop.ChanceOfCollectable = prop.ChanceOfValuableCollectable = 1f;
+		});
+		tk2dSprite sprite = prop.Sprite.GetComponent<tk2dSprite>();
+		int coins = DataManager.Instance.NumberOfCoins;
+		for (int shot = 0; shot < 6 && prop.Energy > 0; shot++)
+		{
+			Press("AttackButton", true);
+			Press("AttackButton", false);
+			Engine.Run(1.5f);
+			Assert.Equal(sprite.GetSpriteIdByName(prop.Energy == 0 ? "broken" : prop.Energy < 100 ? "cracked" : "intact"), sprite.spriteId);
+		}
+		Assert.Equal(0, prop.Energy);
+		Assert.True(prop.PiecesFlying.activeSelf && prop.DestructionSmoke.activeSelf);
+		// The cash drops at the prop and the hero walks over it.
+		PressWheel(100f);
+		RunUntil(() => DataManager.Instance.NumberOfCoins > coins, 5f);
+		Assert.Equal(coins + 10, DataManager.Instance.NumberOfCoins);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void WheelFlickChangesWeapon()
 	{
 		Player hero = StartLevel(WeaponName.Shotgun);
