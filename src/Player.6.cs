@@ -212,9 +212,10 @@ public partial class Player : Actor
 		
 		if(DecreaseSpeed)
 		{
-			// Halved once per Boing. Restoring from mOriginalSpeed, not doubling back, keeps a
-			// stopped Boing from leaving speed skewed on the next run.
-			Speed /= 2.0f;
+			// Half the original speed, so a Boing that replaces a stopped one does not halve it
+			// again. Restoring from mOriginalSpeed, not doubling back, keeps a stopped Boing from
+			// leaving speed skewed on the next run.
+			Speed = mOriginalSpeed / 2.0f;
 		}
 		
 		mBlinkRedJobId = StartJob(BlinkRed(), true, true, false);

@@ -203,6 +203,24 @@ public class HeroTests : GameTest
 		AssertNoErrors();
 	}
 
+	/// <summary>A bite slows the hero to half speed while he wobbles; a second bite restarts the wobble at half speed, not a quarter.</summary>
+	[Fact]
+	public void BitesSlowTheHeroToHalfSpeedOnlyWhileHeWobbles()
+	{
+		Player hero = StartLevel();
+		float speed = hero.Speed.x;
+		hero.Hit1Event(5f);
+		Engine.Step(3);
+		Assert.Equal(speed / 2f, hero.Speed.x);
+		hero.Hit1Event(5f);
+		Engine.Step(3);
+		Assert.Equal(speed / 2f, hero.Speed.x);
+		Engine.Run(5f);
+		Assert.Equal(speed, hero.Speed.x);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy - 10f, hero.Energy, 3);
+		AssertNoErrors();
+	}
+
 	[Fact]
 	public void FoodRestoresEnergyUpToTheMaximum()
 	{
