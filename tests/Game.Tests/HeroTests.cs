@@ -355,9 +355,15 @@ public class HeroTests : GameTest
 		PressWheel(100f);
 		RunUntil(() => !checkpoint.DetectCollisions, 3f);
 		float crossedAt = hero.Position.x;
+		int ammo = DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
 		Engine.Run(1f);
 		Press("DirectionWheel", false);
 		Assert.True(hero.Position.x > crossedAt + 0.5f);
+		Engine.Run(1f);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(1.5f);
+		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		hero.Hit1Event(1000f);
 		DeathMenuViewController menu = null;
 		RunUntil(() => (menu = Find<DeathMenuViewController>()) != null, 5f);
@@ -366,7 +372,12 @@ public class HeroTests : GameTest
 		Engine.Run(1f);
 		Assert.InRange(hero.Position.x, crossedAt - 0.55f, crossedAt - 0.45f);
 		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.Equal(ammo, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		Assert.True(checkpoint.DetectCollisions);
+		float x = hero.Position.x;
+		PressWheel(-100f);
+		Engine.Run(1f);
+		Assert.True(hero.Position.x < x - 0.5f);
 		AssertNoErrors();
 	}
 
