@@ -19,6 +19,9 @@ public static partial class Scenes
 			case "MainMenu":
 				MainMenu();
 				break;
+			case "levelLoader":
+				LoadingScreen();
+				break;
 			default:
 				Level(level);
 				break;

@@ -61,14 +61,16 @@ namespace UnityEngine
 			return ok;
 		}
 
-		/// <summary>No system UI here: returns.</summary>
+		/// <summary>No system UI here: logs that it would show.</summary>
 		public static void ShowAchievementsUI()
 		{
+			Engine.Log("Social: achievements UI shown");
 		}
 
-		/// <summary>No system UI here: returns.</summary>
+		/// <summary>No system UI here: logs that it would show.</summary>
 		public static void ShowLeaderboardUI()
 		{
+			Engine.Log("Social: leaderboard UI shown");
 		}
 
 		class LocalUser : ILocalUser
