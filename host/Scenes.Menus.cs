@@ -137,7 +137,12 @@ public static partial class Scenes
 		FadeScreen fade = view.LoadingUIIn.AddComponent<FadeScreen>();
 		fade.FadeSprite = Make("Fade sprite", view.LoadingUIIn.transform, null, typeof(tk2dSprite));
 		fade.FadePanel = Make("Fade panel", view.LoadingUIIn.transform, null, typeof(UIPanel));
-		view.MessageBox = Make("Message box", warehouse.transform);
+		MessageBox box = Make("Message box", warehouse.transform, null, typeof(UIPanel), typeof(BoxCollider)).AddComponent<MessageBox>();
+		box.MBLabel = Label("Text", box.transform).gameObject;
+		box.TapIconContainer = Make("Tap icon container", box.transform);
+		box.TapIcon = Make("Tap icon", box.TapIconContainer.transform, null, typeof(UIPanel));
+		box.Text = new[] { "Welcome to the warehouse. Buy and upgrade weapons with your coins.", "Train your stats with XP points, then tap GO." };
+		view.MessageBox = box.gameObject;
 		view.MessageBox.SetActive(false);
 		view.CoinsAvailableLabel = Label("Coins", warehouse.transform);
 		view.XPPointsAvailableLabel = Label("XP points", warehouse.transform);
