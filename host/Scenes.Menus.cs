@@ -35,6 +35,10 @@ public static partial class Scenes
 		menu.CampaignButton = MenuButton("Campaign", main.transform, panel);
 		menu.OptionsButton = MenuButton("Options", main.transform, panel);
 		menu.SurvivalButton = MenuButton("Survival", main.transform, panel);
+		MainMenuLightningControl lightning = Make("Lightning", main.transform).AddComponent<MainMenuLightningControl>();
+		lightning.LightningSprite = Make("Lightning sprite", lightning.transform, null, typeof(UISprite)).GetComponent<UISprite>();
+		lightning.LightningScreen = Make("Lightning screen", lightning.transform, null, typeof(UISprite));
+		lightning.LightningSound = "Lightning";
 
 		GameObject credits = Make("Credits", root.transform);
 		CreditsViewController creditsView = credits.AddComponent<CreditsViewController>();

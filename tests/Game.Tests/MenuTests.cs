@@ -71,6 +71,25 @@ public class MenuTests : MenuTest
 	}
 
 	[Fact]
+	public void MenuLightningStrikesWhileTheMenuIsUpOnly()
+	{
+		LoadMainMenu();
+		MainMenuLightningControl lightning = Find<MainMenuLightningControl>();
+		GameObject sprite = lightning.LightningSprite.gameObject;
+		Assert.False(sprite.activeSelf);
+		RunUntil(() => sprite.activeSelf, 5.1f);
+		Assert.Equal("Lightning00", lightning.LightningSprite.spriteName);
+		RunUntil(() => lightning.LightningScreen.activeSelf, 0.1f);
+		RunUntil(() => lightning.LightningSprite.spriteName == "Lightning02", 0.2f);
+		RunUntil(() => !sprite.activeSelf, 0.1f);
+		TapAndWait(Find<MainMenuViewController>().CampaignButton);
+		lightning.LightningSprite.spriteName = "";
+		Engine.Run(6f);
+		Assert.Equal("", lightning.LightningSprite.spriteName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void SettingsCheckboxesChangeWhatTheNextSaveKeeps()
 	{
 		LoadMainMenu();
