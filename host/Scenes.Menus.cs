@@ -236,6 +236,6 @@ public static partial class Scenes
 			"Buy ammo before you go: a firearm without it is no use.",
 		};
 		GameObject screen = Make("Level loader");
-		screen.AddComponent<LevelLoader>().TipText = Label("Tip", screen.transform);
+		screen.AddComponent<LevelLoader>().TipText = Make("Tip", screen.transform, null, typeof(UILabel)).GetComponent<UILabel>();
 	}
 }

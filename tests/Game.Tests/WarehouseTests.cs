@@ -77,7 +77,11 @@ public class WarehouseTests : MenuTest
 		Assert.True(DataManager.Instance.IsWeaponOwned(WeaponName.Club));
 		Assert.Equal("EQUIP", club.EquipUnequipButtonLabel.GetComponent<UILabel>().text);
 
+		Assert.True(mWarehouse.EquippedWeaponSlots[1].Glow.activeSelf);
 		Tap(mWarehouse.EquippedWeaponSlots[3].gameObject);
+		Engine.Run(0.5f);
+		Assert.True(mWarehouse.EquippedWeaponSlots[3].Glow.activeSelf);
+		Assert.False(mWarehouse.EquippedWeaponSlots[1].Glow.activeSelf);
 		Tap(club.EquipUnequipButton);
 		Assert.Equal(new[] { WeaponName.Pistol, WeaponName.Shotgun, WeaponName.Bat, WeaponName.Club }, DataManager.Instance.EquippedWeapons);
 		Assert.Equal("Club icon", mWarehouse.EquippedWeaponSlots[3].Icon.spriteName);
