@@ -39,11 +39,20 @@ public class MenuTests : MenuTest
 	[Fact]
 	public void MainMenuButtonsOpenEachScreenAndBackReturns()
 	{
-		LoadMainMenu();
+		Scenes.Load("MainMenu");
+		GameObject fade = GameObject.FindWithTag("Fade");
+		Engine.Step(2);
 		MainMenuViewController menu = Find<MainMenuViewController>();
 		MapViewController map = Gui("Map GUI").GetComponent<MapViewController>();
-		TapAndWait(menu.CampaignButton);
+		Tap(menu.CampaignButton);
+		Assert.False(menu.SurvivalButton.GetComponent<Collider>().enabled);
+		Engine.Run(0.25f);
+		Assert.Equal(1f, fade.GetComponent<tk2dSprite>().color.a);
+		Assert.True(map.gameObject.activeSelf);
 		Assert.False(Gui("Main menu").activeSelf);
+		Engine.Run(0.55f);
+		Assert.False(fade.activeSelf);
+		Assert.True(map.BackButton.GetComponent<Collider>().enabled);
 		Assert.False(DataManager.Instance.SelectedSurvival);
 		Assert.Equal("Campaign title", map.MapTitle.spriteName);
 		TapAndWait(map.BackButton);
