@@ -8,18 +8,10 @@ public static partial class Scenes
 	/// <summary>The font the menu labels of the scene being made use.</summary>
 	static UIFont sFont;
 
-	/// <summary>The main menu scene: the menu's sound, and the GUIManager with the screens it switches between.</summary>
+	/// <summary>The main menu scene: the GUIManager with the screens it switches between.</summary>
 	public static void MainMenu()
 	{
-		Common();
-		MenuAudio();
-		GameObject atlas = new GameObject("Atlas switch");
-		atlas.SetActive(false);
-		AtlasSwitch atlasSwitch = atlas.AddComponent<AtlasSwitch>();
-		atlasSwitch.Atlases = new AtlasSet[0];
-		atlasSwitch.Fonts = new FontSet[0];
-		atlasSwitch.Materials = new MaterialSet[0];
-		atlas.SetActive(true);
+		Common("Menu music");
 
 		GameObject root = new GameObject("UI Root");
 		root.SetActive(false);
@@ -66,23 +58,6 @@ public static partial class Scenes
 		SubGUIStarter starter = Make("Sub GUI starter", root.transform, null, typeof(SubGUIStarter)).GetComponent<SubGUIStarter>();
 		starter.GUIToActivate = "Map GUI";
 		root.SetActive(true);
-	}
-
-	/// <summary>The menu's sound: the AudioController's categories and the SoundSwitch that puts the music in them.</summary>
-	static void MenuAudio()
-	{
-		GameObject audio = new GameObject("Audio");
-		audio.SetActive(false);
-		AudioController controller = audio.AddComponent<AudioController>();
-		foreach (string category in new[] { "Music", "GUI", "Weapons", "Player", "Enemies" })
-		{
-			controller.AudioCategories.Add(new AudioCategory { Name = category });
-		}
-		SoundSwitch sound = audio.AddComponent<SoundSwitch>();
-		sound.Music = "Menu music";
-		sound.BackgroundMusic = new[] { new SoundSet { AudioCat = "Music", AudioName = "Menu music", Loop = true, AudioFilenames = new[] { new AudioFilename { HRAudioFilename = "Menu music", LRAudioFilename = "Menu music LR" } } } };
-		sound.Sounds = new SoundSet[0];
-		audio.SetActive(true);
 	}
 
 	/// <summary>A main menu button: its collider, and its glow beside it that fades in while it is pressed.</summary>

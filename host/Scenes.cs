@@ -64,12 +64,15 @@ public static partial class Scenes
 		return Make(name, parent, null, typeof(BoxCollider));
 	}
 
-	/// <summary>The objects every menu and level scene shares: DataManager, God and its fade and lightning sprites.</summary>
-	public static void Common()
+	/// <summary>
+	/// The objects every menu and level scene shares: DataManager, the atlas and sound switches (with
+	/// the given music), God and its fade and lightning sprites.
+	/// </summary>
+	public static void Common(string music = "Theme")
 	{
 		Make("DataManager", null, null, typeof(DataManager));
 		Atlases();
-		Sound("Theme", "GUI/Button Tap");
+		Sound(music, "GUI/Button Tap");
 		Make("Fade", null, "Fade", typeof(tk2dSprite));
 		Make("Lightning", null, "Lightning", typeof(tk2dSprite));
 		Make("God", null, null, typeof(God));
