@@ -34,4 +34,33 @@ public class InGameTests : GameTest
 		Assert.False(box.collider.enabled);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void MessageBoxShowsTapHintAfterThreeSecondsAndClosesAfterLastLine()
+	{
+		MessageBox box = Scenes.MessageBox(null, "Run!", "Jump!");
+		int taps = 0, exits = 0;
+		box.RegisterTapCallback(() => taps++);
+		box.RegisterExitCallback(() => exits++);
+		box.Show();
+		UILabel label = box.MBLabel.GetComponent<UILabel>();
+		Engine.Run(2.9f);
+		Assert.Equal("Run!", label.text);
+		Assert.False(box.TapIconContainer.activeSelf);
+		Engine.Run(1f);
+		Assert.True(box.TapIconContainer.activeSelf);
+		Assert.Equal(1f, box.TapIcon.GetComponent<UIPanel>().alpha);
+		Click(box.gameObject);
+		Engine.Run(1f);
+		Assert.Equal("Jump!", label.text);
+		Assert.Equal(0f, box.TapIcon.GetComponent<UIPanel>().alpha);
+		Click(box.gameObject);
+		Click(box.gameObject);
+		Engine.Run(1f);
+		Assert.Equal(2, taps);
+		Assert.Equal(1, exits);
+		Assert.Equal(0f, box.GetComponent<UIPanel>().alpha);
+		Assert.False(box.collider.enabled);
+		Assert.Empty(Engine.Errors);
+	}
 }
