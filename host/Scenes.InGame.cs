@@ -6,6 +6,73 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
+	/// Completes the in-game GUI of a level that LevelRoot made (root still inactive): the GUIManager
+	/// that switches the Ingame GUI's controls; the pause and death menus, moved beside the Ingame
+	/// GUI (pausing turns off every control in it, and Show turns back on only Resume and Quit),
+	/// with the loading fade they end with and a tk2d fade sprite; the pause menu's fade-out ends
+	/// the pause; the timer, flag, vampire counter and boss bar; the multiplier's animation. A
+	/// survival level ("slevel...") gets the survival death menu and a timer that counts up.
+	/// </summary>
+	public static GameObject InGame(GameObject root)
+	{
+		Transform gui = root.transform.Find("Ingame GUI");
+		Make("GUIManager", root.transform, null, typeof(GUIManager)).GetComponent<GUIManager>().GUIs = new[] { gui.gameObject };
+		GameObject loading = Inactive("Loading UI In", root.transform, null);
+		FadeScreen fade = loading.AddComponent<FadeScreen>();
+		fade.FadeInOnStart = true;
+		fade.FadePanel = Make("Fade panel", loading.transform, null, typeof(UIPanel));
+		fade.FadeSprite = Make("Fade sprite", loading.transform, null, typeof(tk2dSprite));
+
+		PauseMenuViewController pause = gui.GetComponentsInChildren<PauseMenuViewController>(true)[0];
+		pause.LoadingUIIn = loading;
+		pause.GetComponent<FadeScreen>().SetTimeScale = true;
+		GameObject death = gui.Find("Death menu").gameObject;
+		foreach (GameObject menu in new[] { pause.gameObject, death })
+		{
+			menu.transform.parent = root.transform;
+			menu.GetComponent<FadeScreen>().FadeSprite.AddComponent<tk2dSprite>();
+		}
+		death.GetComponent<DeathMenuViewController>().LoadingUIIn = loading;
+		if (root.name.StartsWith("s"))
+		{
+			SurvivalDeathMenu(death, loading);
+			InGameGUIViewController hud = gui.GetComponentsInChildren<InGameGUIViewController>(true)[0];
+			hud.ShowTimer = hud.CountTimeUpwards = true;
+		}
+
+		Chooser(Make("Timer", gui, "TimerContainer"));
+		Chooser(Make("Flag", gui, "FlagContainer"));
+		Chooser(Make("Vamps", gui, "VampsContainer"));
+		Make("Boss health bar", Make("Boss health", gui, "BossHealthBarContainer", typeof(Animation)).transform, "BossHealthBar", typeof(UIFilledSprite));
+		gui.Find("Multiplier").gameObject.AddComponent<Animation>();
+		return root;
+	}
+
+	/// <summary>Turns the campaign death menu into the survival one: Restart and Quit, the score, kills, gold, time coins and highscore.</summary>
+	static void SurvivalDeathMenu(GameObject death, GameObject loading)
+	{
+		DeathMenuViewController campaign = death.GetComponent<DeathMenuViewController>();
+		DeathMenuSurvivalViewController menu = death.AddComponent<DeathMenuSurvivalViewController>();
+		menu.ButtonsPanel = campaign.ButtonsPanel;
+		menu.RestartButton = campaign.RestartButton;
+		menu.QuitButton = campaign.QuitButton;
+		UnityEngine.Object.DestroyImmediate(campaign.ContinueButton);
+		UnityEngine.Object.DestroyImmediate(campaign.ReplayLevelButton);
+		UnityEngine.Object.DestroyImmediate(campaign);
+		menu.LoadingUIIn = loading;
+		menu.ScoreLabelContainer = Chosen(Make("Score title", death.transform));
+		menu.ScoreContainer = Chosen(Make("Score", death.transform));
+		menu.KillsContainer = Chosen(Make("Kills", death.transform));
+		menu.GoldContainer = Chosen(Make("Gold", death.transform));
+		menu.TimeCoinsContainer = Chosen(Make("Time coins", death.transform));
+		menu.HighscoreContainer = Chosen(Make("Highscore", death.transform));
+		menu.HighscoreLabelContainer = Make("Highscore title", death.transform, null, typeof(UILabel));
+		Transform prefabs = Inactive("Menu prefabs", death.transform.parent, null).transform;
+		menu.YellowSparksPrefab = Make("Yellow sparks", prefabs, null, typeof(ParticleSystem));
+		menu.BlueSparksPrefab = Make("Blue sparks", prefabs, null, typeof(ParticleSystem));
+	}
+
+	/// <summary>
 	/// A dialog box as a cut-scene holds it: a clickable panel with the text label, the talker's
 	/// sprite, the tap hint and Skip. Made inactive first so its Awake finds its parts.
 	/// </summary>
@@ -48,13 +115,10 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>A menu's full-screen fade: a sprite and a panel; fading out ends the pause (timeScale 1).</summary>
-	static FadeScreen Fade(GameObject go)
+	/// <summary>A container with a label for each resolution (see Chooser).</summary>
+	static GameObject Chosen(GameObject go)
 	{
-		FadeScreen fade = go.AddComponent<FadeScreen>();
-		fade.FadeSprite = Make("Fade sprite", go.transform, null, typeof(tk2dSprite));
-		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));
-		fade.SetTimeScale = true;
-		return fade;
+		Chooser(go);
+		return go;
 	}
 }

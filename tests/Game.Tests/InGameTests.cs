@@ -5,6 +5,86 @@ using Xunit;
 /// <summary>In the level: the HUD, the pause and death menus, the dialog and message boxes.</summary>
 public class InGameTests : GameTest
 {
+	/// <summary>A level with its in-game GUI; setup sets the HUD's scene fields before the scene wakes.</summary>
+	static InGameGUIViewController StartLevel(string level = "level1.0", Action<InGameGUIViewController> setup = null)
+	{
+		GameObject root = Scenes.InGame(Scenes.LevelRoot(level));
+		InGameGUIViewController hud = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
+		if (setup != null)
+		{
+			setup(hud);
+		}
+		Scenes.Activate(root);
+		Engine.Step();
+		return hud;
+	}
+
+	/// <summary>A click as NGUI delivers it: only to a button whose collider is on.</summary>
+	static void Press(GameObject button)
+	{
+		Assert.True(button.collider.enabled, button.name + " is off");
+		Click(button);
+	}
+
+	/// <summary>The text of the label a HUD container shows for this resolution.</summary>
+	static string Label(string tag)
+	{
+		return GameObject.FindWithTag(tag).GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text;
+	}
+
+	static float Bar(string tag)
+	{
+		return GameObject.FindWithTag(tag).GetComponent<UIFilledSprite>().fillAmount;
+	}
+
+	static void NoErrors()
+	{
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void HudRollsTheScoreCountsTimeAndShowsMultiplierAndDistance()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = h.ShowFlag = true;
+			h.LevelTime = 65;
+			h.EndX = 40f;
+		});
+		Assert.Equal("00000000", Label("ScoreContainer"));
+		Assert.Equal("1:05", Label("TimerContainer"));
+		hud.AddToMultiplier();
+		hud.AddScore(150);
+		Engine.Run(0.1f);
+		Assert.Equal("00000100", Label("ScoreContainer"));
+		Engine.Run(1f);
+		Assert.Equal("00000300", Label("ScoreContainer"));
+		Assert.Equal("x2", GameObject.FindWithTag("MultiplierContainer").GetComponentInChildren<UILabel>().text);
+		Assert.Equal("1:04", Label("TimerContainer"));
+		Assert.Equal(((int)((40f - Find<Player>().Position.x) * 2.5f)).ToString("D4") + " yd.", Label("FlagContainer"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void PlayerSettersDriveTheBarsAndLevelUpPopsUpText()
+	{
+		InGameGUIViewController hud = StartLevel();
+		Player player = Find<Player>();
+		DataManager data = DataManager.Instance;
+		player.Hit2Event(25);
+		Assert.Equal((data.PlayerMaxEnergy - 25f) / data.PlayerMaxEnergy, Bar("EnergyBar"), 3);
+		Assert.Equal(Bar("EnergyBar"), Bar("TempEnergyBar"));
+		player.XP = 10;
+		Assert.Equal(0.25f, Bar("XPBar"));
+		int points = data.XPPointsAvailable;
+		player.XP = 45;
+		Assert.Equal(0f, Bar("XPBar"));
+		Assert.Equal(points + 1, data.XPPointsAvailable);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(HUDText)), t => ((HUDText)t).list.Exists(e => e.text == "LEVEL UP!"));
+		hud.ShowBossHealth();
+		Assert.True(GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying("BossHealthShow"));
+		NoErrors();
+	}
 	static DialogBoxMessage Page(string text, string talker)
 	{
 		return new DialogBoxMessage { Text = text, TalkerSpriteName = talker };
