@@ -85,6 +85,86 @@ public class InGameTests : GameTest
 		Assert.True(GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying("BossHealthShow"));
 		NoErrors();
 	}
+	[Fact]
+	public void PauseButtonStopsTheGameAndResumeGoesOn()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 65;
+		});
+		GameObject pauseButton = GameObject.FindWithTag("PauseButton");
+		PauseMenuViewController menu = hud.PauseMenu.GetComponent<PauseMenuViewController>();
+		Press(pauseButton);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(hud.PauseMenu.activeSelf);
+		Assert.False(pauseButton.collider.enabled);
+		Engine.Step(90);
+		Assert.Equal(1f, menu.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
+		Assert.Equal("1:05", Label("TimerContainer"));
+		Press(menu.ResumeButton);
+		Engine.Step(90);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(pauseButton.collider.enabled);
+		Engine.Run(1f);
+		Assert.Equal("1:04", Label("TimerContainer"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void ComingBackToThePausedAppShowsThePauseMenu()
+	{
+		InGameGUIViewController hud = StartLevel();
+		Engine.SendToAll("OnApplicationPause", true);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Engine.SendToAll("OnApplicationPause", false);
+		Assert.True(hud.PauseMenu.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseIsRefusedOnceTheHeroIsDeadOrALoadIsAboutToBegin()
+	{
+		InGameGUIViewController hud = StartLevel();
+		hud.LoadingAboutToBegin();
+		Click(GameObject.FindWithTag("PauseButton"));
+		Assert.False(hud.PauseMenu.activeSelf);
+		Engine.Reset(DataDir);
+		hud = StartLevel();
+		Find<Player>().Hit2Event(1000);
+		Click(GameObject.FindWithTag("PauseButton"));
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseMenuRestartPutsTheLevelBackAsItBegan()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 65;
+		});
+		Player player = Find<Player>();
+		DataManager.Instance.Score = 700;
+		player.Hit2Event(30);
+		Engine.Run(2.1f);
+		Assert.Equal("1:03", Label("TimerContainer"));
+		Press(GameObject.FindWithTag("PauseButton"));
+		Engine.Step(60);
+		Press(hud.PauseMenu.GetComponent<PauseMenuViewController>().RestartButton);
+		Engine.Step(90);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0, DataManager.Instance.Score);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
+		Assert.Equal("1:05", Label("TimerContainer"));
+		NoErrors();
+	}
+
 	static DialogBoxMessage Page(string text, string talker)
 	{
 		return new DialogBoxMessage { Text = text, TalkerSpriteName = talker };
