@@ -1,6 +1,5 @@
 // The scenes the start puts in and the tests use (see Scenes.cs): the levels.
 using System;
-using System.Collections;
 using System.Reflection;
 using UnityEngine;
 
@@ -22,10 +21,11 @@ public static partial class Scenes
 		Activate(LevelRoot(level));
 	}
 
-	/// <summary>Wakes the level's objects (all at once, as a scene load does).</summary>
+	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>
 	public static void Activate(GameObject root)
 	{
 		root.SetActive(true);
+		ParticleController();
 	}
 
 	/// <summary>The level's objects under one inactive root.</summary>
@@ -39,16 +39,14 @@ public static partial class Scenes
 		root.SetActive(false);
 		Hero(root.transform);
 		InGameGUI(root.transform);
-		Make("HUD Root", root.transform, null, typeof(HUDRoot));
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
 		foreach (string plane in sBulletPlanes)
 		{
-			Make(plane, root.transform, plane, typeof(BoxCollider));
+			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
-		Effects(root.transform);
 		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
 		return root;
@@ -59,15 +57,16 @@ public static partial class Scenes
 	{
 		GameObject go = Make("Player", parent, "Player", typeof(CharacterController));
 		go.layer = LayerMask.NameToLayer("Player");
-		GameObject frank = Make("Frank", go.transform);
-		Transform motion = Path(frank.transform, "Root/Motion");
-		Path(motion, "Shadow/Shadow_Sprite");
-		Path(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
-		Path(motion, "Everything/Weapon back").localPosition = new Vector3(0.2f, 1f, 0f);
-		Path(motion, "Everything/Upper part/Left arm/Weapon/WeaponGlow");
-		Path(motion, "Everything/Upper part/Head");
+		GameObject frank = Make("Frank", go.transform, null, typeof(SkinnedMeshRenderer));
+		frank.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+		Transform motion = Child(frank.transform, "Root/Motion");
+		Child(motion, "Shadow/Shadow_Sprite");
+		Child(motion, "Everything/Weapon front").localPosition = new Vector3(-0.8f, 1f, 0f);
+		Child(motion, "Everything/Weapon back").localPosition = new Vector3(0.2f, 1f, 0f);
+		Child(motion, "Everything/Upper part/Left arm/Weapon/WeaponGlow");
+		Child(motion, "Everything/Upper part/Head");
 		Player player = go.AddComponent<Player>();
-		player.TextTransform = Make("Text", go.transform).transform;
+		player.TextTransform = Child(go.transform, "Text");
 		player.ActorBA = frank.AddComponent<SmoothMoves.BoneAnimation>();
 		foreach (FieldInfo f in typeof(Player).GetFields())
 		{
@@ -131,14 +130,63 @@ public static partial class Scenes
 		return value;
 	}
 
-	/// <summary>The transform at the path below parent, made as needed.</summary>
-	static Transform Path(Transform parent, string path)
+	/// <summary>A breakable prop on the Props layer: a sprite that cracks at half its energy, pieces and smoke.</summary>
+	public static Prop Prop(Transform parent, Vector3 position, int energy)
 	{
-		foreach (string name in path.Split('/'))
-		{
-			parent = parent.Find(name) ?? Make(name, parent).transform;
-		}
-		return parent;
+		GameObject go = Make("Prop", parent, "Prop", typeof(BoxCollider));
+		go.layer = LayerMask.NameToLayer("Props");
+		go.transform.position = position;
+		Prop prop = go.AddComponent<Prop>();
+		prop.Energy = energy;
+		prop.Hittable = prop.PlayHitAnimation = true;
+		prop.Sprite = Make("Sprite", go.transform, null, typeof(tk2dSprite), typeof(Animation));
+		prop.PiecesFlying = Make("Pieces", go.transform, null, typeof(ParticleSystem));
+		prop.DestructionSmoke = Make("Smoke", go.transform, null, typeof(ParticleSystem));
+		prop.PiecesFlying.SetActive(false);
+		prop.DestructionSmoke.SetActive(false);
+		prop.DestructionStages = new[] { new DestructionStage { Energy = energy / 2, Image = "cracked" }, new DestructionStage { Image = "broken" } };
+		return prop;
+	}
+
+	/// <summary>A pick-up: a trigger holding food (energy), cash or ammo (a fraction of a clip).</summary>
+	public static Collectable Collectable(Transform parent, Vector3 position, int energy, int cash, float ammo)
+	{
+		GameObject go = Make("Collectable", parent, "Collectable", typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.transform.position = position;
+		Collectable c = go.AddComponent<Collectable>();
+		c.Energy = energy;
+		c.Cash = cash;
+		c.Ammo = ammo;
+		return c;
+	}
+
+	/// <summary>A checkpoint: a trigger the hero crosses, with its wave (a prefab spawned count times) or its cut-scene.</summary>
+	public static Checkpoint Checkpoint(Transform parent, float x, int count, GameObject enemy, CinematicScene scene = null)
+	{
+		GameObject go = Make("Checkpoint", parent, "Checkpoint", typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<BoxCollider>().size = new Vector3(0.2f, 10f, 20f);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		Checkpoint checkpoint = go.AddComponent<Checkpoint>();
+		checkpoint.TotalNumEnemies = count;
+		checkpoint.SimultaneousEnemies = 2;
+		checkpoint.BackDeltaX = checkpoint.FrontDeltaX = 2f;
+		checkpoint.EnemyTypes = new[] { new ManagedEnemyType { EnemyPrefab = enemy } };
+		checkpoint.mCinematicScene = scene;
+		return checkpoint;
+	}
+
+	/// <summary>The level's end: the hero runs to x, then the next level (the map, with GoToMapScreen) loads.</summary>
+	public static CinematicPlayerRunToPos LevelEnd(Transform parent, float x, string next, bool toMap)
+	{
+		CinematicPlayerRunToPos end = Make("Run to end", parent).AddComponent<CinematicPlayerRunToPos>();
+		end.Pos = new Vector3(x, 0f, 0f);
+		end.UseY = end.UseZ = false;
+		end.LevelToLoad = next;
+		end.GoToMapScreen = toMap;
+		end.LoadingUIIn = LoadingScreen(parent);
+		return end;
 	}
 
 	/// <summary>The rocket the bazooka fires: the level holds one, tagged, that the pool copies.</summary>
@@ -151,43 +199,11 @@ public static partial class Scenes
 		missile.Jet = Make("Jet", go.transform);
 	}
 
-	/// <summary>The particle controller: every emitter a particle system of its own, every prefab kept inactive.</summary>
-	static void Effects(Transform parent)
-	{
-		GameObject go = Make("Game Particle Controller", parent);
-		GameObject prefabs = Make("Prefabs", parent);
-		prefabs.SetActive(false);
-		GameParticleController gpc = go.AddComponent<GameParticleController>();
-		foreach (FieldInfo f in typeof(GameParticleController).GetFields())
-		{
-			bool prefab = f.Name.EndsWith("Prefab") || f.Name == "BloodSplats";
-			Func<GameObject> emitter = () => Make(f.Name, (prefab ? prefabs : go).transform, null, typeof(ParticleSystem));
-			if (f.FieldType == typeof(GameObject))
-			{
-				f.SetValue(gpc, emitter());
-			}
-			else if (f.FieldType == typeof(GameObject[]))
-			{
-				f.SetValue(gpc, new[] { emitter() });
-			}
-			else if (f.FieldType == typeof(ParticleSystem))
-			{
-				f.SetValue(gpc, emitter().GetComponent<ParticleSystem>());
-			}
-			else if (f.FieldType == typeof(ParticleSystem[]))
-			{
-				f.SetValue(gpc, new[] { emitter().GetComponent<ParticleSystem>() });
-			}
-		}
-		gpc.ScreenTextPrefab.AddComponent<HUDText>();
-		gpc.ScreenTextLevelUpPrefab.AddComponent<HUDText>();
-	}
-
 	/// <summary>The in-game GUI: bars, the controls the hero listens to, the weapon wheel, ammo, score, menus.</summary>
 	static void InGameGUI(Transform root)
 	{
 		Transform gui = Make("Ingame GUI", root).transform;
-		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera)).camera.orthographic = true;
 		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
 		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
 		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));
@@ -204,11 +220,17 @@ public static partial class Scenes
 		Make("Ammo sprite", gui, "AmmoSprite", typeof(UISprite));
 		Chooser(Make("Score", gui, "ScoreContainer"));
 		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
+		Chooser(Make("Timer", gui, "TimerContainer"));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
+		controller.ShowTimer = true;
+		controller.LevelTime = 300;
 		controller.ArrowMovement = Make("Arrow movement", gui, "ArrowMovement", typeof(Animation));
 		PauseMenu(gui);
 		DeathMenu(gui);
+		// NGUI's root sits away from the world, out of the way of its rays.
+		gui.position = new Vector3(0f, 100f, 0f);
+		Make("GUIManager", root, null, typeof(GUIManager)).GetComponent<GUIManager>().GUIs = new[] { gui.gameObject };
 	}
 
 	/// <summary>The pause menu the HUD finds by tag.</summary>
@@ -237,12 +259,13 @@ public static partial class Scenes
 		return menu;
 	}
 
-	/// <summary>A FadeScreen with its panel, as the menus fade in and out.</summary>
-	static void Faded(GameObject go)
+	/// <summary>A FadeScreen with its panel and sprite, as the menus and loading screens fade in and out.</summary>
+	public static FadeScreen Faded(GameObject go)
 	{
 		FadeScreen fade = go.AddComponent<FadeScreen>();
 		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));
-		fade.FadeSprite = Make("Fade sprite", fade.FadePanel.transform, null, typeof(UISprite));
+		fade.FadeSprite = Make("Fade sprite", go.transform, null, typeof(tk2dSprite));
+		return fade;
 	}
 
 	/// <summary>A ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
