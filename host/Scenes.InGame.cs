@@ -6,45 +6,37 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// Completes the in-game GUI of a level that LevelRoot made (root still inactive): the GUIManager
-	/// that switches the Ingame GUI's controls; the pause and death menus, moved beside the Ingame
-	/// GUI (pausing turns off every control in it, and Show turns back on only Resume and Quit),
-	/// with the loading fade they end with and a tk2d fade sprite; the pause menu's fade-out ends
-	/// the pause; the timer, flag, vampire counter and boss bar; the multiplier's animation. A
-	/// survival level ("slevel...") gets the survival death menu and a timer that counts up.
+	/// Completes the in-game GUI of a level that LevelRoot made (root still inactive): the pause and
+	/// death menus, moved beside the Ingame GUI (pausing turns off every control in it, and Show
+	/// turns back on only Resume and Quit), with the loading screen they end with; the pause menu's
+	/// fade-out ends the pause; the flag, vampire counter and boss bar; the multiplier's animation.
+	/// A survival level ("slevel...") gets the survival death menu and a timer that counts up. The
+	/// enemy system's list of enemy types is at least empty, as a scene's array field always is.
 	/// </summary>
 	public static GameObject InGame(GameObject root)
 	{
 		Transform gui = root.transform.Find("Ingame GUI");
-		Make("GUIManager", root.transform, null, typeof(GUIManager)).GetComponent<GUIManager>().GUIs = new[] { gui.gameObject };
-		GameObject loading = Inactive("Loading UI In", root.transform, null);
-		FadeScreen fade = loading.AddComponent<FadeScreen>();
-		fade.FadeInOnStart = true;
-		fade.FadePanel = Make("Fade panel", loading.transform, null, typeof(UIPanel));
-		fade.FadeSprite = Make("Fade sprite", loading.transform, null, typeof(tk2dSprite));
-
+		GameObject loading = LoadingScreen(root.transform);
 		PauseMenuViewController pause = gui.GetComponentsInChildren<PauseMenuViewController>(true)[0];
 		pause.LoadingUIIn = loading;
 		pause.GetComponent<FadeScreen>().SetTimeScale = true;
+		pause.transform.parent = root.transform;
 		GameObject death = gui.Find("Death menu").gameObject;
-		foreach (GameObject menu in new[] { pause.gameObject, death })
-		{
-			menu.transform.parent = root.transform;
-			menu.GetComponent<FadeScreen>().FadeSprite.AddComponent<tk2dSprite>();
-		}
+		death.transform.parent = root.transform;
 		death.GetComponent<DeathMenuViewController>().LoadingUIIn = loading;
 		if (root.name.StartsWith("s"))
 		{
 			SurvivalDeathMenu(death, loading);
 			InGameGUIViewController hud = gui.GetComponentsInChildren<InGameGUIViewController>(true)[0];
-			hud.ShowTimer = hud.CountTimeUpwards = true;
+			hud.CountTimeUpwards = true;
+			hud.LevelTime = 0;
 		}
-
-		Chooser(Make("Timer", gui, "TimerContainer"));
 		Chooser(Make("Flag", gui, "FlagContainer"));
 		Chooser(Make("Vamps", gui, "VampsContainer"));
 		Make("Boss health bar", Make("Boss health", gui, "BossHealthBarContainer", typeof(Animation)).transform, "BossHealthBar", typeof(UIFilledSprite));
 		gui.Find("Multiplier").gameObject.AddComponent<Animation>();
+		EnemyManagementSystem ems = root.GetComponentsInChildren<EnemyManagementSystem>(true)[0];
+		ems.Enemies = ems.Enemies ?? new ManagedEnemyType[0];
 		return root;
 	}
 

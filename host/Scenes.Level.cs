@@ -18,7 +18,7 @@ public static partial class Scenes
 	/// </summary>
 	public static void Level(string level)
 	{
-		Activate(LevelRoot(level));
+		Activate(InGame(LevelRoot(level)));
 	}
 
 	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>

@@ -165,6 +165,96 @@ public class InGameTests : GameTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void TimeOutWearsTheHeroDownAndContinueGoesBackToTheLastCheckpoint()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 2;
+		});
+		Player player = Find<Player>();
+		float full = player.Energy;
+		Engine.Run(2.4f);
+		Assert.Equal("0:00", Label("TimerContainer"));
+		Assert.Equal(full - 10f, player.Energy);
+		RunUntil(() => hud.DeathMenu.activeSelf, 30f);
+		Assert.Equal(0f, player.Energy);
+		DeathMenuViewController menu = hud.DeathMenu.GetComponent<DeathMenuViewController>();
+		Engine.Run(2.5f);
+		Press(menu.ContinueButton);
+		Engine.Run(0.5f);
+		Assert.Equal(full, player.Energy);
+		Assert.Equal("0:02", Label("TimerContainer"));
+		Engine.Run(2f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.True(GameObject.FindWithTag("AttackButton").collider.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void DeathMenuRestartPutsTheLevelBackAsItBegan()
+	{
+		InGameGUIViewController hud = StartLevel();
+		Player player = Find<Player>();
+		DataManager.Instance.Score = 700;
+		player.Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		Engine.Run(2.5f);
+		Press(hud.DeathMenu.GetComponent<DeathMenuViewController>().RestartButton);
+		Engine.Run(3f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.Equal(0, DataManager.Instance.Score);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
+		NoErrors();
+	}
+
+	[Theory]
+	[InlineData("PauseMenu", "Replay", "level3.0")]
+	[InlineData("PauseMenu", "Quit", "MainMenu")]
+	[InlineData("DeathMenu", "Replay", "level3.0")]
+	[InlineData("DeathMenu", "Quit", "MainMenu")]
+	public void ReplayAndQuitSaveAndLoadTheirLevelThroughTheLoader(string menuTag, string button, string level)
+	{
+		Engine.SceneLoader = LevelsLoaded.Add;
+		InGameGUIViewController hud = StartLevel();
+		DataManager data = DataManager.Instance;
+		data.LastLevelPlayed = 3;
+		if (menuTag == "DeathMenu")
+		{
+			Find<Player>().Hit2Event(1000);
+			RunUntil(() => hud.DeathMenu.activeSelf);
+		}
+		else
+		{
+			Press(GameObject.FindWithTag("PauseButton"));
+		}
+		GameObject menu = GameObject.FindWithTag(menuTag);
+		Engine.Step(60);
+		Press(menu.transform.Find("Buttons/" + button).gameObject);
+		Assert.False(menu.transform.Find("Buttons/Quit").collider.enabled);
+		RunUntil(() => LevelsLoaded.Count > 0 || Engine.Errors.Count > 0, 5f);
+		NoErrors();
+		Assert.Equal("levelLoader", LevelsLoaded[0]);
+		Assert.Equal(level, data.LevelToLoad);
+		Assert.Equal(level, EncryptedPlayerPrefs.GetString("LTL"));
+		Assert.Equal(1f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void DeathMenuDropsTheButtonsItDoesNotUseAndStacksTheRest()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h => h.transform.root.Find("Death menu").GetComponent<DeathMenuViewController>().ActivateReplayLevel = false);
+		DeathMenuViewController menu = hud.DeathMenu.GetComponent<DeathMenuViewController>();
+		Assert.True(menu.ReplayLevelButton == null);
+		Assert.Equal(0f, menu.ButtonsPanel.localPosition.y);
+		Assert.Equal(100f, menu.ContinueButton.transform.localPosition.y);
+		Assert.Equal(0f, menu.RestartButton.transform.localPosition.y);
+		Assert.Equal(-100f, menu.QuitButton.transform.localPosition.y);
+		NoErrors();
+	}
+
 	static DialogBoxMessage Page(string text, string talker)
 	{
 		return new DialogBoxMessage { Text = text, TalkerSpriteName = talker };
