@@ -255,6 +255,58 @@ public class InGameTests : GameTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void SurvivalDeathMenuRecordsTheHighscoreAndTurnsTimeIntoCoins()
+	{
+		InGameGUIViewController hud = StartLevel("slevel1.0");
+		DataManager data = DataManager.Instance;
+		data.LastLevelPlayed = 1;
+		data.Score = 5000;
+		int coins = data.NumberOfCoins;
+		Engine.Run(10.5f);
+		Assert.Equal("0:10", Label("TimerContainer"));
+		Find<Player>().Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		DeathMenuSurvivalViewController menu = hud.DeathMenu.GetComponent<DeathMenuSurvivalViewController>();
+		Assert.Equal("NEW HIGHSCORE!", menu.ScoreLabelLabel.text);
+		Assert.Equal("00005000", menu.ScoreLabel.text);
+		Assert.Equal(coins + 5, data.NumberOfCoins);
+		Engine.Run(2.5f);
+		Assert.Equal("0004", menu.TimeCoinsLabel.text);
+		Assert.Equal(0, hud.LevelTime);
+		Press(menu.RestartButton);
+		Engine.Run(3f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.Equal(coins + 5, data.NumberOfCoins);
+		data.Score = 100;
+		Find<Player>().Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		Assert.Equal("SCORE", menu.ScoreLabelLabel.text);
+		Assert.Equal("00005000", menu.HighscoreLabel.text);
+		Assert.True(menu.HighscoreContainer.activeSelf);
+		NoErrors();
+	}
+
+	[Fact]
+	public void MultiplierScalesScoreAndFallsBackToOneAfterItsTimeOut()
+	{
+		InGameGUIViewController hud = StartLevel();
+		UILabel label = GameObject.FindWithTag("MultiplierContainer").GetComponentInChildren<UILabel>();
+		hud.AddToMultiplier();
+		hud.AddToMultiplier();
+		hud.AddScore(10);
+		Assert.Equal(30, DataManager.Instance.Score);
+		Assert.Equal("x3", label.text);
+		Engine.Step();
+		Assert.True(GameObject.FindWithTag("MultiplierContainer").animation.IsPlaying("Multiplier1DigitIn"));
+		Engine.Run(EnemyManagementSystem.Instance.GetMultiplierTimeOut() + 0.5f);
+		Assert.Equal(3, EnemyManagementSystem.Instance.EnemyMultiplier);
+		RunUntil(() => EnemyManagementSystem.Instance.EnemyMultiplier == 1, 10f);
+		Assert.False(label.enabled);
+		Assert.True(GameObject.FindWithTag("MultiplierContainer").animation.IsPlaying("Multiplier1DigitOut"));
+		NoErrors();
+	}
+
 	static DialogBoxMessage Page(string text, string talker)
 	{
 		return new DialogBoxMessage { Text = text, TalkerSpriteName = talker };
