@@ -59,9 +59,8 @@ public static partial class Scenes
 		menu.TimeCoinsContainer = Chosen(Make("Time coins", death.transform));
 		menu.HighscoreContainer = Chosen(Make("Highscore", death.transform));
 		menu.HighscoreLabelContainer = Make("Highscore title", death.transform, null, typeof(UILabel));
-		Transform prefabs = Inactive("Menu prefabs", death.transform.parent, null).transform;
-		menu.YellowSparksPrefab = Make("Yellow sparks", prefabs, null, typeof(ParticleSystem));
-		menu.BlueSparksPrefab = Make("Blue sparks", prefabs, null, typeof(ParticleSystem));
+		menu.YellowSparksPrefab = Prefab("Yellow sparks", typeof(ParticleSystem));
+		menu.BlueSparksPrefab = Prefab("Blue sparks", typeof(ParticleSystem));
 	}
 
 	/// <summary>
