@@ -160,6 +160,7 @@ public class InGameTests : GameTest
 		Assert.False(hud.PauseMenu.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0, DataManager.Instance.Score);
+		Assert.Equal("00000000", Label("ScoreContainer"));
 		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
 		Assert.Equal("1:05", Label("TimerContainer"));
 		NoErrors();
