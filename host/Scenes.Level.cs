@@ -274,7 +274,6 @@ public static partial class Scenes
 		Chooser(Make("Score", gui, "ScoreContainer"));
 		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
 		Chooser(Make("Timer", gui, "TimerContainer"));
-		Chooser(Make("Vamps", gui, "VampsContainer"));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
 		controller.ShowTimer = true;
