@@ -441,6 +441,28 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void FlamesPierceToThePropBehindButBulletsStopAtTheFirst()
+	{
+		foreach (WeaponName weapon in new[] { WeaponName.Flamethrower, WeaponName.Machinegun })
+		{
+			Engine.Reset(DataDir);
+			Prop near = null, far = null;
+			StartLevel(weapon, root =>
+			{
+				near = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000);
+				far = Scenes.Prop(root, new Vector3(2.6f, 1f, 0f), 100000);
+			});
+			Press("AttackButton", true);
+			Engine.Run(1f);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.True(near.Energy < 100000, weapon.ToString());
+			Assert.Equal(weapon == WeaponName.Flamethrower, far.Energy < 100000);
+			AssertNoErrors();
+		}
+	}
+
+	[Fact]
 	public void PlasmaGunShootsOnReleaseAfterWarmup()
 	{
 		(int damage, int used) = Fire(WeaponName.Plasmagun, 2f);
