@@ -104,6 +104,29 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void SecondJumpPressInTheAirSpinsHigher()
+	{
+		Player hero = StartLevel();
+		float[] peaks = new float[2];
+		for (int spin = 0; spin < 2; spin++)
+		{
+			Press("JumpButton", true);
+			Press("JumpButton", false);
+			Engine.Run(1.1f);
+			if (spin == 1)
+			{
+				Press("JumpButton", true);
+				Press("JumpButton", false);
+			}
+			RunUntil(() => { peaks[spin] = Math.Max(peaks[spin], hero.Position.y); return !hero.IsJumping(); }, 5f);
+			Engine.Run(1f);
+		}
+		Assert.True(peaks[0] > 0.5f);
+		Assert.True(peaks[1] > peaks[0] + 0.5f);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void SecondPressDuringASwingChainsTheComboSwing()
 	{
 		Prop prop = null;
