@@ -261,6 +261,22 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void AmmoPickupRefillsHalfAClipOfOneOfTheTwoFirearms()
+	{
+		StartLevel();
+		DataManager data = DataManager.Instance;
+		data.SetWeaponAmmo(WeaponName.Pistol, 0, false);
+		data.SetWeaponAmmo(WeaponName.Shotgun, 0, true);
+		Collectable ammo = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 0, 0, 0.5f);
+		PressWheel(100f);
+		RunUntil(() => ammo == null, 3f);
+		int pistol = data.GetWeapon(WeaponName.Pistol).CurrentAmmo, shotgun = data.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
+		int halfPistol = data.GetWeapon(WeaponName.Pistol).MaxAmountOfAmmo[0] / 2, halfShotgun = data.GetWeapon(WeaponName.Shotgun).MaxAmountOfAmmo[0] / 2;
+		Assert.True(pistol == halfPistol && shotgun == 0 || pistol == 0 && shotgun == halfShotgun, pistol + " " + shotgun);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
 	{
 		Checkpoint checkpoint = null;
