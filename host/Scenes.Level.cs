@@ -11,10 +11,11 @@ public static partial class Scenes
 		"BulletCollisionPlaneRightRight", "BulletCollisionPlaneLeftRight" };
 
 	/// <summary>
-	/// A level: the shared objects, the in-game GUI, the actor and background cameras, the hero, his bullet planes,
-	/// the effects, the enemy system and the checkpoint manager. The level's own checkpoints,
-	/// enemies and cut-scenes go under <see cref="LevelRoot"/> (made inactive: the caller activates
-	/// it with <see cref="Activate"/>, so every Awake finds the whole scene).
+	/// A level: the shared objects, the in-game GUI (completed by InGame), the actor and background
+	/// cameras, the hero, his bullet planes, the effects, the enemy system and the checkpoint
+	/// manager. The level's own checkpoints, props, enemies and cut-scenes go under
+	/// <see cref="LevelRoot"/> (made inactive: the caller activates it with <see cref="Activate"/>,
+	/// so every Awake finds the whole scene).
 	/// </summary>
 	public static void Level(string level)
 	{
