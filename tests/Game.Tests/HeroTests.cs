@@ -325,6 +325,30 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void NonBlockingCheckpointStopsItsWaveWhenTheHeroWalksAwayAndRearms()
+	{
+		Checkpoint checkpoint = null;
+		StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 1.5f, 1000, vamp);
+			checkpoint.NonBlocking = true;
+		});
+		Func<int> spawned = () => Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length;
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 3f);
+		Assert.False(checkpoint.CurrentlyBeingEnforced);
+		RunUntil(() => checkpoint.DetectCollisions, 8f);
+		Press("DirectionWheel", false);
+		int count = spawned();
+		Assert.InRange(count, 1, 999);
+		Engine.Run(2f);
+		Assert.Equal(count, spawned());
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void CameraFollowsTheHeroButNotOutOfALockedArena()
 	{
 		Checkpoint checkpoint = null;
