@@ -476,9 +476,8 @@ public class HeroTests : GameTest
 	[Fact]
 	public void MachinegunFiresWhileHeldAndStopsOnRelease()
 	{
-		InventoryWeapon gun = null;
 		(int damage, int used) = Fire(WeaponName.Machinegun, 1f);
-		gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
+		InventoryWeapon gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
 		Assert.InRange(used, gun.RoundsPerSecond[0] * 0.8f, gun.RoundsPerSecond[0] * 1.2f);
 		Assert.True(damage >= used * gun.DamagePerRound[0] / 2);
 	}
