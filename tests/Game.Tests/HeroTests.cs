@@ -9,9 +9,9 @@ using Xunit;
 public class HeroTests : GameTest
 {
 	/// <summary>Puts in the level with the saved weapon in hand and lets it start.</summary>
-	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null)
+	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null, string level = "level1.0")
 	{
-		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
+		GameObject root = Scenes.InGame(Scenes.LevelRoot(level));
 		if (Array.IndexOf(DataManager.Instance.EquippedWeapons, weapon) < 0)
 		{
 			// The level's start fills every equipped weapon's ammo.
@@ -274,6 +274,28 @@ public class HeroTests : GameTest
 		int halfPistol = data.GetWeapon(WeaponName.Pistol).MaxAmountOfAmmo[0] / 2, halfShotgun = data.GetWeapon(WeaponName.Shotgun).MaxAmountOfAmmo[0] / 2;
 		Assert.True(pistol == halfPistol && shotgun == 0 || pistol == 0 && shotgun == halfShotgun, pistol + " " + shotgun);
 		AssertNoErrors();
+	}
+
+	/// <summary>A level's first part refills energy, ammo and the score; a later part keeps what the hero brings.</summary>
+	[Fact]
+	public void FirstPartOfALevelRefillsLaterPartsKeepWhatTheHeroBrings()
+	{
+		foreach (string level in new[] { "level1.0", "level1.1" })
+		{
+			Engine.Reset(DataDir);
+			Player hero = StartLevel(WeaponName.Shotgun, root =>
+			{
+				DataManager.Instance.LevelToLoad = level;
+				DataManager.Instance.PlayerEnergy = DataManager.Instance.PlayerVariableEnergy = 40f;
+				DataManager.Instance.SetWeaponAmmo(WeaponName.Shotgun, 7, false);
+				DataManager.Instance.Score = 500;
+			}, level);
+			bool first = level.EndsWith("0");
+			Assert.Equal(first ? DataManager.Instance.PlayerMaxEnergy : 40f, hero.Energy);
+			Assert.Equal(first ? 50 : 7, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+			Assert.Equal(first ? 0 : 500, DataManager.Instance.Score);
+			AssertNoErrors();
+		}
 	}
 
 	[Fact]
