@@ -1,0 +1,139 @@
+// The scenes the start puts in and the tests use (see Scenes.cs): the enemies, the system that
+// issues their waves, and what a level holds for them.
+using System;
+using System.Reflection;
+using SmoothMoves;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	/// <summary>
+	/// An enemy prefab of the given kind (Enemy, Thrower, Lawyer, Schwarzencorpse), inactive as a
+	/// prefab is: the pooled body on "Enemies" (nav agent, rigidbody, collider), its weapon and
+	/// shotgun colliders on their layers, and its bone animation with the bones the scripts look
+	/// up, a renderer and the visibility relay. Every clip is named after its field ("WalkAnim" is
+	/// "walk"); the walk clips carry root motion.
+	/// </summary>
+	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.layer = LayerMask.NameToLayer("Enemies");
+		go.AddComponent<NavMeshAgent>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<PoolableObject>();
+		T e = go.AddComponent<T>();
+		e.Energy = energy;
+		e.EnemyCollider = go.AddComponent<CapsuleCollider>();
+		e.WeaponCollider = Layered("Weapon collider", go.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
+		e.ShotgunCollider = Layered("Shotgun collider", go.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
+		e.WeaponCollider.size = e.ShotgunCollider.size = new Vector3(0.6f, 1.6f, 0.4f);
+		e.ActorBA = Make(name + " bone animation", go.transform, null, typeof(SkinnedMeshRenderer), typeof(EnemyVisibilityMessages)).AddComponent<BoneAnimation>();
+		Transform motion = Make("motion", Make("Root", e.ActorBA.transform).transform).transform;
+		Make("shadow", motion);
+		Transform upper = Make("upperbody", Make("body", motion).transform).transform;
+		Make("torso", upper);
+		Make("head", upper);
+		foreach (FieldInfo f in typeof(Enemy).GetFields())
+		{
+			string clip = f.Name.EndsWith("Anim") ? f.Name.Substring(0, f.Name.Length - 4).ToLowerInvariant() : null;
+			if (clip != null)
+			{
+				f.SetValue(e, f.FieldType == typeof(string) ? (object)clip : new[] { clip });
+			}
+		}
+		foreach (string loop in new[] { "walk", "walkinrage", "idle", "preattackloop", "ragejumploop", "burn", "plasma" })
+		{
+			e.ActorBA[loop].wrapMode = WrapMode.Loop;
+		}
+		RootMotion root = motion.gameObject.AddComponent<RootMotion>();
+		root.Animation = e.ActorBA;
+		root.Clips = new[] { "walk", "walkinrage" };
+		e.KODeaths = Deaths("ko death");
+		e.ChoppedDeaths = Deaths("chopped death");
+		e.HigherImpactBlownDeaths = Deaths("blown death");
+		e.LowerImpactBlownDeaths = Deaths("low blown death");
+		e.SkeletonTag = "Skeleton";
+		return e;
+	}
+
+	static GameObject Layered(string name, Transform parent, string layer)
+	{
+		GameObject go = Make(name, parent);
+		go.layer = LayerMask.NameToLayer(layer);
+		return go;
+	}
+
+	static DeathAnimation[] Deaths(string clip)
+	{
+		return new[] { new DeathAnimation { AnimationNames = new[] { clip }, BloodEffects = new DeathBloodEffect[0], ParticleEffects = new DeathParticleEffect[0], DeathSound = true } };
+	}
+
+	/// <summary>An enemy kind for a wave: the prefab and how far off screen and off the hero's depth it comes in.</summary>
+	public static ManagedEnemyType EnemyType(Enemy prefab)
+	{
+		return new ManagedEnemyType { EnemyPrefab = prefab.gameObject, SideOffset = 1f, LowerZOffset = 0.3f, UpperZOffset = 0.3f };
+	}
+
+	/// <summary>
+	/// What a level holds for its enemies: the EnemyManagementSystem with its level depth and drops
+	/// (one food, one valuable and one ammo collectable), and the skeleton that fire and plasma
+	/// deaths leave.
+	/// </summary>
+	public static EnemyManagementSystem Enemies()
+	{
+		EnemyManagementSystem ems = Make("EnemyManagementSystem").AddComponent<EnemyManagementSystem>();
+		ems.LevelMinZ = -1f;
+		ems.LevelMaxZ = 1f;
+		ems.PlayerZForLowerPlacement = -0.5f;
+		ems.PlayerZForUpperPlacement = 0.5f;
+		ems.LowestEnemyEnergy = 50;
+		ems.FoodCollectables = new[] { Drop("Burger") };
+		ems.ValuableCollectables = new[] { Drop("Coin") };
+		ems.AmmoCollectables = new[] { Drop("Ammo") };
+		ems.FoodCollectables[0].GetComponent<Collectable>().Energy = 20;
+		ems.ValuableCollectables[0].GetComponent<Collectable>().Cash = 10;
+		ems.AmmoCollectables[0].GetComponent<Collectable>().Ammo = 0.3f;
+		GameObject skeleton = new GameObject("Skeleton");
+		skeleton.SetActive(false);
+		skeleton.tag = "Skeleton";
+		skeleton.transform.position = new Vector3(0f, -100f, 0f);
+		skeleton.AddComponent<PoolableObject>();
+		skeleton.AddComponent<SkeletonDeath>().ActorBA = Make("Skeleton bone animation", skeleton.transform).AddComponent<BoneAnimation>();
+		skeleton.SetActive(true);
+		return ems;
+	}
+
+	static GameObject Drop(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.AddComponent<PoolableObject>();
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<Collectable>();
+		return go;
+	}
+}
+
+/// <summary>
+/// The walk clips' root motion (the art's curve: no art ships). While one of the clips plays it
+/// poses its bone Speed units back for each second of the clip's loop, as the clip would.
+/// </summary>
+public class RootMotion : MonoBehaviour
+{
+	public BoneAnimation Animation;
+	public string[] Clips;
+	public float Speed = 1.5f;
+
+	void Update()
+	{
+		foreach (string clip in Clips)
+		{
+			if (Animation.IsPlaying(clip))
+			{
+				AnimationState s = Animation[clip];
+				transform.localPosition = new Vector3(-Speed * (s.time % s.length), 0f, 0f);
+			}
+		}
+	}
+}

@@ -1,0 +1,144 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Story cut-scenes, survival, the tutorial and the decorative level parts.</summary>
+public class CinematicTests : GameTest
+{
+	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
+	static Camera View()
+	{
+		Camera cam = Scenes.Make("Camera").AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		return cam;
+	}
+
+	/// <summary>An inactive object at x with the given components (set it up, then activate it).</summary>
+	static GameObject Part(string name, float x, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		foreach (Type t in components)
+		{
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
+	int Warned(string sound)
+	{
+		return Logs.FindAll(l => l.Contains("'" + sound + "'")).Count;
+	}
+
+	[Fact]
+	public void SpriteFadesOnlyWhileOnScreen()
+	{
+		View();
+		GameObject sign = Part("Sign", 50f, typeof(tk2dSprite), typeof(MeshRenderer));
+		SpriteAlphaAnimation fade = sign.AddComponent<SpriteAlphaAnimation>();
+		fade.Sprite = sign.GetComponent<tk2dSprite>();
+		fade.AlphaDownRate = fade.AlphaUpRate = 2f;
+		fade.DelayAtDown = fade.DelayAtUp = 0.5f;
+		fade.enabled = false;
+		sign.AddComponent<VisibilityActivator>().ObjectsToActivate = new Component[] { fade };
+		sign.SetActive(true);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, fade.Sprite.color.a);
+		sign.transform.position = Vector3.zero;
+		Engine.Run(0.3f);
+		Assert.True(fade.enabled);
+		float a = fade.Sprite.color.a;
+		Assert.InRange(a, 0.1f, 0.9f);
+		sign.transform.position = new Vector3(50f, 0f, 0f);
+		Engine.Run(0.5f);
+		Assert.False(fade.enabled);
+		Assert.InRange(fade.Sprite.color.a, a - 0.15f, a);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void DualSpritesCrossFadeAndStayOnWhileSeen()
+	{
+		View();
+		GameObject neon = Part("Neon", 0f, typeof(DualSpriteAlphaAnimation));
+		DualSpriteAlphaAnimation dual = neon.GetComponent<DualSpriteAlphaAnimation>();
+		dual.Sprite1 = Part("On", 0f, typeof(tk2dSprite), typeof(MeshRenderer)).GetComponent<tk2dSprite>();
+		dual.Sprite2 = Part("Off", 0f, typeof(tk2dSprite), typeof(MeshRenderer)).GetComponent<tk2dSprite>();
+		dual.Sprite2.color = new Color(1f, 1f, 1f, 0f);
+		dual.AlphaRate = 2f;
+		dual.Sprite1.gameObject.SetActive(true);
+		dual.Sprite2.gameObject.SetActive(true);
+		Engine.Step();
+		neon.SetActive(true);
+		Engine.Run(0.3f);
+		Assert.InRange(dual.Sprite1.color.a, 0.1f, 0.9f);
+		Assert.Equal(1f, dual.Sprite1.color.a + dual.Sprite2.color.a, 3);
+		dual.enabled = false;
+		Assert.True(dual.enabled);
+		dual.StopAnimate();
+		Assert.Equal(1f, dual.Sprite2.color.a);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void StutterFlickersWithoutFinishingAFade()
+	{
+		View();
+		GameObject lamp = Part("Lamp", 0f, typeof(tk2dSprite), typeof(MeshRenderer));
+		SpriteAlphaStutter stutter = lamp.AddComponent<SpriteAlphaStutter>();
+		stutter.Sprite = lamp.GetComponent<tk2dSprite>();
+		stutter.AlphaDownRate = stutter.AlphaUpRate = 0.5f;
+		lamp.SetActive(true);
+		Engine.Step();
+		stutter.enabled = false;
+		stutter.enabled = true;
+		float lowest = 1f;
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Step();
+			lowest = Math.Min(lowest, stutter.Sprite.color.a);
+		}
+		Assert.InRange(lowest, 0.01f, 0.99f);
+		stutter.StopAnimate();
+		Assert.Equal(1f, stutter.Sprite.color.a);
+	}
+
+	[Fact]
+	public void LevelPartsSwitchThemselves()
+	{
+		AtlasSwitch.IsPowerful = false;
+		GameObject smoke = Part("Smoke", 0f, typeof(Deactivator));
+		GameObject androidOnly = Part("Android only", 0f, typeof(DisableIfAndroid));
+		GameObject rich = Part("Rich effect", 0f, typeof(PowerfulActivator));
+		GameObject arrow = Part("Arrow", 0f, typeof(Animation), typeof(ArrowMovement));
+		arrow.GetComponent<Animation>()["ArrowMovement"].wrapMode = WrapMode.Loop;
+		arrow.GetComponent<Animation>().Play("ArrowMovement");
+		foreach (GameObject go in new[] { smoke, androidOnly, rich, arrow })
+		{
+			go.SetActive(true);
+		}
+		Assert.False(androidOnly.activeSelf);
+		Assert.False(rich.activeSelf);
+		Engine.Run(0.2f);
+		Assert.True(smoke.activeSelf);
+		Engine.Run(0.2f);
+		Assert.False(smoke.activeSelf);
+		Engine.Run(2.5f);
+		Assert.Equal(3, Warned("ArrowMovement"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void RandomActivatorLeavesOneOfEachContainerOn()
+	{
+		GameObject[] a = { Scenes.Make("A1"), Scenes.Make("A2"), Scenes.Make("A3") };
+		GameObject[] b = { Scenes.Make("B1"), Scenes.Make("B2") };
+		GameObject holder = Scenes.Make("Holder", null, null, typeof(RandomActivator));
+		holder.GetComponent<RandomActivator>().Containers = new[] { new RAContainer { GOs = a }, new RAContainer { GOs = b } };
+		holder.SendMessage("Energize");
+		Assert.Single(Array.FindAll(a, go => go.activeSelf));
+		Assert.Single(Array.FindAll(b, go => go.activeSelf));
+	}
+}
