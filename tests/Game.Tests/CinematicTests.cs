@@ -141,4 +141,51 @@ public class CinematicTests : GameTest
 		Assert.Single(Array.FindAll(a, go => go.activeSelf));
 		Assert.Single(Array.FindAll(b, go => go.activeSelf));
 	}
+
+	/// <summary>The main menu's campaign button as the tutorial uses it, with the loading screen it fades in.</summary>
+	static GameObject TutorialButton()
+	{
+		Scenes.Common();
+		AtlasSwitch atlases = Part("AtlasSwitch", 0f, typeof(AtlasSwitch)).GetComponent<AtlasSwitch>();
+		atlases.Atlases = new AtlasSet[0];
+		atlases.Fonts = new FontSet[0];
+		atlases.Materials = new MaterialSet[0];
+		atlases.gameObject.SetActive(true);
+		GameObject loading = Part("Loading UI", 0f, typeof(FadeScreen));
+		loading.GetComponent<FadeScreen>().FadePanel = Scenes.Make("Fade panel", loading.transform);
+		GameObject button = Part("Campaign", 0f, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
+		button.GetComponent<PlayTutorial>().LoadingUIIn = loading;
+		button.SetActive(true);
+		return button;
+	}
+
+	[Fact]
+	public void FirstCampaignClickPlaysTheTutorialLevel()
+	{
+		GameObject button = TutorialButton();
+		Engine.Step();
+		Assert.Null(button.GetComponent<SubmenuTransition>());
+		Click(button);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 5f);
+		Assert.Equal("level30.0", DataManager.Instance.LevelToLoad);
+		Assert.Equal(30, DataManager.Instance.LastLevelPlayed);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SkippingTheTutorialIsSavedAndKeepsTheMenu()
+	{
+		GameObject skip = Scenes.Button("Skip tutorial", null);
+		Scenes.Common();
+		skip.AddComponent<ForcePlayedTutorial>();
+		Click(skip);
+		Engine.Reset(DataDir);
+		GameObject button = TutorialButton();
+		Engine.Step();
+		Assert.True(DataManager.Instance.PlayedTutorial);
+		Assert.NotNull(button.GetComponent<SubmenuTransition>());
+		Click(button);
+		Engine.Run(2f);
+		Assert.Empty(LevelsLoaded);
+	}
 }
