@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The bosses: each one's cut-scene, bar, hits, death, achievement and level end; then the rules they rest on.</summary>
+public class BossTests : GameTest
+{
+	static readonly Vector3 Mark = new Vector3(6f, 0f, 0f);
+	CinematicScene mScene;
+
+	static UIFilledSprite Bar => GameObject.FindWithTag("BossHealthBar").GetComponent<UIFilledSprite>();
+
+	static bool BarPlays(string clip) => GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying(clip);
+
+	/// <summary>RunUntil that tells, on timeout, what the scripts threw.</summary>
+	static void Until(Func<bool> condition, float seconds = 30f)
+	{
+		for (float t = 0; !condition(); t += Engine.FrameStep)
+		{
+			Assert.True(t < seconds, "timed out\n" + string.Join("\n", Engine.Errors));
+			Engine.Step();
+		}
+	}
+
+	DialogBox Dialog => (DialogBox)mScene.GetType().GetField("DialogBox1").GetValue(mScene);
+
+	/// <summary>
+	/// A level holding the fight (the mark at x 6) with minions of one kind; the hero steps into
+	/// its checkpoint, walks to the mark, the boss comes in with his bar and dialog.
+	/// </summary>
+	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight) where B : Enemy
+	{
+		Scenes.Enemies();
+		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
+		mScene = fight(root.transform, Mark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
+		Scenes.Activate(root);
+		Engine.Step();
+		Find<Player>().transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
+		Until(() => Dialog.gameObject.activeSelf);
+		Assert.True(BarPlays("BossHealthShow"));
+		Assert.Equal(1f, Bar.fillAmount);
+		return Find<B>();
+	}
+
+	/// <summary>Skips the dialog; the fight starts.</summary>
+	void Fight(Enemy boss)
+	{
+		Click(Dialog.SkipButton);
+		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
+	}
+
+	/// <summary>A melee hit as the hero's swing delivers it to the boss's weapon collider.</summary>
+	static void Hit(Enemy boss, int damage)
+	{
+		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
+	}
+
+	/// <summary>The boss's death: his achievement, the bar hidden, the kill counted; his drops, and he is gone.</summary>
+	static void Dies(Enemy boss, string achievement)
+	{
+		Engine.Step();
+		Assert.Equal(100d, Social.Achievements[achievement]);
+		Assert.True(BarPlays("BossHealthHide"));
+		Assert.Equal(1, DataManager.Instance.Kills);
+		Until(() => boss == null || !boss.gameObject.activeSelf);
+		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Collectable"));
+	}
+
+	[Fact]
+	public void MrsSullivanComesWithHerBarAndHerDeathEarnsHerAchievement()
+	{
+		MrsSullivan boss = Meet<MrsSullivan>(Scenes.MrsSullivanFight);
+		Fight(boss);
+		Hit(boss, 300);
+		Assert.Equal(0.5f, Bar.fillAmount);
+		Hit(boss, 300);
+		Dies(boss, "grp.MrsSullivan");
+		Assert.True(DataManager.Instance.MrsSullivan);
+		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+}
