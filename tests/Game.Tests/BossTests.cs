@@ -50,9 +50,9 @@ public class BossTests : GameTest
 	}
 
 	/// <summary>A melee hit as the hero's swing delivers it to the boss's weapon collider.</summary>
-	static void Hit(Enemy boss, int damage)
+	static void Hit(Enemy boss, int damage, WeaponName weapon = WeaponName.Katana)
 	{
-		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
+		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, weapon));
 	}
 
 	/// <summary>The boss's death: his achievement, the bar hidden, the kill counted; his drops, and he is gone.</summary>
@@ -76,6 +76,24 @@ public class BossTests : GameTest
 		Hit(boss, 300);
 		Dies(boss, "grp.MrsSullivan");
 		Assert.True(DataManager.Instance.MrsSullivan);
+		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void FinanceBossTakesHitsOnlyWhileMendingHisAtmAndHisDeathEarnsMva()
+	{
+		FinanceBoss boss = Meet<FinanceBoss>(Scenes.FinanceBossFight);
+		Fight(boss);
+		Hit(boss, 300, WeaponName.Unarmed);
+		Assert.Equal(1f, Bar.fillAmount);
+		boss.ATM.SendMessage("MeleeHit", new WeaponDamageInfo(boss.ATM.transform.position, 100, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
+		Until(() => boss.ActorBA.IsPlaying("mb"));
+		Hit(boss, 300, WeaponName.Unarmed);
+		Assert.Equal(0.5f, Bar.fillAmount);
+		Hit(boss, 300, WeaponName.Unarmed);
+		Dies(boss, "grp.MVA");
+		Assert.True(DataManager.Instance.MVA);
 		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
