@@ -97,4 +97,22 @@ public class BossTests : GameTest
 		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void TransformerJoinsTurnsT2AtHalfEnergyAndHisDeathEarnsPuttingTrashOut()
+	{
+		Transformer boss = Meet<Transformer>(Scenes.TransformerFight);
+		Assert.True(boss.ActorBA.IsPlaying("idle prejoin"));
+		Click(Dialog.SkipButton);
+		Until(() => boss.ActorBA.IsPlaying("join"));
+		Until(() => boss.ActorBA.IsPlaying("rotating_loop_t1"));
+		Hit(boss, 300);
+		Assert.Equal(0.5f, Bar.fillAmount);
+		Assert.True(boss.ActorBA.IsPlaying("rotating_loop_t2"));
+		Hit(boss, 300);
+		Dies(boss, "grp.PuttingTrashOut");
+		Assert.True(DataManager.Instance.PuttingTrashOut);
+		Assert.Equal(10217.07f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
