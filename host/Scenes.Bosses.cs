@@ -34,7 +34,10 @@ public static partial class Scenes
 		return BossCinematic<CinematicFinanceBoss>(root, pos, boss);
 	}
 
-	/// <summary>The Mortok fight: his two forms and the transformation between them, the HUD and the fade he ends the game with.</summary>
+	/// <summary>
+	/// The Mortok fight: his two forms and the transformation between them, the HUD and the fade
+	/// he ends the game with, and his music and drone loops among the level's sounds.
+	/// </summary>
 	public static CinematicMortok MortokFight(Transform root, Vector3 pos, params ManagedEnemyType[] minions)
 	{
 		Mortok boss = BossTemplate<Mortok>(root, "Mortok", minions, "Mortok transformation", "Mortok v2");
@@ -52,6 +55,11 @@ public static partial class Scenes
 		boss.ShotgunCollider2 = BossCollider<BoxCollider>(boss, "Shotgun collider 2", "EnemyShotgunCollider");
 		boss.InGameGUI = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
 		boss.LoadingUIIn = root.Find("Loading UI In").gameObject;
+		foreach (string loop in new[] { "Music/Mortok Music Loop", "Enemies/Mortok Drone" })
+		{
+			AudioSubItem clip = new AudioSubItem { Clip = (AudioClip)Resources.Load("Sounds/" + loop + " LR", typeof(AudioClip)) };
+			AudioController.AddToCategory(AudioController.GetCategory(loop.Split('/')[0]), new AudioItem { Name = loop.Split('/')[1], Loop = true, subItems = new[] { clip } });
+		}
 		return BossCinematic<CinematicMortok>(root, pos, boss);
 	}
 
@@ -125,6 +133,7 @@ public static partial class Scenes
 		checkpoint.BackDeltaX = 2f;
 		checkpoint.FrontDeltaX = 6f;
 		checkpoint.mCinematicScene = scene;
+		checkpoint.EnemyTypes = new ManagedEnemyType[0];
 		root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowTimer = true;
 		foreach (Animation bar in root.GetComponentsInChildren<Animation>(true))
 		{
