@@ -25,7 +25,12 @@ public static partial class Scenes
 	public static void Activate(GameObject root)
 	{
 		root.SetActive(true);
-		ParticleController();
+		GameParticleController gpc = ParticleController();
+		gpc.PlasmagunBallAndRay = Prefab("Plasma ball and ray", typeof(PoolableObject), typeof(ParticleEmitter));
+		PlasmaGunTrail trail = gpc.PlasmagunBallAndRay.AddComponent<PlasmaGunTrail>();
+		trail.BallEmitter = gpc.PlasmagunBallAndRay.GetComponent<ParticleEmitter>();
+		trail.line = Make("Ray", trail.transform, null, typeof(LineRenderer)).GetComponent<LineRenderer>();
+		trail.HitPropEffect = Effect("Plasma hit");
 	}
 
 	/// <summary>The level's objects under one inactive root.</summary>

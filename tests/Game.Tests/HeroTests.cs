@@ -12,6 +12,11 @@ public class HeroTests : GameTest
 	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null)
 	{
 		GameObject root = Scenes.LevelRoot("level1.0");
+		if (Array.IndexOf(DataManager.Instance.EquippedWeapons, weapon) < 0)
+		{
+			// The level's start fills every equipped weapon's ammo.
+			DataManager.Instance.EquipWeapon(weapon);
+		}
 		DataManager.Instance.WeaponBeingUsed = weapon;
 		extra?.Invoke(root.transform);
 		Scenes.Activate(root);
@@ -204,5 +209,45 @@ public class HeroTests : GameTest
 		Assert.True(DataManager.Instance.StartMainMenuInMap);
 		Assert.Equal(1234, DataManager.Instance.CumulativeCampaignHighscore);
 		AssertNoErrors();
+	}
+
+	/// <summary>Holds or taps the attack button on a prop 1.5 units ahead; gives the prop's energy lost and the ammo used.</summary>
+	static (int damage, int ammo) Fire(WeaponName weapon, float hold)
+	{
+		Prop prop = null;
+		StartLevel(weapon, root => prop = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000));
+		int ammo = DataManager.Instance.GetWeapon(weapon).CurrentAmmo;
+		Press("AttackButton", true);
+		Engine.Run(hold);
+		Press("AttackButton", false);
+		Engine.Run(3f);
+		AssertNoErrors();
+		return (100000 - prop.Energy, ammo - DataManager.Instance.GetWeapon(weapon).CurrentAmmo);
+	}
+
+	[Fact]
+	public void MachinegunFiresWhileHeldAndStopsOnRelease()
+	{
+		InventoryWeapon gun = null;
+		(int damage, int used) = Fire(WeaponName.Machinegun, 1f);
+		gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
+		Assert.InRange(used, gun.RoundsPerSecond[0] * 0.8f, gun.RoundsPerSecond[0] * 1.2f);
+		Assert.True(damage >= used * gun.DamagePerRound[0] / 2);
+	}
+
+	[Fact]
+	public void PlasmaGunShootsOnReleaseAfterWarmup()
+	{
+		(int damage, int used) = Fire(WeaponName.Plasmagun, 2f);
+		Assert.Equal(1, used);
+		Assert.True(damage > 0);
+	}
+
+	[Fact]
+	public void BazookaMissileBlastsThePropAhead()
+	{
+		(int damage, int used) = Fire(WeaponName.Bazooka, 0.1f);
+		Assert.Equal(1, used);
+		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
 	}
 }
