@@ -14,8 +14,8 @@ public static partial class Scenes
 	{
 		FinanceBoss boss = BossTemplate<FinanceBoss>(root, "FinanceBoss", minions);
 		Transform body = boss.ActorBA.transform.Find("Root/motion/body");
-		Path(body, "upperbody/torso/right arm/right hand");
-		Path(body, "upperbody/head");
+		Child(body, "upperbody/torso/right arm/right hand");
+		Child(body, "upperbody/head");
 		boss.CigarSmoke = Make("Cigar smoke", boss.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		boss.CreditCardsContainer = Make("Credit cards", root);
 		boss.CreditCard00 = Make("Card 0", boss.CreditCardsContainer.transform, null, typeof(Animation));
@@ -47,8 +47,8 @@ public static partial class Scenes
 		boss.Mortokv2 = forms[2];
 		foreach (BoneAnimation form in forms)
 		{
-			Path(form.transform, "Root/motion/Body rotation/body/upperbody/torso");
-			Path(form.transform, "Root/motion/Body rotation/body/upperbody/head");
+			Child(form.transform, "Root/motion/Body rotation/body/upperbody/torso");
+			Child(form.transform, "Root/motion/Body rotation/body/upperbody/head");
 		}
 		boss.EnemyCollider2 = BossCollider<CapsuleCollider>(boss, "Enemy collider 2", "Enemies");
 		boss.WeaponCollider2 = BossCollider<BoxCollider>(boss, "Weapon collider 2", "EnemyWeaponCollider");
@@ -74,8 +74,8 @@ public static partial class Scenes
 	public static CinematicTransformer TransformerFight(Transform root, Vector3 pos, params ManagedEnemyType[] minions)
 	{
 		Transformer boss = BossTemplate<Transformer>(root, "Transformer", minions);
-		Path(boss.ActorBA.transform, "Root/motion/body/fridge");
-		Path(boss.ActorBA.transform, "Root/motion/body/radio");
+		Child(boss.ActorBA.transform, "Root/motion/body/fridge");
+		Child(boss.ActorBA.transform, "Root/motion/body/radio");
 		boss.TakeoffLeft = Make("Takeoff left", boss.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		boss.TakeoffRight = Make("Takeoff right", boss.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		boss.Land = Make("Land", boss.transform, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -96,8 +96,8 @@ public static partial class Scenes
 		foreach (string form in forms)
 		{
 			BoneAnimation ba = Make(form, boss.transform, null, typeof(SkinnedMeshRenderer)).AddComponent<BoneAnimation>();
-			Transform motion = Path(ba.transform, "Root/motion");
-			Path(motion, "shadow");
+			Transform motion = Child(ba.transform, "Root/motion");
+			Child(motion, "shadow");
 			ba["walk"].wrapMode = WrapMode.Loop;
 			RootMotion walk = motion.gameObject.AddComponent<RootMotion>();
 			walk.Animation = ba;

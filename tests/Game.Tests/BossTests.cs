@@ -115,4 +115,26 @@ public class BossTests : GameTest
 		Assert.Equal(10217.07f, Find<ActorCamera>().CameraMinX, 1);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void MortokTurnsIntoHisSecondFormThenHisDeathPlaysTheEndMovieAndLoadsTheMainMenu()
+	{
+		Mortok boss = Meet<Mortok>(Scenes.MortokFight);
+		Fight(boss);
+		Hit(boss, 5000, WeaponName.Bat);
+		Assert.Equal(0.5f, Bar.fillAmount);
+		Hit(boss, 5000, WeaponName.Bat);
+		Until(() => boss.Mortokv2.gameObject.activeSelf);
+		Assert.False(boss.Mortokv1.gameObject.activeSelf);
+		Assert.Equal(1f, Bar.fillAmount);
+		Hit(boss, 30000, WeaponName.Bat);
+		Until(() => Time.timeScale == 0f);
+		Until(() => LevelsLoaded.Contains("levelLoader"));
+		Assert.Equal("MainMenu", DataManager.Instance.LevelToLoad);
+		Assert.Equal(100d, Social.Achievements["grp.SavedTheWorld"]);
+		Assert.True(DataManager.Instance.SavedTheWorld);
+		Assert.Equal(-1, DataManager.Instance.LastSubLevelPlayed);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
