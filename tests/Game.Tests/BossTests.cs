@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The bosses: each one's cut-scene, bar, hits, death, achievement and level end; then the rules they rest on.</summary>
 public class BossTests : GameTest
 {
-	static readonly Vector3 Mark = new Vector3(6f, 0f, 0f);
+	Vector3 Mark;
 	CinematicScene mScene;
 
 	static UIFilledSprite Bar => GameObject.FindWithTag("BossHealthBar").GetComponent<UIFilledSprite>();
@@ -25,11 +25,13 @@ public class BossTests : GameTest
 	DialogBox Dialog => (DialogBox)mScene.GetType().GetField("DialogBox1").GetValue(mScene);
 
 	/// <summary>
-	/// A level holding the fight (the mark at x 6) with minions of one kind; the hero steps into
-	/// its checkpoint, walks to the mark, the boss comes in with his bar and dialog.
+	/// A level holding the fight (the mark at x, where the arena the boss locks the camera in is)
+	/// with minions of one kind; the hero steps into its checkpoint, walks to the mark, the boss
+	/// comes in with his bar and dialog.
 	/// </summary>
-	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight) where B : Enemy
+	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight, float x = 6f) where B : Enemy
 	{
+		Mark = new Vector3(x, 0f, 0f);
 		Scenes.Enemies();
 		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
 		mScene = fight(root.transform, Mark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
@@ -101,7 +103,7 @@ public class BossTests : GameTest
 	[Fact]
 	public void TransformerJoinsTurnsT2AtHalfEnergyAndHisDeathEarnsPuttingTrashOut()
 	{
-		Transformer boss = Meet<Transformer>(Scenes.TransformerFight);
+		Transformer boss = Meet<Transformer>(Scenes.TransformerFight, 10217f);
 		Assert.True(boss.ActorBA.IsPlaying("idle prejoin"));
 		Click(Dialog.SkipButton);
 		Until(() => boss.ActorBA.IsPlaying("join"));
@@ -119,7 +121,7 @@ public class BossTests : GameTest
 	[Fact]
 	public void MortokTurnsIntoHisSecondFormThenHisDeathPlaysTheEndMovieAndLoadsTheMainMenu()
 	{
-		Mortok boss = Meet<Mortok>(Scenes.MortokFight);
+		Mortok boss = Meet<Mortok>(Scenes.MortokFight, 10046f);
 		Fight(boss);
 		Hit(boss, 5000, WeaponName.Bat);
 		Assert.Equal(0.5f, Bar.fillAmount);
@@ -135,6 +137,70 @@ public class BossTests : GameTest
 		Assert.True(DataManager.Instance.SavedTheWorld);
 		Assert.Equal(-1, DataManager.Instance.LastSubLevelPlayed);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void BossInReachPunchesTheHero()
+	{
+		MrsSullivan boss = Meet<MrsSullivan>(Scenes.MrsSullivanFight);
+		Fight(boss);
+		Player hero = Find<Player>();
+		float energy = hero.VariableEnergy;
+		Until(() => boss.ActorBA.IsPlaying("punch01"));
+		Assert.InRange(boss.transform.position.x - hero.transform.position.x, 0f, boss.AttackingXDistance + boss.AdditionalXDistance);
+		Until(() => hero.VariableEnergy < energy);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void MinionsComeWhileTheBossIdlesAndTheArenaOpensOnlyWhenTheLastOfThemDiesAfterHim()
+	{
+		Transformer boss = Meet<Transformer>(Scenes.TransformerFight, 10217f);
+		BossEnemyGenerator minions = Find<BossEnemyGenerator>();
+		minions.TotalNumEnemies = minions.SimultaneousEnemies = 2;
+		Fight(boss);
+		Func<Enemy[]> alive = () => Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)), o => (Enemy)o), e => e != boss && e.CurrentEnergy() > 0);
+		Until(() => alive().Length > 0, 60f);
+		float minX = Find<ActorCamera>().CameraMinX;
+		Hit(boss, 600);
+		Until(() => boss == null || !boss.gameObject.activeSelf);
+		Assert.NotEmpty(alive());
+		Assert.Equal(minX, Find<ActorCamera>().CameraMinX);
+		Until(() =>
+		{
+			Array.ForEach(alive(), minion => Hit(minion, 100));
+			return Find<ActorCamera>().CameraMinX != minX;
+		});
+		Assert.Equal(10217.07f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void ContinuingFromTheCheckpointResetsTheFightAndTheReplaySkipsTheDialog()
+	{
+		MrsSullivan boss = Meet<MrsSullivan>(Scenes.MrsSullivanFight);
+		Fight(boss);
+		Until(() => mScene.DidDialog);
+		Hit(boss, 300);
+		CheckpointManager.Instance.ReturnToLastCheckpoint();
+		Assert.True(BarPlays("BossHealthReset"));
+		Assert.False(Dialog.gameObject.activeSelf);
+		Engine.Run(0.5f);
+		Assert.Null(Find<MrsSullivan>());
+		Player hero = Find<Player>();
+		hero.transform.position = Mark - new Vector3(3f, 0f, 0f);
+		Engine.Step();
+		hero.transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
+		Engine.Run(1f);
+		Assert.Null(Find<MrsSullivan>());
+		hero.transform.position = Mark + new Vector3(0.5f, 0f, 0f);
+		Until(() => Find<MrsSullivan>() != null);
+		boss = Find<MrsSullivan>();
+		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
+		Assert.False(Dialog.gameObject.activeSelf);
+		Assert.True(BarPlays("BossHealthShow"));
+		Assert.Equal(1f, Bar.fillAmount);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 }
