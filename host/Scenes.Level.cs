@@ -30,6 +30,7 @@ public static partial class Scenes
 		PlasmaGunTrail trail = gpc.PlasmagunBallAndRay.AddComponent<PlasmaGunTrail>();
 		trail.BallEmitter = gpc.PlasmagunBallAndRay.GetComponent<ParticleEmitter>();
 		trail.line = Make("Ray", trail.transform, null, typeof(LineRenderer)).GetComponent<LineRenderer>();
+		trail.line.sharedMaterial = new Material((Shader)null) { name = "Plasma ray" };
 		trail.HitPropEffect = Effect("Plasma hit");
 	}
 
@@ -95,6 +96,7 @@ public static partial class Scenes
 		w.FireArmAnimations.AdditionalRunBaseLoop = w.BackgroundSound = "";
 		w.FireArmAnimations.ShootingObjectTag = "Bazooka missile";
 		w.MeleeSwings = new[] { Swing(name + " swing 1 "), Swing(name + " swing 2 ") };
+		w.MeleeAttackAnimations.AirSwing01Range = w.MeleeAttackAnimations.AirSwing02Range = 1f;
 		return w;
 	}
 
@@ -112,7 +114,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A serialized class as a scene holds it: strings named prefix + field name (clips and
-	/// sounds), arrays empty, nested classes made the same way.
+	/// sounds), string arrays holding one such name, other arrays empty, nested classes made the
+	/// same way.
 	/// </summary>
 	static T Serialized<T>(string prefix) where T : new()
 	{
@@ -122,6 +125,10 @@ public static partial class Scenes
 			if (f.FieldType == typeof(string))
 			{
 				f.SetValue(value, prefix + f.Name);
+			}
+			else if (f.FieldType == typeof(string[]))
+			{
+				f.SetValue(value, new[] { prefix + f.Name });
 			}
 			else if (f.FieldType.IsArray)
 			{

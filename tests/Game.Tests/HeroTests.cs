@@ -89,6 +89,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void SecondPressDuringASwingChainsTheComboSwing()
+	{
+		Prop prop = null;
+		StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(1.5f);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(6f);
+		Assert.Equal(1000 - 2 * DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void ShotgunShotTakesPropEnergyAndUsesAmmo()
 	{
 		Prop prop = null;
@@ -142,6 +157,22 @@ public class HeroTests : GameTest
 		PressWheel(100f);
 		RunUntil(() => cash == null, 3f);
 		Assert.Equal(coins + 25, DataManager.Instance.NumberOfCoins);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void FoodRestoresEnergyUpToTheMaximum()
+	{
+		Player hero = StartLevel();
+		hero.Hit1Event(30f);
+		Engine.Run(1f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy - 30f, hero.Energy, 3);
+		Collectable food = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 50, 0, 0f);
+		PressWheel(100f);
+		RunUntil(() => food == null, 3f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.Equal(hero.Energy, hero.VariableEnergy);
+		Assert.Equal(1f, GameObject.FindGameObjectWithTag("EnergyBar").GetComponent<UIFilledSprite>().fillAmount);
 		AssertNoErrors();
 	}
 
@@ -236,6 +267,26 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void MachinegunRunningDryAutoSwitchesOnlyWithAutoWeapon()
+	{
+		foreach (bool auto in new[] { true, false })
+		{
+			Engine.Reset(DataDir);
+			Player hero = StartLevel(WeaponName.Machinegun);
+			DataManager.Instance.AutoWeapon = auto;
+			DataManager.Instance.SetWeaponAmmo(WeaponName.Machinegun, 3, true);
+			Press("AttackButton", true);
+			Engine.Run(3f);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.Equal(0, DataManager.Instance.GetWeapon(WeaponName.Machinegun).CurrentAmmo);
+			Assert.Equal(auto ? DataManager.Instance.GetMostPowerfulWeaponWithAmmo() : WeaponName.Machinegun, hero.WeaponBeingUsed);
+			Assert.NotEqual(WeaponName.Machinegun, DataManager.Instance.GetMostPowerfulWeaponWithAmmo());
+			AssertNoErrors();
+		}
+	}
+
+	[Fact]
 	public void PlasmaGunShootsOnReleaseAfterWarmup()
 	{
 		(int damage, int used) = Fire(WeaponName.Plasmagun, 2f);
@@ -249,5 +300,32 @@ public class HeroTests : GameTest
 		(int damage, int used) = Fire(WeaponName.Bazooka, 0.1f);
 		Assert.Equal(1, used);
 		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
+	}
+
+	/// <summary>Pellets go through an enemy (its shotgun collider) to the prop behind it, whichever way the hero faces.</summary>
+	[Fact]
+	public void ShotgunPelletsPassAnEnemyToThePropBehindFacingEitherWay()
+	{
+		Player hero = StartLevel();
+		foreach (float side in new[] { 1f, -1f })
+		{
+			PressWheel(100f * side);
+			Engine.Run(0.2f);
+			Press("DirectionWheel", false);
+			Engine.Run(1.5f);
+			float x = hero.Position.x;
+			GameObject enemy = Scenes.Make("Enemy shotgun collider", null, null, typeof(BoxCollider));
+			enemy.layer = LayerMask.NameToLayer("EnemyShotgunCollider");
+			enemy.transform.position = new Vector3(x + 1.2f * side, 1f, 0f);
+			Prop prop = Scenes.Prop(null, new Vector3(x + 2.4f * side, 1f, 0f), 1000);
+			Engine.Step();
+			Press("AttackButton", true);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.True(prop.Energy < 1000, "facing " + side);
+			UnityEngine.Object.Destroy(enemy);
+			UnityEngine.Object.Destroy(prop.gameObject);
+		}
+		AssertNoErrors();
 	}
 }
