@@ -203,4 +203,20 @@ public class BossTests : GameTest
 		Assert.Equal(1f, Bar.fillAmount);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void EveryWeaponsHitMessageLowersTheBossBar()
+	{
+		MrsSullivan boss = Meet<MrsSullivan>(Scenes.MrsSullivanFight);
+		Fight(boss);
+		Collider[] colliders = { boss.ShotgunCollider, boss.WeaponCollider, boss.WeaponCollider, boss.WeaponCollider, boss.WeaponCollider, boss.EnemyCollider };
+		string[] messages = { "ParticleCollision", "ChainsawCollision", "FlamethrowerCollision", "PlasmaHit", "AirHit", "MissileCollision" };
+		for (int i = 0; i < messages.Length; i++)
+		{
+			colliders[i].SendMessageUpwards(messages[i], new WeaponDamageInfo(boss.transform.position, 60, false, MeleeHitType.Leftward, 0f, WeaponName.Shotgun));
+			Assert.True(Math.Abs(0.9f - 0.1f * i - Bar.fillAmount) < 0.001f, messages[i]);
+			Engine.Run(0.5f);
+		}
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
