@@ -85,6 +85,229 @@ public class InGameTests : GameTest
 		Assert.True(GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying("BossHealthShow"));
 		NoErrors();
 	}
+	[Fact]
+	public void PauseButtonStopsTheGameAndResumeGoesOn()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 65;
+		});
+		GameObject pauseButton = GameObject.FindWithTag("PauseButton");
+		PauseMenuViewController menu = hud.PauseMenu.GetComponent<PauseMenuViewController>();
+		Press(pauseButton);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(hud.PauseMenu.activeSelf);
+		Assert.False(pauseButton.collider.enabled);
+		Engine.Step(90);
+		Assert.Equal(1f, menu.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
+		Assert.Equal("1:05", Label("TimerContainer"));
+		Press(menu.ResumeButton);
+		Engine.Step(90);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(pauseButton.collider.enabled);
+		Engine.Run(1f);
+		Assert.Equal("1:04", Label("TimerContainer"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void ComingBackToThePausedAppShowsThePauseMenu()
+	{
+		InGameGUIViewController hud = StartLevel();
+		Engine.SendToAll("OnApplicationPause", true);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Engine.SendToAll("OnApplicationPause", false);
+		Assert.True(hud.PauseMenu.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseIsRefusedOnceTheHeroIsDeadOrALoadIsAboutToBegin()
+	{
+		InGameGUIViewController hud = StartLevel();
+		hud.LoadingAboutToBegin();
+		Click(GameObject.FindWithTag("PauseButton"));
+		Assert.False(hud.PauseMenu.activeSelf);
+		Engine.Reset(DataDir);
+		hud = StartLevel();
+		Find<Player>().Hit2Event(1000);
+		Click(GameObject.FindWithTag("PauseButton"));
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseMenuRestartPutsTheLevelBackAsItBegan()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 65;
+		});
+		Player player = Find<Player>();
+		DataManager.Instance.Score = 700;
+		player.Hit2Event(30);
+		Engine.Run(2.1f);
+		Assert.Equal("1:03", Label("TimerContainer"));
+		Press(GameObject.FindWithTag("PauseButton"));
+		Engine.Step(60);
+		Press(hud.PauseMenu.GetComponent<PauseMenuViewController>().RestartButton);
+		Engine.Step(90);
+		Assert.False(hud.PauseMenu.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0, DataManager.Instance.Score);
+		Assert.Equal("00000000", Label("ScoreContainer"));
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
+		Assert.Equal("1:05", Label("TimerContainer"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void TimeOutWearsTheHeroDownAndContinueGoesBackToTheLastCheckpoint()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h =>
+		{
+			h.ShowTimer = true;
+			h.LevelTime = 2;
+		});
+		Player player = Find<Player>();
+		float full = player.Energy;
+		Engine.Run(2.4f);
+		Assert.Equal("0:00", Label("TimerContainer"));
+		Assert.Equal(full - 10f, player.Energy);
+		RunUntil(() => hud.DeathMenu.activeSelf, 30f);
+		Assert.Equal(0f, player.Energy);
+		DeathMenuViewController menu = hud.DeathMenu.GetComponent<DeathMenuViewController>();
+		Engine.Run(2.5f);
+		Press(menu.ContinueButton);
+		Engine.Run(0.5f);
+		Assert.Equal(full, player.Energy);
+		Assert.Equal("0:02", Label("TimerContainer"));
+		Engine.Run(2f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.True(GameObject.FindWithTag("AttackButton").collider.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void DeathMenuRestartPutsTheLevelBackAsItBegan()
+	{
+		InGameGUIViewController hud = StartLevel();
+		Player player = Find<Player>();
+		DataManager.Instance.Score = 700;
+		player.Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		Engine.Run(2.5f);
+		Press(hud.DeathMenu.GetComponent<DeathMenuViewController>().RestartButton);
+		Engine.Run(3f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.Equal(0, DataManager.Instance.Score);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
+		NoErrors();
+	}
+
+	[Theory]
+	[InlineData("PauseMenu", "Replay", "level3.0")]
+	[InlineData("PauseMenu", "Quit", "MainMenu")]
+	[InlineData("DeathMenu", "Replay", "level3.0")]
+	[InlineData("DeathMenu", "Quit", "MainMenu")]
+	public void ReplayAndQuitSaveAndLoadTheirLevelThroughTheLoader(string menuTag, string button, string level)
+	{
+		Engine.SceneLoader = LevelsLoaded.Add;
+		InGameGUIViewController hud = StartLevel();
+		DataManager data = DataManager.Instance;
+		data.LastLevelPlayed = 3;
+		if (menuTag == "DeathMenu")
+		{
+			Find<Player>().Hit2Event(1000);
+			RunUntil(() => hud.DeathMenu.activeSelf);
+		}
+		else
+		{
+			Press(GameObject.FindWithTag("PauseButton"));
+		}
+		GameObject menu = GameObject.FindWithTag(menuTag);
+		Engine.Step(60);
+		Press(menu.transform.Find("Buttons/" + button).gameObject);
+		Assert.False(menu.transform.Find("Buttons/Quit").collider.enabled);
+		RunUntil(() => LevelsLoaded.Count > 0 || Engine.Errors.Count > 0, 5f);
+		NoErrors();
+		Assert.Equal("levelLoader", LevelsLoaded[0]);
+		Assert.Equal(level, data.LevelToLoad);
+		Assert.Equal(level, EncryptedPlayerPrefs.GetString("LTL"));
+		Assert.Equal(1f, Time.timeScale);
+		NoErrors();
+	}
+
+	[Fact]
+	public void DeathMenuDropsTheButtonsItDoesNotUseAndStacksTheRest()
+	{
+		InGameGUIViewController hud = StartLevel("level1.0", h => h.transform.root.Find("Death menu").GetComponent<DeathMenuViewController>().ActivateReplayLevel = false);
+		DeathMenuViewController menu = hud.DeathMenu.GetComponent<DeathMenuViewController>();
+		Assert.True(menu.ReplayLevelButton == null);
+		Assert.Equal(0f, menu.ButtonsPanel.localPosition.y);
+		Assert.Equal(100f, menu.ContinueButton.transform.localPosition.y);
+		Assert.Equal(0f, menu.RestartButton.transform.localPosition.y);
+		Assert.Equal(-100f, menu.QuitButton.transform.localPosition.y);
+		NoErrors();
+	}
+
+	[Fact]
+	public void SurvivalDeathMenuRecordsTheHighscoreAndTurnsTimeIntoCoins()
+	{
+		InGameGUIViewController hud = StartLevel("slevel1.0");
+		DataManager data = DataManager.Instance;
+		data.LastLevelPlayed = 1;
+		data.Score = 5000;
+		int coins = data.NumberOfCoins;
+		Engine.Run(10.5f);
+		Assert.Equal("0:10", Label("TimerContainer"));
+		Find<Player>().Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		DeathMenuSurvivalViewController menu = hud.DeathMenu.GetComponent<DeathMenuSurvivalViewController>();
+		Assert.Equal("NEW HIGHSCORE!", menu.ScoreLabelLabel.text);
+		Assert.Equal("00005000", menu.ScoreLabel.text);
+		Assert.Equal(coins + 5, data.NumberOfCoins);
+		Engine.Run(2.5f);
+		Assert.Equal("0004", menu.TimeCoinsLabel.text);
+		Assert.Equal(0, hud.LevelTime);
+		Press(menu.RestartButton);
+		Engine.Run(3f);
+		Assert.False(hud.DeathMenu.activeSelf);
+		Assert.Equal(coins + 5, data.NumberOfCoins);
+		data.Score = 100;
+		Find<Player>().Hit2Event(1000);
+		RunUntil(() => hud.DeathMenu.activeSelf);
+		Assert.Equal("SCORE", menu.ScoreLabelLabel.text);
+		Assert.Equal("00005000", menu.HighscoreLabel.text);
+		Assert.True(menu.HighscoreContainer.activeSelf);
+		NoErrors();
+	}
+
+	[Fact]
+	public void MultiplierScalesScoreAndFallsBackToOneAfterItsTimeOut()
+	{
+		InGameGUIViewController hud = StartLevel();
+		UILabel label = GameObject.FindWithTag("MultiplierContainer").GetComponentInChildren<UILabel>();
+		hud.AddToMultiplier();
+		hud.AddToMultiplier();
+		hud.AddScore(10);
+		Assert.Equal(30, DataManager.Instance.Score);
+		Assert.Equal("x3", label.text);
+		Engine.Step();
+		Assert.True(GameObject.FindWithTag("MultiplierContainer").animation.IsPlaying("Multiplier1DigitIn"));
+		Engine.Run(EnemyManagementSystem.Instance.GetMultiplierTimeOut() + 0.5f);
+		Assert.Equal(3, EnemyManagementSystem.Instance.EnemyMultiplier);
+		RunUntil(() => EnemyManagementSystem.Instance.EnemyMultiplier == 1, 10f);
+		Assert.False(label.enabled);
+		Assert.True(GameObject.FindWithTag("MultiplierContainer").animation.IsPlaying("Multiplier1DigitOut"));
+		NoErrors();
+	}
+
 	static DialogBoxMessage Page(string text, string talker)
 	{
 		return new DialogBoxMessage { Text = text, TalkerSpriteName = talker };
