@@ -1,6 +1,4 @@
 // The scenes the start puts in and the tests use (see Scenes.cs): the bosses, their cut-scenes and bars.
-using System;
-using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
 
@@ -35,8 +33,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The Mortok fight: his two forms and the transformation between them, the HUD and the fade
-	/// he ends the game with, and his music and drone loops among the level's sounds.
+	/// The Mortok fight: his two forms and the transformation between them, the HUD and the
+	/// level's loading fade he ends the game with, and his music and drone loops among the
+	/// level's sounds.
 	/// </summary>
 	public static CinematicMortok MortokFight(Transform root, Vector3 pos, params ManagedEnemyType[] minions)
 	{
@@ -54,7 +53,7 @@ public static partial class Scenes
 		boss.WeaponCollider2 = BossCollider<BoxCollider>(boss, "Weapon collider 2", "EnemyWeaponCollider");
 		boss.ShotgunCollider2 = BossCollider<BoxCollider>(boss, "Shotgun collider 2", "EnemyShotgunCollider");
 		boss.InGameGUI = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
-		boss.LoadingUIIn = root.Find("Loading UI In").gameObject;
+		boss.LoadingUIIn = root.GetComponentsInChildren<PauseMenuViewController>(true)[0].LoadingUIIn;
 		foreach (string loop in new[] { "Music/Mortok Music Loop", "Enemies/Mortok Drone" })
 		{
 			AudioSubItem clip = new AudioSubItem { Clip = (AudioClip)Resources.Load("Sounds/" + loop + " LR", typeof(AudioClip)) };
@@ -84,9 +83,9 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A boss as the level holds it: an enemy prefab (the cut-scene has the enemy system put it on
-	/// screen as enemy type 0) whose body collider sits on a child (the death hides it), with a
-	/// bone animation a form after the first (bones, clips and walk as the first's), and the
-	/// generator of its minion waves.
+	/// screen as enemy type 0) whose body collider sits on a child (the death hides it), a bone
+	/// animation for each further form (its motion and shadow bones, its walking root motion),
+	/// and the generator of its minion waves.
 	/// </summary>
 	static T BossTemplate<T>(Transform root, string name, ManagedEnemyType[] minions, params string[] forms) where T : Enemy
 	{

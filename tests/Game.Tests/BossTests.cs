@@ -131,8 +131,8 @@ public class BossTests : GameTest
 		Assert.Equal(1f, Bar.fillAmount);
 		Hit(boss, 30000, WeaponName.Bat);
 		Until(() => Time.timeScale == 0f);
-		Until(() => LevelsLoaded.Contains("levelLoader"));
-		Assert.Equal("MainMenu", DataManager.Instance.LevelToLoad);
+		Until(() => LevelsLoaded.Contains("MainMenu"));
+		Assert.Equal("levelLoader", LevelsLoaded[0]);
 		Assert.Equal(100d, Social.Achievements["grp.SavedTheWorld"]);
 		Assert.True(DataManager.Instance.SavedTheWorld);
 		Assert.Equal(-1, DataManager.Instance.LastSubLevelPlayed);
