@@ -177,32 +177,39 @@ public class BossTests : GameTest
 	}
 
 	[Fact]
-	public void ContinuingFromTheCheckpointResetsTheFightAndTheReplaySkipsTheDialog()
+	public void ContinuingFromTheCheckpointResetsMortoksFightAndTheReplaySkipsTheDialog()
 	{
-		MrsSullivan boss = Meet<MrsSullivan>(Scenes.MrsSullivanFight);
+		Mortok boss = Meet<Mortok>(Scenes.MortokFight, 10046f);
 		Fight(boss);
 		Until(() => mScene.DidDialog);
-		Hit(boss, 300);
+		Assert.True(Drones());
+		Hit(boss, 5000, WeaponName.Bat);
 		CheckpointManager.Instance.ReturnToLastCheckpoint();
 		Assert.True(BarPlays("BossHealthReset"));
 		Assert.False(Dialog.gameObject.activeSelf);
+		Assert.False(boss.Mortokv1.gameObject.activeSelf);
+		Assert.False(Drones());
 		Engine.Run(0.5f);
-		Assert.Null(Find<MrsSullivan>());
+		Assert.Null(Find<Mortok>());
 		Player hero = Find<Player>();
 		hero.transform.position = Mark - new Vector3(3f, 0f, 0f);
 		Engine.Step();
 		hero.transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
 		Engine.Run(1f);
-		Assert.Null(Find<MrsSullivan>());
+		Assert.Null(Find<Mortok>());
 		hero.transform.position = Mark + new Vector3(0.5f, 0f, 0f);
-		Until(() => Find<MrsSullivan>() != null);
-		boss = Find<MrsSullivan>();
+		Until(() => Find<Mortok>() != null);
+		boss = Find<Mortok>();
 		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
 		Assert.False(Dialog.gameObject.activeSelf);
+		Assert.True(boss.Mortokv1.gameObject.activeSelf);
+		Assert.True(Drones());
 		Assert.True(BarPlays("BossHealthShow"));
 		Assert.Equal(1f, Bar.fillAmount);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	static bool Drones() => Array.Exists(AudioController.GetPlayingAudioObjects(), a => a.mItem.Name == "Mortok Drone");
 
 	[Fact]
 	public void EveryWeaponsHitMessageLowersTheBossBar()
