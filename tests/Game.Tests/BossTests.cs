@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The bosses: each one's cut-scene, bar, hits, death, achievement and level end; then the rules they rest on.</summary>
 public class BossTests : GameTest
 {
-	Vector3 Mark;
+	Vector3 mMark;
 	CinematicScene mScene;
 
 	static UIFilledSprite Bar => GameObject.FindWithTag("BossHealthBar").GetComponent<UIFilledSprite>();
@@ -31,10 +31,10 @@ public class BossTests : GameTest
 	/// </summary>
 	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight, float x = 6f) where B : Enemy
 	{
-		Mark = new Vector3(x, 0f, 0f);
+		mMark = new Vector3(x, 0f, 0f);
 		Scenes.Enemies();
 		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
-		mScene = fight(root.transform, Mark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
+		mScene = fight(root.transform, mMark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
 		Scenes.Activate(root);
 		Engine.Step();
 		Find<Player>().transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
@@ -78,7 +78,7 @@ public class BossTests : GameTest
 		Hit(boss, 300);
 		Dies(boss, "grp.MrsSullivan");
 		Assert.True(DataManager.Instance.MrsSullivan);
-		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.Equal(mMark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
@@ -96,7 +96,7 @@ public class BossTests : GameTest
 		Hit(boss, 300, WeaponName.Unarmed);
 		Dies(boss, "grp.MVA");
 		Assert.True(DataManager.Instance.MVA);
-		Assert.Equal(Mark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
+		Assert.Equal(mMark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
@@ -192,12 +192,12 @@ public class BossTests : GameTest
 		Engine.Run(0.5f);
 		Assert.Null(Find<Mortok>());
 		Player hero = Find<Player>();
-		hero.transform.position = Mark - new Vector3(3f, 0f, 0f);
+		hero.transform.position = mMark - new Vector3(3f, 0f, 0f);
 		Engine.Step();
 		hero.transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
 		Engine.Run(1f);
 		Assert.Null(Find<Mortok>());
-		hero.transform.position = Mark + new Vector3(0.5f, 0f, 0f);
+		hero.transform.position = mMark + new Vector3(0.5f, 0f, 0f);
 		Until(() => Find<Mortok>() != null);
 		boss = Find<Mortok>();
 		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
