@@ -76,37 +76,33 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// What a level holds for its enemies: the EnemyManagementSystem with its level depth and drops
-	/// (one food, one valuable and one ammo collectable), and the skeleton that fire and plasma
+	/// What a level holds for its enemies: the EnemyManagementSystem with the level's depth and
+	/// drops (a food, a valuable and an ammo collectable), and the skeleton that fire and plasma
 	/// deaths leave.
 	/// </summary>
-	public static EnemyManagementSystem Enemies()
+	public static EnemyManagementSystem EnemySystem(Transform parent)
 	{
-		EnemyManagementSystem ems = Make("EnemyManagementSystem").AddComponent<EnemyManagementSystem>();
+		EnemyManagementSystem ems = Make("EMS", parent).AddComponent<EnemyManagementSystem>();
 		ems.LevelMinZ = -1f;
 		ems.LevelMaxZ = 1f;
 		ems.PlayerZForLowerPlacement = -0.5f;
 		ems.PlayerZForUpperPlacement = 0.5f;
 		ems.LowestEnemyEnergy = 50;
-		ems.FoodCollectables = new[] { Drop("Burger") };
-		ems.ValuableCollectables = new[] { Drop("Coin") };
-		ems.AmmoCollectables = new[] { Drop("Ammo") };
+		ems.FoodCollectables = new[] { Drop("Burger", parent) };
+		ems.ValuableCollectables = new[] { Drop("Coin", parent) };
+		ems.AmmoCollectables = new[] { Drop("Ammo", parent) };
 		ems.FoodCollectables[0].GetComponent<Collectable>().Energy = 20;
 		ems.ValuableCollectables[0].GetComponent<Collectable>().Cash = 10;
 		ems.AmmoCollectables[0].GetComponent<Collectable>().Ammo = 0.3f;
-		GameObject skeleton = new GameObject("Skeleton");
-		skeleton.SetActive(false);
-		skeleton.tag = "Skeleton";
+		GameObject skeleton = Make("Skeleton", parent, "Skeleton", typeof(PoolableObject));
 		skeleton.transform.position = new Vector3(0f, -100f, 0f);
-		skeleton.AddComponent<PoolableObject>();
 		skeleton.AddComponent<SkeletonDeath>().ActorBA = Make("Skeleton bone animation", skeleton.transform).AddComponent<BoneAnimation>();
-		skeleton.SetActive(true);
 		return ems;
 	}
 
-	static GameObject Drop(string name)
+	static GameObject Drop(string name, Transform parent)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = Make(name, parent);
 		go.SetActive(false);
 		go.AddComponent<PoolableObject>();
 		go.AddComponent<BoxCollider>().isTrigger = true;

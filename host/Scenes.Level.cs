@@ -49,7 +49,7 @@ public static partial class Scenes
 		}
 		BazookaMissile(root.transform);
 		Effects(root.transform);
-		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
+		EnemySystem(root.transform);
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
 		return root;
 	}
@@ -203,7 +203,7 @@ public static partial class Scenes
 		Chooser(Make("Ammo panel", gui, "AmmoPanel", typeof(Animation)));
 		Make("Ammo sprite", gui, "AmmoSprite", typeof(UISprite));
 		Chooser(Make("Score", gui, "ScoreContainer"));
-		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
+		Chooser(Make("Multiplier", gui, "MultiplierContainer", typeof(Animation)));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
 		controller.ArrowMovement = Make("Arrow movement", gui, "ArrowMovement", typeof(Animation));

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Enemy waves, fights, kill rewards and the enemy kinds, in a level with the hero.</summary>
+public class EnemyTests : GameTest
+{
+	protected Player Hero;
+	protected EnemyManagementSystem Ems;
+	protected GameObject Root;
+
+	/// <summary>Level 1's objects under their inactive root (add to it, then call Start).</summary>
+	protected void Level()
+	{
+		Root = Scenes.LevelRoot("level1.0");
+	}
+
+	/// <summary>Wakes the level and lets the hero settle.</summary>
+	protected void Start()
+	{
+		Scenes.Activate(Root);
+		Engine.Step(30);
+		Hero = Find<Player>();
+		Ems = EnemyManagementSystem.Instance;
+	}
+
+	/// <summary>A checkpoint at x that the hero walks into: a wave of the given kinds.</summary>
+	protected Checkpoint Checkpoint(float x, int total, int simultaneous, params Enemy[] kinds)
+	{
+		Checkpoint cp = Scenes.Make("Checkpoint", Root.transform, "Checkpoint").AddComponent<Checkpoint>();
+		cp.transform.position = new Vector3(x, 0f, 0f);
+		BoxCollider trigger = cp.gameObject.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.size = new Vector3(0.2f, 10f, 10f);
+		cp.TotalNumEnemies = total;
+		cp.SimultaneousEnemies = simultaneous;
+		cp.EnemyTypes = Array.ConvertAll(kinds, Scenes.EnemyType);
+		cp.BackDeltaX = cp.FrontDeltaX = 3f;
+		return cp;
+	}
+
+	/// <summary>The enemies on screen (active, alive, in the system's wave).</summary>
+	protected static List<Enemy> Alive()
+	{
+		List<Enemy> alive = new List<Enemy>(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)), o => (Enemy)o));
+		alive.RemoveAll(e => e.CurrentEnergy() <= 0 || e.mCurrentState == EnemyState.KO);
+		return alive;
+	}
+
+	/// <summary>A hit as the hero's swing delivers it: to the enemy's weapon collider, upwards.</summary>
+	protected static void Hit(Enemy e, string message, int damage, WeaponName weapon = WeaponName.Katana, MeleeHitType type = MeleeHitType.Leftward)
+	{
+		e.WeaponCollider.SendMessageUpwards(message, new WeaponDamageInfo(e.transform.position, damage, false, type, 1f, weapon));
+	}
+
+	protected void NoErrors()
+	{
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void CheckpointWaveSpawnsAndIsCountedDownAsEnemiesDie()
+	{
+		Level();
+		Vampire();
+		Checkpoint cp = Checkpoint(2f, 3, 2, mVampire);
+		Start();
+		Hero.Position = new Vector3(2f, Hero.Position.y, 0f);
+		RunUntil(() => Alive().Count == 2, 5f);
+		Assert.True(cp.CurrentlyBeingEnforced);
+		Engine.Run(1f);
+		Assert.Equal(2, Alive().Count);
+		foreach (Enemy e in Alive())
+		{
+			Assert.Equal(Ems.FloorHeight, e.Position.y, 3);
+			Hit(e, "MeleeHit", 1000);
+		}
+		RunUntil(() => Alive().Count == 1, 5f);
+		Assert.Equal(2, DataManager.Instance.Kills);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		RunUntil(() => !cp.CurrentlyBeingEnforced, 10f);
+		Assert.Equal(3, DataManager.Instance.Kills);
+		Assert.Empty(Alive());
+		NoErrors();
+	}
+
+	Enemy mVampire;
+
+	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
+	protected Enemy Vampire()
+	{
+		return mVampire = Scenes.EnemyPrefab<Enemy>("Vampire");
+	}
+}
