@@ -85,6 +85,58 @@ public class EnemyTests : GameTest
 		NoErrors();
 	}
 
+	/// <summary>A wave of the given kinds, set up on the system as the cut-scenes do (drops at the given chance, all valuable).</summary>
+	protected void Wave(int total, int simultaneous, Enemy kind, float drops = 0f)
+	{
+		Ems.Enemies = new[] { Scenes.EnemyType(kind) };
+		Ems.ChanceOfCollectable = drops;
+		Ems.ChanceOfValuableCollectable = 1f;
+		Ems.GenerateEnemies(total, simultaneous);
+	}
+
+	[Fact]
+	public void EnemyChasesTheHeroAndBitesHim()
+	{
+		Level();
+		Start();
+		Wave(1, 1, Vampire());
+		RunUntil(() => Alive().Count == 1, 3f);
+		Enemy e = Alive()[0];
+		float gap = Math.Abs(e.Position.x - Hero.Position.x);
+		Assert.True(gap > 3f, "spawned off screen: " + gap);
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		Assert.True(Math.Abs(e.Position.x - Hero.Position.x) <= e.AttackingXDistance);
+		Assert.Equal(energy - e.BiteEnergy, Hero.VariableEnergy, 3);
+		NoErrors();
+	}
+
+	[Fact]
+	public void KillsPayScoreXPAndACombo()
+	{
+		Level();
+		Start();
+		Wave(2, 2, Vampire(), 1f);
+		RunUntil(() => Alive().Count == 2, 3f);
+		Engine.Step();
+		float xp = Hero.XP;
+		int points = Alive()[0].Points;
+		Assert.Equal(5, points);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		Engine.Step();
+		Assert.Equal(2, Ems.EnemyMultiplier);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		Engine.Step();
+		Assert.Equal(points + 2 * points, DataManager.Instance.TotalPoints);
+		Assert.Equal(points + 2 * points, DataManager.Instance.Score);
+		Assert.Equal(2, DataManager.Instance.TotalKills);
+		Assert.Equal(xp + 2 * 50f / 50f / ((DataManager.Instance.PlayerLevel + 1) / 3f), Hero.XP, 3);
+		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length == 2, 5f);
+		Assert.Equal("Coin(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)));
+		NoErrors();
+	}
+
 	Enemy mVampire;
 
 	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
