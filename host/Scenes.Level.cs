@@ -180,6 +180,7 @@ public static partial class Scenes
 			}
 		}
 		gpc.ScreenTextPrefab.AddComponent<HUDText>();
+		gpc.BloodSplats[0].AddComponent<tk2dAnimatedSprite>();
 		gpc.ScreenTextLevelUpPrefab.AddComponent<HUDText>();
 	}
 

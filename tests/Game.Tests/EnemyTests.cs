@@ -137,6 +137,84 @@ public class EnemyTests : GameTest
 		NoErrors();
 	}
 
+	/// <summary>One enemy of the kind on screen, settled.</summary>
+	protected Enemy One(Enemy kind)
+	{
+		Wave(1, 1, kind);
+		RunUntil(() => Alive().Count == 1, 3f);
+		Engine.Step();
+		return Alive()[0];
+	}
+
+	[Fact]
+	public void EnemyReactsToEachHitAndRecovers()
+	{
+		Level();
+		Start();
+		Enemy e = One(Scenes.EnemyPrefab<Enemy>("Tough vampire", 1000));
+		float x = e.Position.x;
+		Hit(e, "MeleeHit", 10);
+		Assert.Equal(EnemyState.Hit, e.mCurrentState);
+		Assert.Equal(990, e.CurrentEnergy());
+		Engine.Run(0.5f);
+		Assert.True(Math.Abs(e.Position.x - Hero.Position.x) > Math.Abs(x - Hero.Position.x), "slid away from the hero");
+		RunUntil(() => e.mCurrentState == EnemyState.Walk, 4f);
+
+		Hit(e, "MeleeHit", 10, WeaponName.Katana, MeleeHitType.KO);
+		Engine.Run(1.5f);
+		Hit(e, "MeleeHit", 10);
+		Assert.Equal(980, e.CurrentEnergy());
+		RunUntil(() => e.mCurrentState == EnemyState.Walk, 5f);
+
+		Hit(e, "ParticleCollision", 10);
+		Assert.Equal(970, e.CurrentEnergy());
+		RunUntil(() => e.mCurrentState == EnemyState.Walk, 4f);
+		Assert.True(e.ActorBA.IsPlaying("walkinrage"));
+
+		float y = e.Position.y;
+		Hit(e, "AirHit", 20);
+		Assert.Equal(960, e.CurrentEnergy());
+		Engine.Run(0.2f);
+		Assert.True(e.Position.y > y + 0.3f);
+		RunUntil(() => e.mCurrentState == EnemyState.KO, 2f);
+		Assert.Equal(y, e.Position.y, 3);
+		RunUntil(() => e.mCurrentState == EnemyState.Walk, 8f);
+
+		Hit(e, "MissileCollision", 100);
+		Assert.InRange(e.CurrentEnergy(), 860, 959);
+		Hit(e, "WeaponCollision", 10);
+		Hit(e, "ChainsawCollision", 10);
+		Hit(e, "BirdHit", 10);
+		Hit(e, "LightsaberHit", 10);
+		Engine.Run(4f);
+		Assert.True(e.CurrentEnergy() > 0 && e.gameObject.activeSelf);
+		NoErrors();
+	}
+
+	[Fact]
+	public void FireAndPlasmaKillsLeaveASkeleton()
+	{
+		Level();
+		Start();
+		Enemy burnt = One(Vampire());
+		Hit(burnt, "FlamethrowerCollision", 1000);
+		RunUntil(() => DataManager.Instance.Kills == 1, 3f);
+		Assert.Equal(EnemyState.KO, burnt.mCurrentState);
+		Engine.Run(0.5f);
+		SkeletonDeath skeleton = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(SkeletonDeath)), o => (SkeletonDeath)o), s => s.name.EndsWith("(Clone)"));
+		Assert.True(skeleton.ActorBA.IsPlaying("body burning"));
+		RunUntil(() => !burnt.gameObject.activeSelf, 5f);
+		Assert.False(skeleton.gameObject.activeSelf);
+
+		Enemy melted = One(Vampire());
+		Hit(melted, "PlasmaHit", 1000);
+		Engine.Run(1f);
+		Assert.Equal(2, DataManager.Instance.Kills);
+		Assert.True(skeleton.gameObject.activeSelf);
+		Assert.True(skeleton.ActorBA.IsPlaying("body plasma 2"));
+		NoErrors();
+	}
+
 	Enemy mVampire;
 
 	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
