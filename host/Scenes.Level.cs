@@ -43,6 +43,10 @@ public static partial class Scenes
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
+		// The heights ActorCamera keeps to (its defaults are another level's): the floor in view.
+		ActorCamera actorCamera = camera.GetComponent<ActorCamera>();
+		actorCamera.CameraMinY = actorCamera.CameraMaxY = actorCamera.CameraZoomedInMinY = actorCamera.CameraZoomedInMaxY = 0.4f;
+		actorCamera.CameraZoomedOutMinY = actorCamera.CameraZoomedOutMaxY = 0.4f;
 		foreach (string plane in sBulletPlanes)
 		{
 			Make(plane, root.transform, plane, typeof(BoxCollider));
@@ -188,7 +192,7 @@ public static partial class Scenes
 	static void InGameGUI(Transform root)
 	{
 		Transform gui = Make("Ingame GUI", root).transform;
-		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera)).camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
 		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
 		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));

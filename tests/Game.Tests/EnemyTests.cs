@@ -215,6 +215,32 @@ public class EnemyTests : GameTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void StragglersOffScreenAreRemovedOrBroughtBack()
+	{
+		Level();
+		Start();
+		Ems.EnemyRepositionSuicideImmediatelyIfNotVisible = true;
+		Ems.EnemyRepositionInsteadOfSuicide = false;
+		Enemy e = One(Vampire());
+		RunUntil(() => e.ActorBA.renderer.isVisible, 10f);
+		e.SetPosition(new Vector3(Hero.Position.x + 40f, e.Position.y, 0f));
+		Engine.Step(2);
+		Assert.False(e.gameObject.activeSelf);
+		Assert.False(Ems.AreEnemiesOnScreen());
+		Assert.Equal(0, DataManager.Instance.Kills);
+
+		Ems.EnemyRepositionInsteadOfSuicide = true;
+		e = One(Vampire());
+		RunUntil(() => e.ActorBA.renderer.isVisible, 10f);
+		e.SetPosition(new Vector3(Hero.Position.x - 40f, e.Position.y, 0f));
+		Engine.Step(2);
+		Assert.True(e.gameObject.activeSelf);
+		Assert.InRange(Math.Abs(e.Position.x - Hero.Position.x), 3f, 10f);
+		RunUntil(() => e.mCurrentState == EnemyState.Walk, 1f);
+		NoErrors();
+	}
+
 	Enemy mVampire;
 
 	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
