@@ -12,7 +12,7 @@ public static partial class Scenes
 	/// prefab is: the pooled body on "Enemies" (nav agent, rigidbody, collider), its weapon and
 	/// shotgun colliders on their layers, and its bone animation with the bones the scripts look
 	/// up, a renderer and the visibility relay. Every clip is named after its field ("WalkAnim" is
-	/// "walk"); the walk clips carry root motion.
+	/// "walk"); the walk clips carry root motion. It gives up on the hero (repositions) ten units away.
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
@@ -24,6 +24,7 @@ public static partial class Scenes
 		go.AddComponent<PoolableObject>();
 		T e = go.AddComponent<T>();
 		e.Energy = energy;
+		e.DistanceToSuicide = 10f;
 		e.EnemyCollider = go.AddComponent<CapsuleCollider>();
 		e.WeaponCollider = Layered("Weapon collider", go.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
 		e.ShotgunCollider = Layered("Shotgun collider", go.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
@@ -46,6 +47,8 @@ public static partial class Scenes
 		{
 			e.ActorBA[loop].wrapMode = WrapMode.Loop;
 		}
+		// The blink and the hit flash play over the body's clips.
+		e.ActorBA["blink"].layer = e.ActorBA["fireblend"].layer = 1;
 		RootMotion root = motion.gameObject.AddComponent<RootMotion>();
 		root.Animation = e.ActorBA;
 		root.Clips = new[] { "walk", "walkinrage" };

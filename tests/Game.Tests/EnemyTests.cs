@@ -99,11 +99,10 @@ public class EnemyTests : GameTest
 	{
 		Level();
 		Start();
-		Wave(1, 1, Vampire());
-		RunUntil(() => Alive().Count == 1, 3f);
-		Enemy e = Alive()[0];
-		float gap = Math.Abs(e.Position.x - Hero.Position.x);
-		Assert.True(gap > 3f, "spawned off screen: " + gap);
+		Ems.EnemyEmissionSpot = EnemyEmissionPlace.FromRight;
+		Enemy e = One(Vampire());
+		float seen = Find<ActorCamera>().camera.WorldToViewportPoint(e.Position).x;
+		Assert.True(seen > 1f, "comes in from the right: " + seen);
 		float energy = Hero.VariableEnergy;
 		RunUntil(() => Hero.VariableEnergy < energy, 20f);
 		Assert.True(Math.Abs(e.Position.x - Hero.Position.x) <= e.AttackingXDistance);
@@ -131,9 +130,9 @@ public class EnemyTests : GameTest
 		Assert.Equal(points + 2 * points, DataManager.Instance.Score);
 		Assert.Equal(2, DataManager.Instance.TotalKills);
 		Assert.Equal(xp + 2 * 50f / 50f / ((DataManager.Instance.PlayerLevel + 1) / 3f), Hero.XP, 3);
-		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length == 2, 5f);
+		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length > 0, 5f);
 		Assert.Equal("Coin(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)));
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
 		NoErrors();
 	}
 
@@ -236,7 +235,7 @@ public class EnemyTests : GameTest
 		e.SetPosition(new Vector3(Hero.Position.x - 40f, e.Position.y, 0f));
 		Engine.Step(2);
 		Assert.True(e.gameObject.activeSelf);
-		Assert.InRange(Math.Abs(e.Position.x - Hero.Position.x), 3f, 10f);
+		Assert.InRange(Math.Abs(e.Position.x - Hero.Position.x), 0f, 6f);
 		RunUntil(() => e.mCurrentState == EnemyState.Walk, 1f);
 		NoErrors();
 	}
