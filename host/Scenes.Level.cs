@@ -231,7 +231,7 @@ public static partial class Scenes
 		Chooser(Make("Ammo panel", gui, "AmmoPanel", typeof(Animation)));
 		Make("Ammo sprite", gui, "AmmoSprite", typeof(UISprite));
 		Chooser(Make("Score", gui, "ScoreContainer"));
-		Chooser(Make("Multiplier", gui, "MultiplierContainer", typeof(Animation)));
+		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
 		Chooser(Make("Timer", gui, "TimerContainer"));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();

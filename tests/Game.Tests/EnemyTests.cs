@@ -13,7 +13,7 @@ public class EnemyTests : GameTest
 	/// <summary>Level 1's objects under their inactive root (add to it, then call Start).</summary>
 	protected void Level()
 	{
-		Root = Scenes.LevelRoot("level1.0");
+		Root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
 	}
 
 	/// <summary>Wakes the level and lets the hero settle.</summary>
