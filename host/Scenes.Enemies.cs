@@ -60,6 +60,29 @@ public static partial class Scenes
 		return e;
 	}
 
+	/// <summary>
+	/// A thrower prefab (or a Lawyer): it throws from its head, vomit or cake, with its two throw
+	/// effects (particle systems, off until thrown).
+	/// </summary>
+	public static T ThrowerPrefab<T>(string name, ThrowObject thrown = ThrowObject.Vomit) where T : Thrower
+	{
+		T t = EnemyPrefab<T>(name);
+		t.ObjectToThrow = thrown;
+		t.ThrowObjectParent = "/Root/motion/body/upperbody/head";
+		t.ThrowLeft = Make("Throw left", t.transform, null, typeof(ParticleSystem));
+		t.ThrowRight = Make("Throw right", t.transform, null, typeof(ParticleSystem));
+		t.ThrowLeft.SetActive(false);
+		t.ThrowRight.SetActive(false);
+		t.AttackingXDistance = 2.5f;
+		t.NumPreThrows = 1;
+		t.DelayToThrow = 0.2f;
+		t.ThrowSpeed = 10f;
+		t.ThrowRange = 3f;
+		t.ThrowSound = t.PreThrowSound = t.EndOfThrowSound = name + " throw";
+		t.PreThrowAnim = t.ThrowAnim = "throw";
+		return t;
+	}
+
 	static GameObject Layered(string name, Transform parent, string layer)
 	{
 		GameObject go = Make(name, parent);

@@ -3,8 +3,62 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Story cut-scenes, survival, the tutorial and the decorative level parts.</summary>
-public class CinematicTests : GameTest
+public class CinematicTests : LevelTest
 {
+	/// <summary>Taps through a dialog or message box once it is up: each tap ends the typing, the next turns the page.</summary>
+	void TapThrough(GameObject box, Func<bool> done)
+	{
+		RunUntil(() => box.activeInHierarchy, 20f);
+		for (int i = 0; i < 20 && !done(); i++)
+		{
+			Engine.Step(5);
+			Click(box);
+		}
+		Assert.True(done());
+	}
+
+	static DialogBoxMessage Line(string talker, string text)
+	{
+		return new DialogBoxMessage { TalkerSpriteName = talker, Text = text };
+	}
+
+	[Fact]
+	public void KidsCutSceneTalksThenReleasesItsWave()
+	{
+		Level();
+		CinematicKidsDialogLevel01 scene = Scenes.Make("Kids scene", Root.transform).AddComponent<CinematicKidsDialogLevel01>();
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Scenes.EnemyPrefab<Enemy>("Vampire");
+		scene.EnemyTypes = Array.ConvertAll(new Enemy[] { Scenes.ThrowerPrefab<Thrower>("Kid"), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 6;
+		bool first = false, second = false;
+		scene.DialogBox1 = Scenes.DialogBox(Root.transform, Line("kid", "Hey!"), Line("frank", "Go home."));
+		scene.DialogBox2 = Scenes.DialogBox(Root.transform, Line("kid", "Get him!"));
+		scene.DialogBox1.gameObject.SetActive(false);
+		scene.DialogBox2.gameObject.SetActive(false);
+		Checkpoint(2f, 0, 0).mCinematicScene = scene;
+		Start();
+		scene.DialogBox1.RegisterExitCallback(() => first = true);
+		Hero.Position = new Vector3(2f, Hero.Position.y, 0f);
+		RunUntil(() => Hero.DontAnswerToInput, 1f);
+		TapThrough(scene.DialogBox1.gameObject, () => first);
+		Assert.Single(Alive());
+		Assert.Equal(EnemyState.Idle, Alive()[0].mCurrentState);
+		scene.DialogBox2.RegisterExitCallback(() => second = true);
+		TapThrough(scene.DialogBox2.gameObject, () => second);
+		Assert.Equal(4, Alive().Count);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.All(Alive(), e => Assert.NotEqual(EnemyState.ControlledWalk, e.mCurrentState));
+		foreach (Enemy e in Alive())
+		{
+			Hit(e, "MeleeHit", 1000);
+		}
+		RunUntil(() => Alive().Count == 2, 5f);
+		NoErrors();
+	}
+
 	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
 	static Camera View()
 	{

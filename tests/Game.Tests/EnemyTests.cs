@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Enemy waves, fights, kill rewards and the enemy kinds, in a level with the hero.</summary>
-public class EnemyTests : GameTest
+/// <summary>A level with the hero, and what enemy and cut-scene tests put in it.</summary>
+public abstract class LevelTest : GameTest
 {
 	protected Player Hero;
 	protected EnemyManagementSystem Ems;
@@ -59,12 +59,39 @@ public class EnemyTests : GameTest
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
+	/// <summary>A wave of the given kinds, set up on the system as the cut-scenes do (drops at the given chance, all valuable).</summary>
+	protected void Wave(int total, int simultaneous, Enemy kind, float drops = 0f)
+	{
+		Ems.Enemies = new[] { Scenes.EnemyType(kind) };
+		Ems.ChanceOfCollectable = drops;
+		Ems.ChanceOfValuableCollectable = 1f;
+		Ems.GenerateEnemies(total, simultaneous);
+	}
+
+	/// <summary>One enemy of the kind on screen, settled.</summary>
+	protected Enemy One(Enemy kind)
+	{
+		Wave(1, 1, kind);
+		RunUntil(() => Alive().Count == 1, 3f);
+		Engine.Step();
+		return Alive()[0];
+	}
+
+	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
+	protected static Enemy Vampire()
+	{
+		return Scenes.EnemyPrefab<Enemy>("Vampire");
+	}
+}
+
+/// <summary>Enemy waves, fights, kill rewards and the enemy kinds.</summary>
+public class EnemyTests : LevelTest
+{
 	[Fact]
 	public void CheckpointWaveSpawnsAndIsCountedDownAsEnemiesDie()
 	{
 		Level();
-		Vampire();
-		Checkpoint cp = Checkpoint(2f, 3, 2, mVampire);
+		Checkpoint cp = Checkpoint(2f, 3, 2, Vampire());
 		Start();
 		Hero.Position = new Vector3(2f, Hero.Position.y, 0f);
 		RunUntil(() => Alive().Count == 2, 5f);
@@ -83,15 +110,6 @@ public class EnemyTests : GameTest
 		Assert.Equal(3, DataManager.Instance.Kills);
 		Assert.Empty(Alive());
 		NoErrors();
-	}
-
-	/// <summary>A wave of the given kinds, set up on the system as the cut-scenes do (drops at the given chance, all valuable).</summary>
-	protected void Wave(int total, int simultaneous, Enemy kind, float drops = 0f)
-	{
-		Ems.Enemies = new[] { Scenes.EnemyType(kind) };
-		Ems.ChanceOfCollectable = drops;
-		Ems.ChanceOfValuableCollectable = 1f;
-		Ems.GenerateEnemies(total, simultaneous);
 	}
 
 	[Fact]
@@ -134,15 +152,6 @@ public class EnemyTests : GameTest
 		Assert.Equal("Coin(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
 		NoErrors();
-	}
-
-	/// <summary>One enemy of the kind on screen, settled.</summary>
-	protected Enemy One(Enemy kind)
-	{
-		Wave(1, 1, kind);
-		RunUntil(() => Alive().Count == 1, 3f);
-		Engine.Step();
-		return Alive()[0];
 	}
 
 	[Fact]
@@ -240,11 +249,4 @@ public class EnemyTests : GameTest
 		NoErrors();
 	}
 
-	Enemy mVampire;
-
-	/// <summary>The plain enemy kind (a vampire) as a prefab.</summary>
-	protected Enemy Vampire()
-	{
-		return mVampire = Scenes.EnemyPrefab<Enemy>("Vampire");
-	}
 }
