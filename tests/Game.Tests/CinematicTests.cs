@@ -59,6 +59,30 @@ public class CinematicTests : LevelTest
 		NoErrors();
 	}
 
+	[Fact]
+	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
+	{
+		Level("slevel1.0");
+		CinematicSurvival survival = Scenes.Make("Survival", Root.transform).AddComponent<CinematicSurvival>();
+		survival.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
+		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = survival;
+		Start();
+		Hero.MakePlayerUnhittable();
+		RunUntil(() => Alive().Count == 2, 3f);
+		for (int wave = 0; wave < 3; wave++)
+		{
+			Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+			RunUntil(() => Alive().Count == 2, 5f);
+		}
+		Assert.Equal(6, DataManager.Instance.Kills);
+		Engine.Run(31f);
+		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
+		Assert.InRange(Ems.DifficultyFactor, 1.15f, 1.25f);
+		Assert.True(Ems.EnemyChanceOfSpawnInRage > 0.1f);
+		RunUntil(() => Alive().Count == 3, 5f);
+		NoErrors();
+	}
+
 	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
 	static Camera View()
 	{

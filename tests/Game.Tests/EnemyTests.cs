@@ -10,10 +10,10 @@ public abstract class LevelTest : GameTest
 	protected EnemyManagementSystem Ems;
 	protected GameObject Root;
 
-	/// <summary>Level 1's objects under their inactive root (add to it, then call Start).</summary>
-	protected void Level()
+	/// <summary>A level's objects under their inactive root (add to it, then call Start).</summary>
+	protected void Level(string level = "level1.0")
 	{
-		Root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
+		Root = Scenes.InGame(Scenes.LevelRoot(level));
 	}
 
 	/// <summary>Wakes the level and lets the hero settle.</summary>
