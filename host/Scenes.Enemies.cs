@@ -102,13 +102,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// What a level holds for its enemies: the EnemyManagementSystem with the level's depth and
-	/// drops (a food, a valuable and an ammo collectable), and the skeleton that fire and plasma
-	/// deaths leave.
+	/// What a level holds for its enemies: the EnemyManagementSystem with the level's floor (y 0,
+	/// where the hero stands), depth and drops (a food, a valuable and an ammo collectable), and
+	/// the skeleton that fire and plasma deaths leave.
 	/// </summary>
 	public static EnemyManagementSystem EnemySystem(Transform parent)
 	{
 		EnemyManagementSystem ems = Make("EMS", parent).AddComponent<EnemyManagementSystem>();
+		ems.FloorHeight = 0f;
 		ems.LevelMinZ = -1f;
 		ems.LevelMaxZ = 1f;
 		ems.PlayerZForLowerPlacement = -0.5f;

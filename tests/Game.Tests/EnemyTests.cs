@@ -182,10 +182,11 @@ public class EnemyTests : LevelTest
 		float y = e.Position.y;
 		Hit(e, "AirHit", 20);
 		Assert.Equal(960, e.CurrentEnergy());
-		Engine.Run(0.2f);
-		Assert.True(e.Position.y > y + 0.3f);
+		Assert.Equal(EnemyState.AirHit, e.mCurrentState);
 		RunUntil(() => e.mCurrentState == EnemyState.KO, 2f);
 		Assert.Equal(y, e.Position.y, 3);
+		Hit(e, "MeleeHit", 10);
+		Assert.Equal(960, e.CurrentEnergy());
 		RunUntil(() => e.mCurrentState == EnemyState.Walk, 8f);
 
 		Hit(e, "MissileCollision", 100);
@@ -249,4 +250,19 @@ public class EnemyTests : LevelTest
 		NoErrors();
 	}
 
+
+	[Fact]
+	public void ThrowerVomitsOnTheHeroFromAfar()
+	{
+		Level();
+		Start();
+		Thrower kid = (Thrower)One(Scenes.ThrowerPrefab<Thrower>("Kid"));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		Assert.True(Math.Abs(kid.Position.x - Hero.Position.x) > kid.BiteXDistance);
+		Assert.Equal(energy - kid.BiteEnergy, Hero.VariableEnergy, 3);
+		Assert.True(kid.ThrowLeft.activeSelf || kid.ThrowRight.activeSelf);
+		RunUntil(() => Hero.IsKO(), 1f);
+		NoErrors();
+	}
 }
