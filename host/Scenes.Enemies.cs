@@ -83,6 +83,15 @@ public static partial class Scenes
 		return t;
 	}
 
+	/// <summary>A lawyer prefab: a thrower whose "billing5" clip takes the hero's money on its frame 50.</summary>
+	public static Lawyer LawyerPrefab(string name)
+	{
+		Lawyer l = ThrowerPrefab<Lawyer>(name);
+		l.ActorBA["billing5"].clip.length = 52f / 30f;
+		l.ActorBA.UserTriggers.Add(new UserTriggerEvent { animationName = "billing5", frame = 50 });
+		return l;
+	}
+
 	static GameObject Layered(string name, Transform parent, string layer)
 	{
 		GameObject go = Make(name, parent);

@@ -265,4 +265,17 @@ public class EnemyTests : LevelTest
 		RunUntil(() => Hero.IsKO(), 1f);
 		NoErrors();
 	}
+
+	[Fact]
+	public void LawyerBillsTheHerosCoins()
+	{
+		Level();
+		Start();
+		DataManager.Instance.NumberOfCoins = 1000;
+		Lawyer lawyer = (Lawyer)One(Scenes.LawyerPrefab("Lawyer"));
+		RunUntil(() => DataManager.Instance.NumberOfCoins < 1000, 20f);
+		Assert.Equal(950, DataManager.Instance.NumberOfCoins);
+		Assert.True(lawyer.ActorBA.IsPlaying("billing5"));
+		NoErrors();
+	}
 }
