@@ -278,4 +278,19 @@ public class EnemyTests : LevelTest
 		Assert.True(lawyer.ActorBA.IsPlaying("billing5"));
 		NoErrors();
 	}
+
+	[Fact]
+	public void SchwarzencorpseSmashesTheHero()
+	{
+		Level();
+		Start();
+		Enemy brute = One(Scenes.EnemyPrefab<Schwarzencorpse>("Schwarzencorpse", 300));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		Assert.Equal(energy - brute.BiteEnergy, Hero.VariableEnergy, 3);
+		Hit(brute, "MeleeHit", 1000);
+		RunUntil(() => !brute.gameObject.activeSelf, 5f);
+		Assert.Equal(1, DataManager.Instance.Kills);
+		NoErrors();
+	}
 }
