@@ -59,6 +59,82 @@ public class CinematicTests : LevelTest
 		NoErrors();
 	}
 
+	/// <summary>A cut-scene of type T that a checkpoint at x plays when the hero walks in.</summary>
+	T CutScene<T>(float x) where T : CinematicScene
+	{
+		T scene = Scenes.Make(typeof(T).Name, Root.transform).AddComponent<T>();
+		Checkpoint(x, 0, 0).mCinematicScene = scene;
+		return scene;
+	}
+
+	/// <summary>Starts the level and walks the hero into the checkpoint at x.</summary>
+	void Enter(float x)
+	{
+		Start();
+		Hero.Position = new Vector3(x, Hero.Position.y, 0f);
+	}
+
+	static DialogBox Dialog(Transform parent, int lines)
+	{
+		DialogBoxMessage[] messages = new DialogBoxMessage[lines];
+		for (int i = 0; i < lines; i++)
+		{
+			messages[i] = Line(i % 2 == 0 ? "frank" : "other", "Line " + i);
+		}
+		DialogBox box = Scenes.DialogBox(parent, messages);
+		box.gameObject.SetActive(false);
+		return box;
+	}
+
+	[Fact]
+	public void HipHopsWalkInTalkAndFight()
+	{
+		Level("level2.0");
+		CinematicHipHopsDialogLevel02 scene = CutScene<CinematicHipHopsDialogLevel02>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Vampire();
+		scene.EnemyTypes = Array.ConvertAll(new[] { Vampire(), Vampire(), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 4;
+		scene.DialogBox1 = Dialog(Root.transform, 2);
+		bool talked = false;
+		Enter(2f);
+		scene.DialogBox1.RegisterExitCallback(() => talked = true);
+		TapThrough(scene.DialogBox1.gameObject, () => talked);
+		Assert.Equal(4, Alive().Count);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Idle || e.mCurrentState == EnemyState.ControlledWalk));
+		RunUntil(() => scene.DidDialog, 3f);
+		Engine.Step(2);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Walk || e.mCurrentState == EnemyState.Attacking));
+		Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+		RunUntil(() => Find<ActorCamera>().CameraMinX == 10004.2f, 10f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LawyerCutSceneBillsForTheTalkThenFights()
+	{
+		Level("level5.0");
+		CinematicLawyerDialogLevel05 scene = CutScene<CinematicLawyerDialogLevel05>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		scene.EnemyTypes = new[] { Scenes.EnemyType(Scenes.LawyerPrefab("Lawyer")) };
+		scene.TotalNumEnemies = 1;
+		scene.DialogBox1 = Dialog(Root.transform, 14);
+		scene.MessageBox1 = Scenes.MessageBox(Root.transform, "You have been billed.");
+		scene.MessageBox1.gameObject.SetActive(false);
+		bool noted = false;
+		Enter(2f);
+		DataManager.Instance.NumberOfCoins = 1000;
+		TapThrough(scene.DialogBox1.gameObject, () => scene.MessageBox1.gameObject.activeInHierarchy);
+		Assert.Equal(980, DataManager.Instance.NumberOfCoins);
+		scene.MessageBox1.RegisterExitCallback(() => noted = true);
+		TapThrough(scene.MessageBox1.gameObject, () => noted);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.Equal(EnemyState.Walk, Alive()[0].mCurrentState);
+		NoErrors();
+	}
+
 	[Fact]
 	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
 	{
