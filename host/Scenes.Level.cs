@@ -11,7 +11,7 @@ public static partial class Scenes
 		"BulletCollisionPlaneRightRight", "BulletCollisionPlaneLeftRight" };
 
 	/// <summary>
-	/// A level: the shared objects, the in-game GUI, the actor camera, the hero, his bullet planes,
+	/// A level: the shared objects, the in-game GUI, the actor and background cameras, the hero, his bullet planes,
 	/// the effects, the enemy system and the checkpoint manager. The level's own checkpoints,
 	/// enemies and cut-scenes go under <see cref="LevelRoot"/> (made inactive: the caller activates
 	/// it with <see cref="Activate"/>, so every Awake finds the whole scene).
@@ -52,6 +52,11 @@ public static partial class Scenes
 		ActorCamera actorCamera = camera.GetComponent<ActorCamera>();
 		actorCamera.CameraMinY = actorCamera.CameraMaxY = actorCamera.CameraZoomedInMinY = actorCamera.CameraZoomedInMaxY = 0.4f;
 		actorCamera.CameraZoomedOutMinY = actorCamera.CameraZoomedOutMaxY = 0.4f;
+		ParallaxCamera background = Make("Background Camera", root.transform, null, typeof(Camera), typeof(ParallaxCamera)).GetComponent<ParallaxCamera>();
+		background.CameraToFollowTag = "Actor Camera";
+		background.XOffset = 0f;
+		background.SpeedX = 0.5f;
+		background.SpeedY = 0f;
 		foreach (string plane in sBulletPlanes)
 		{
 			Make(plane, root.transform, plane);
@@ -100,6 +105,7 @@ public static partial class Scenes
 		w.FireArmAnimations.AdditionalRunBaseLoop = w.BackgroundSound = "";
 		w.FireArmAnimations.ShootingObjectTag = "Bazooka missile";
 		w.MeleeSwings = new[] { Swing(name + " swing 1 "), Swing(name + " swing 2 ") };
+		w.MeleeAttackAnimations.AirSwing01Range = w.MeleeAttackAnimations.AirSwing02Range = 1f;
 		return w;
 	}
 
@@ -117,7 +123,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A serialized class as a scene holds it: strings named prefix + field name (clips and
-	/// sounds), arrays empty, nested classes made the same way.
+	/// sounds), string arrays holding one such name, other arrays empty, nested classes made the
+	/// same way.
 	/// </summary>
 	static T Serialized<T>(string prefix) where T : new()
 	{
@@ -127,6 +134,10 @@ public static partial class Scenes
 			if (f.FieldType == typeof(string))
 			{
 				f.SetValue(value, prefix + f.Name);
+			}
+			else if (f.FieldType == typeof(string[]))
+			{
+				f.SetValue(value, new[] { prefix + f.Name });
 			}
 			else if (f.FieldType.IsArray)
 			{
@@ -193,6 +204,28 @@ public static partial class Scenes
 		CinematicPlayerRunToPos end = Make("Run to end", parent).AddComponent<CinematicPlayerRunToPos>();
 		end.Pos = new Vector3(x, 0f, 0f);
 		end.UseY = end.UseZ = false;
+		end.LevelToLoad = next;
+		end.GoToMapScreen = toMap;
+		end.LoadingUIIn = LoadingScreen(parent);
+		return end;
+	}
+
+	/// <summary>The level's end by subway: a train that pulls in behind the hero, opens its doors and takes him on.</summary>
+	public static CinematicPlayerRunToSubway SubwayEnd(Transform parent, string next, bool toMap)
+	{
+		Transform train = Make("Subway train", parent).transform;
+		SubwayWithDoors subway = Make("Subway", train, null, typeof(Animation)).AddComponent<SubwayWithDoors>();
+		SubwayCar car = Make("Car", subway.transform).AddComponent<SubwayCar>();
+		car.LeftDoors = new[] { Make("Left door", car.transform, null, typeof(Animation)) };
+		car.RightDoors = new[] { Make("Right door", car.transform, null, typeof(Animation)) };
+		Make("Door", car.transform, "SubwayDoorWaypoint").transform.localPosition = new Vector3(6f, 0f, 0f);
+		subway.Cars = new[] { car };
+		// The train seen passing (on the way back) before this one stops: out of sight here.
+		Transform roundtrip = Make("Roundtrip subway", parent).transform;
+		roundtrip.position = new Vector3(0f, -100f, 0f);
+		subway.RoundtripSubway = new[] { Make("Roundtrip car", roundtrip, null, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>() };
+		CinematicPlayerRunToSubway end = Make("Run to subway", parent).AddComponent<CinematicPlayerRunToSubway>();
+		end.Subway = subway;
 		end.LevelToLoad = next;
 		end.GoToMapScreen = toMap;
 		end.LoadingUIIn = LoadingScreen(parent);

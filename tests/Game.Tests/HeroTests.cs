@@ -89,6 +89,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void SecondPressDuringASwingChainsTheComboSwing()
+	{
+		Prop prop = null;
+		StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(1.5f);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(6f);
+		Assert.Equal(1000 - 2 * DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void ShotgunShotTakesPropEnergyAndUsesAmmo()
 	{
 		Prop prop = null;
@@ -146,6 +161,22 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void FoodRestoresEnergyUpToTheMaximum()
+	{
+		Player hero = StartLevel();
+		hero.Hit1Event(30f);
+		Engine.Run(1f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy - 30f, hero.Energy, 3);
+		Collectable food = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 50, 0, 0f);
+		PressWheel(100f);
+		RunUntil(() => food == null, 3f);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.Equal(hero.Energy, hero.VariableEnergy);
+		Assert.Equal(1f, GameObject.FindGameObjectWithTag("EnergyBar").GetComponent<UIFilledSprite>().fillAmount);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
 	{
 		Checkpoint checkpoint = null;
@@ -165,6 +196,63 @@ public class HeroTests : GameTest
 		RunUntil(() => !checkpoint.CurrentlyBeingEnforced, 5f);
 		Assert.Equal(3, Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length);
 		Assert.Equal(1.5f - checkpoint.BackDeltaX, camera.CameraMinX);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void CameraFollowsTheHeroButNotOutOfALockedArena()
+	{
+		Checkpoint checkpoint = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 3f, 100, vamp);
+		});
+		Transform camera = Find<ActorCamera>().transform;
+		float start = camera.position.x;
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 5f);
+		Assert.True(camera.position.x > start + 1f);
+		Engine.Run(4f);
+		Assert.True(checkpoint.CurrentlyBeingEnforced);
+		Assert.InRange(camera.position.x, 3f, 3f + checkpoint.FrontDeltaX);
+		Assert.True(camera.camera.WorldToViewportPoint(hero.Position).x <= 0.91f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void GodShakesTheCameraFlashesLightningAndFades()
+	{
+		StartLevel();
+		Transform camera = Find<ActorCamera>().transform;
+		Transform background = Find<ParallaxCamera>().transform;
+		Engine.Run(3f);
+		Vector3 rest = camera.position;
+		God.Instance.ShakeCamera(1.5f, 0.1f);
+		Engine.Step(5);
+		Assert.NotEqual(rest, camera.position);
+		Engine.Run(3f);
+		Assert.Equal(rest.x, camera.position.x, 2);
+		Assert.InRange(background.position.x, camera.position.x * 0.5f - 0.01f, camera.position.x * 0.5f + 0.01f);
+
+		GameObject lightning = Array.Find(Engine.SceneObjects(), go => go.tag == "Lightning");
+		God.Instance.Lightning(1, 0f);
+		Engine.Step(2);
+		Assert.True(lightning.activeSelf);
+		Assert.True(lightning.GetComponent<tk2dSprite>().color.a > 0f);
+		Engine.Run(1f);
+		Assert.False(lightning.activeSelf);
+
+		GameObject fade = Array.Find(Engine.SceneObjects(), go => go.tag == "Fade");
+		God.Instance.FadeOut(0.5f);
+		Engine.Run(1f);
+		Assert.True(fade.activeSelf);
+		Assert.Equal(1f, fade.GetComponent<tk2dSprite>().color.a);
+		God.Instance.FadeIn(0.5f);
+		Engine.Run(1f);
+		Assert.False(fade.activeSelf);
+		Assert.Equal(0f, fade.GetComponent<tk2dSprite>().color.a);
 		AssertNoErrors();
 	}
 
@@ -236,6 +324,26 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void MachinegunRunningDryAutoSwitchesOnlyWithAutoWeapon()
+	{
+		foreach (bool auto in new[] { true, false })
+		{
+			Engine.Reset(DataDir);
+			Player hero = StartLevel(WeaponName.Machinegun);
+			DataManager.Instance.AutoWeapon = auto;
+			DataManager.Instance.SetWeaponAmmo(WeaponName.Machinegun, 3, true);
+			Press("AttackButton", true);
+			Engine.Run(3f);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.Equal(0, DataManager.Instance.GetWeapon(WeaponName.Machinegun).CurrentAmmo);
+			Assert.Equal(auto ? DataManager.Instance.GetMostPowerfulWeaponWithAmmo() : WeaponName.Machinegun, hero.WeaponBeingUsed);
+			Assert.NotEqual(WeaponName.Machinegun, DataManager.Instance.GetMostPowerfulWeaponWithAmmo());
+			AssertNoErrors();
+		}
+	}
+
+	[Fact]
 	public void PlasmaGunShootsOnReleaseAfterWarmup()
 	{
 		(int damage, int used) = Fire(WeaponName.Plasmagun, 2f);
@@ -249,5 +357,49 @@ public class HeroTests : GameTest
 		(int damage, int used) = Fire(WeaponName.Bazooka, 0.1f);
 		Assert.Equal(1, used);
 		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
+	}
+
+	/// <summary>Pellets go through an enemy (its shotgun collider) to the prop behind it, whichever way the hero faces.</summary>
+	[Fact]
+	public void ShotgunPelletsPassAnEnemyToThePropBehindFacingEitherWay()
+	{
+		Player hero = StartLevel();
+		foreach (float side in new[] { 1f, -1f })
+		{
+			PressWheel(100f * side);
+			Engine.Run(0.2f);
+			Press("DirectionWheel", false);
+			Engine.Run(1.5f);
+			float x = hero.Position.x;
+			GameObject enemy = Scenes.Make("Enemy shotgun collider", null, null, typeof(BoxCollider));
+			enemy.layer = LayerMask.NameToLayer("EnemyShotgunCollider");
+			enemy.transform.position = new Vector3(x + 1.2f * side, 1f, 0f);
+			Prop prop = Scenes.Prop(null, new Vector3(x + 2.4f * side, 1f, 0f), 1000);
+			Engine.Step();
+			Press("AttackButton", true);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.True(prop.Energy < 1000, "facing " + side);
+			UnityEngine.Object.Destroy(enemy);
+			UnityEngine.Object.Destroy(prop.gameObject);
+		}
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SubwayEndTakesTheHeroToTheDoorAndLoadsTheNextLevel()
+	{
+		CinematicPlayerRunToSubway end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root => Scenes.Checkpoint(root, 1.5f, 0, null, end = Scenes.SubwayEnd(root, "level1.1", false)));
+		PressWheel(100f);
+		RunUntil(() => hero.DontAnswerToInput, 5f);
+		float x = hero.Position.x;
+		Assert.Equal(x - 7f, end.Subway.transform.parent.position.x, 3);
+		RunUntil(() => Math.Abs(hero.Position.x - (x - 1f)) < 0.2f, 30f);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 10f);
+		Engine.Step();
+		Assert.Equal("level1.1", DataManager.Instance.LevelToLoad);
+		Assert.Equal(0, DataManager.Instance.MaxLevelUnlocked);
+		AssertNoErrors();
 	}
 }
