@@ -12,7 +12,7 @@ public static partial class Scenes
 	/// prefab is: the pooled body on "Enemies" (nav agent, rigidbody, collider), its weapon and
 	/// shotgun colliders on their layers, and its bone animation with the bones the scripts look
 	/// up, a renderer and the visibility relay. Every clip is named after its field ("WalkAnim" is
-	/// "walk"); the walk clips carry root motion.
+	/// "walk"); the walk clips carry root motion. It gives up on the hero (repositions) ten units away.
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
@@ -24,6 +24,7 @@ public static partial class Scenes
 		go.AddComponent<PoolableObject>();
 		T e = go.AddComponent<T>();
 		e.Energy = energy;
+		e.DistanceToSuicide = 10f;
 		e.EnemyCollider = go.AddComponent<CapsuleCollider>();
 		e.WeaponCollider = Layered("Weapon collider", go.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
 		e.ShotgunCollider = Layered("Shotgun collider", go.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
@@ -46,6 +47,8 @@ public static partial class Scenes
 		{
 			e.ActorBA[loop].wrapMode = WrapMode.Loop;
 		}
+		// The blink and the hit flash play over the body's clips.
+		e.ActorBA["blink"].layer = e.ActorBA["fireblend"].layer = 1;
 		RootMotion root = motion.gameObject.AddComponent<RootMotion>();
 		root.Animation = e.ActorBA;
 		root.Clips = new[] { "walk", "walkinrage" };
@@ -55,6 +58,38 @@ public static partial class Scenes
 		e.LowerImpactBlownDeaths = Deaths("low blown death");
 		e.SkeletonTag = "Skeleton";
 		return e;
+	}
+
+	/// <summary>
+	/// A thrower prefab (or a Lawyer): it throws from its head, vomit or cake, with its two throw
+	/// effects (particle systems, off until thrown).
+	/// </summary>
+	public static T ThrowerPrefab<T>(string name, ThrowObject thrown = ThrowObject.Vomit) where T : Thrower
+	{
+		T t = EnemyPrefab<T>(name);
+		t.ObjectToThrow = thrown;
+		t.ThrowObjectParent = "/Root/motion/body/upperbody/head";
+		t.ThrowLeft = Make("Throw left", t.transform, null, typeof(ParticleSystem));
+		t.ThrowRight = Make("Throw right", t.transform, null, typeof(ParticleSystem));
+		t.ThrowLeft.SetActive(false);
+		t.ThrowRight.SetActive(false);
+		t.AttackingXDistance = 2.5f;
+		t.NumPreThrows = 1;
+		t.DelayToThrow = 0.2f;
+		t.ThrowSpeed = 10f;
+		t.ThrowRange = 3f;
+		t.ThrowSound = t.PreThrowSound = t.EndOfThrowSound = name + " throw";
+		t.PreThrowAnim = t.ThrowAnim = "throw";
+		return t;
+	}
+
+	/// <summary>A lawyer prefab: a thrower whose "billing5" clip takes the hero's money on its frame 50.</summary>
+	public static Lawyer LawyerPrefab(string name)
+	{
+		Lawyer l = ThrowerPrefab<Lawyer>(name);
+		l.ActorBA["billing5"].clip.length = 52f / 30f;
+		l.ActorBA.UserTriggers.Add(new UserTriggerEvent { animationName = "billing5", frame = 50 });
+		return l;
 	}
 
 	static GameObject Layered(string name, Transform parent, string layer)
@@ -76,37 +111,34 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// What a level holds for its enemies: the EnemyManagementSystem with its level depth and drops
-	/// (one food, one valuable and one ammo collectable), and the skeleton that fire and plasma
-	/// deaths leave.
+	/// What a level holds for its enemies: the EnemyManagementSystem with the level's floor (y 0,
+	/// where the hero stands), depth and drops (a food, a valuable and an ammo collectable), and
+	/// the skeleton that fire and plasma deaths leave.
 	/// </summary>
-	public static EnemyManagementSystem Enemies()
+	public static EnemyManagementSystem EnemySystem(Transform parent)
 	{
-		EnemyManagementSystem ems = Make("EnemyManagementSystem").AddComponent<EnemyManagementSystem>();
+		EnemyManagementSystem ems = Make("EMS", parent).AddComponent<EnemyManagementSystem>();
+		ems.FloorHeight = 0f;
 		ems.LevelMinZ = -1f;
 		ems.LevelMaxZ = 1f;
 		ems.PlayerZForLowerPlacement = -0.5f;
 		ems.PlayerZForUpperPlacement = 0.5f;
 		ems.LowestEnemyEnergy = 50;
-		ems.FoodCollectables = new[] { Drop("Burger") };
-		ems.ValuableCollectables = new[] { Drop("Coin") };
-		ems.AmmoCollectables = new[] { Drop("Ammo") };
+		ems.FoodCollectables = new[] { Drop("Burger", parent) };
+		ems.ValuableCollectables = new[] { Drop("Coin", parent) };
+		ems.AmmoCollectables = new[] { Drop("Ammo", parent) };
 		ems.FoodCollectables[0].GetComponent<Collectable>().Energy = 20;
 		ems.ValuableCollectables[0].GetComponent<Collectable>().Cash = 10;
 		ems.AmmoCollectables[0].GetComponent<Collectable>().Ammo = 0.3f;
-		GameObject skeleton = new GameObject("Skeleton");
-		skeleton.SetActive(false);
-		skeleton.tag = "Skeleton";
+		GameObject skeleton = Make("Skeleton", parent, "Skeleton", typeof(PoolableObject));
 		skeleton.transform.position = new Vector3(0f, -100f, 0f);
-		skeleton.AddComponent<PoolableObject>();
 		skeleton.AddComponent<SkeletonDeath>().ActorBA = Make("Skeleton bone animation", skeleton.transform).AddComponent<BoneAnimation>();
-		skeleton.SetActive(true);
 		return ems;
 	}
 
-	static GameObject Drop(string name)
+	static GameObject Drop(string name, Transform parent)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = Make(name, parent);
 		go.SetActive(false);
 		go.AddComponent<PoolableObject>();
 		go.AddComponent<BoxCollider>().isTrigger = true;

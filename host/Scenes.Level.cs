@@ -11,7 +11,7 @@ public static partial class Scenes
 		"BulletCollisionPlaneRightRight", "BulletCollisionPlaneLeftRight" };
 
 	/// <summary>
-	/// A level: the shared objects, the in-game GUI, the actor camera, the hero, his bullet planes,
+	/// A level: the shared objects, the in-game GUI, the actor and background cameras, the hero, his bullet planes,
 	/// the effects, the enemy system and the checkpoint manager. The level's own checkpoints,
 	/// enemies and cut-scenes go under <see cref="LevelRoot"/> (made inactive: the caller activates
 	/// it with <see cref="Activate"/>, so every Awake finds the whole scene).
@@ -48,12 +48,21 @@ public static partial class Scenes
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
+		// The heights ActorCamera keeps to (its defaults are another level's): the floor in view.
+		ActorCamera actorCamera = camera.GetComponent<ActorCamera>();
+		actorCamera.CameraMinY = actorCamera.CameraMaxY = actorCamera.CameraZoomedInMinY = actorCamera.CameraZoomedInMaxY = 0.4f;
+		actorCamera.CameraZoomedOutMinY = actorCamera.CameraZoomedOutMaxY = 0.4f;
+		ParallaxCamera background = Make("Background Camera", root.transform, null, typeof(Camera), typeof(ParallaxCamera)).GetComponent<ParallaxCamera>();
+		background.CameraToFollowTag = "Actor Camera";
+		background.XOffset = 0f;
+		background.SpeedX = 0.5f;
+		background.SpeedY = 0f;
 		foreach (string plane in sBulletPlanes)
 		{
 			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
-		Make("EMS", root.transform, null, typeof(EnemyManagementSystem));
+		EnemySystem(root.transform);
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
 		return root;
 	}
@@ -201,6 +210,28 @@ public static partial class Scenes
 		return end;
 	}
 
+	/// <summary>The level's end by subway: a train that pulls in behind the hero, opens its doors and takes him on.</summary>
+	public static CinematicPlayerRunToSubway SubwayEnd(Transform parent, string next, bool toMap)
+	{
+		Transform train = Make("Subway train", parent).transform;
+		SubwayWithDoors subway = Make("Subway", train, null, typeof(Animation)).AddComponent<SubwayWithDoors>();
+		SubwayCar car = Make("Car", subway.transform).AddComponent<SubwayCar>();
+		car.LeftDoors = new[] { Make("Left door", car.transform, null, typeof(Animation)) };
+		car.RightDoors = new[] { Make("Right door", car.transform, null, typeof(Animation)) };
+		Make("Door", car.transform, "SubwayDoorWaypoint").transform.localPosition = new Vector3(6f, 0f, 0f);
+		subway.Cars = new[] { car };
+		// The train seen passing (on the way back) before this one stops: out of sight here.
+		Transform roundtrip = Make("Roundtrip subway", parent).transform;
+		roundtrip.position = new Vector3(0f, -100f, 0f);
+		subway.RoundtripSubway = new[] { Make("Roundtrip car", roundtrip, null, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>() };
+		CinematicPlayerRunToSubway end = Make("Run to subway", parent).AddComponent<CinematicPlayerRunToSubway>();
+		end.Subway = subway;
+		end.LevelToLoad = next;
+		end.GoToMapScreen = toMap;
+		end.LoadingUIIn = LoadingScreen(parent);
+		return end;
+	}
+
 	/// <summary>The rocket the bazooka fires: the level holds one, tagged, that the pool copies.</summary>
 	static void BazookaMissile(Transform parent)
 	{
@@ -215,7 +246,9 @@ public static partial class Scenes
 	static void InGameGUI(Transform root)
 	{
 		Transform gui = Make("Ingame GUI", root).transform;
-		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera)).camera.orthographic = true;
+		GameObject guiCamera = Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		guiCamera.camera.orthographic = true;
+		guiCamera.camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
 		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
 		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));
@@ -233,6 +266,7 @@ public static partial class Scenes
 		Chooser(Make("Score", gui, "ScoreContainer"));
 		Chooser(Make("Multiplier", gui, "MultiplierContainer"));
 		Chooser(Make("Timer", gui, "TimerContainer"));
+		Chooser(Make("Vamps", gui, "VampsContainer"));
 		GameObject view = Make("In-game GUI", gui, "InGameGUIViewController");
 		InGameGUIViewController controller = view.AddComponent<InGameGUIViewController>();
 		controller.ShowTimer = true;

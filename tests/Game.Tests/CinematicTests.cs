@@ -3,8 +3,162 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Story cut-scenes, survival, the tutorial and the decorative level parts.</summary>
-public class CinematicTests : GameTest
+public class CinematicTests : LevelTest
 {
+	/// <summary>Taps through a dialog or message box once it is up: each tap ends the typing, the next turns the page.</summary>
+	void TapThrough(GameObject box, Func<bool> done)
+	{
+		RunUntil(() => box.activeInHierarchy, 20f);
+		for (int i = 0; i < 20 && !done(); i++)
+		{
+			Engine.Step(5);
+			Click(box);
+		}
+		Assert.True(done());
+	}
+
+	static DialogBoxMessage Line(string talker, string text)
+	{
+		return new DialogBoxMessage { TalkerSpriteName = talker, Text = text };
+	}
+
+	[Fact]
+	public void KidsCutSceneTalksThenReleasesItsWave()
+	{
+		Level();
+		CinematicKidsDialogLevel01 scene = Scenes.Make("Kids scene", Root.transform).AddComponent<CinematicKidsDialogLevel01>();
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Scenes.EnemyPrefab<Enemy>("Vampire");
+		scene.EnemyTypes = Array.ConvertAll(new Enemy[] { Scenes.ThrowerPrefab<Thrower>("Kid"), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 6;
+		bool first = false, second = false;
+		scene.DialogBox1 = Scenes.DialogBox(Root.transform, Line("kid", "Hey!"), Line("frank", "Go home."));
+		scene.DialogBox2 = Scenes.DialogBox(Root.transform, Line("kid", "Get him!"));
+		scene.DialogBox1.gameObject.SetActive(false);
+		scene.DialogBox2.gameObject.SetActive(false);
+		Checkpoint(2f, 0, 0).mCinematicScene = scene;
+		Start();
+		scene.DialogBox1.RegisterExitCallback(() => first = true);
+		Hero.Position = new Vector3(2f, Hero.Position.y, 0f);
+		RunUntil(() => Hero.DontAnswerToInput, 1f);
+		TapThrough(scene.DialogBox1.gameObject, () => first);
+		Assert.Single(Alive());
+		Assert.Equal(EnemyState.Idle, Alive()[0].mCurrentState);
+		scene.DialogBox2.RegisterExitCallback(() => second = true);
+		TapThrough(scene.DialogBox2.gameObject, () => second);
+		Assert.Equal(4, Alive().Count);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.All(Alive(), e => Assert.NotEqual(EnemyState.ControlledWalk, e.mCurrentState));
+		foreach (Enemy e in Alive())
+		{
+			Hit(e, "MeleeHit", 1000);
+		}
+		RunUntil(() => Alive().Count == 2, 5f);
+		NoErrors();
+	}
+
+	/// <summary>A cut-scene of type T that a checkpoint at x plays when the hero walks in.</summary>
+	T CutScene<T>(float x) where T : CinematicScene
+	{
+		T scene = Scenes.Make(typeof(T).Name, Root.transform).AddComponent<T>();
+		Checkpoint(x, 0, 0).mCinematicScene = scene;
+		return scene;
+	}
+
+	/// <summary>Starts the level and walks the hero into the checkpoint at x.</summary>
+	void Enter(float x)
+	{
+		Start();
+		Hero.Position = new Vector3(x, Hero.Position.y, 0f);
+	}
+
+	static DialogBox Dialog(Transform parent, int lines)
+	{
+		DialogBoxMessage[] messages = new DialogBoxMessage[lines];
+		for (int i = 0; i < lines; i++)
+		{
+			messages[i] = Line(i % 2 == 0 ? "frank" : "other", "Line " + i);
+		}
+		DialogBox box = Scenes.DialogBox(parent, messages);
+		box.gameObject.SetActive(false);
+		return box;
+	}
+
+	[Fact]
+	public void HipHopsWalkInTalkAndFight()
+	{
+		Level("level2.0");
+		CinematicHipHopsDialogLevel02 scene = CutScene<CinematicHipHopsDialogLevel02>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Vampire();
+		scene.EnemyTypes = Array.ConvertAll(new[] { Vampire(), Vampire(), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 4;
+		scene.DialogBox1 = Dialog(Root.transform, 2);
+		bool talked = false;
+		Enter(2f);
+		scene.DialogBox1.RegisterExitCallback(() => talked = true);
+		TapThrough(scene.DialogBox1.gameObject, () => talked);
+		Assert.Equal(4, Alive().Count);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Idle || e.mCurrentState == EnemyState.ControlledWalk));
+		RunUntil(() => scene.DidDialog, 3f);
+		Engine.Step(2);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Walk || e.mCurrentState == EnemyState.Attacking));
+		Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+		RunUntil(() => Find<ActorCamera>().CameraMinX == 10004.2f, 10f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LawyerCutSceneBillsForTheTalkThenFights()
+	{
+		Level("level5.0");
+		CinematicLawyerDialogLevel05 scene = CutScene<CinematicLawyerDialogLevel05>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		scene.EnemyTypes = new[] { Scenes.EnemyType(Scenes.LawyerPrefab("Lawyer")) };
+		scene.TotalNumEnemies = 1;
+		scene.DialogBox1 = Dialog(Root.transform, 14);
+		scene.MessageBox1 = Scenes.MessageBox(Root.transform, "You have been billed.");
+		scene.MessageBox1.gameObject.SetActive(false);
+		bool noted = false;
+		Enter(2f);
+		DataManager.Instance.NumberOfCoins = 1000;
+		TapThrough(scene.DialogBox1.gameObject, () => scene.MessageBox1.gameObject.activeInHierarchy);
+		Assert.Equal(980, DataManager.Instance.NumberOfCoins);
+		scene.MessageBox1.RegisterExitCallback(() => noted = true);
+		TapThrough(scene.MessageBox1.gameObject, () => noted);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.Equal(EnemyState.Walk, Alive()[0].mCurrentState);
+		NoErrors();
+	}
+
+	[Fact]
+	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
+	{
+		Level("slevel1.0");
+		CinematicSurvival survival = Scenes.Make("Survival", Root.transform).AddComponent<CinematicSurvival>();
+		survival.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
+		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = survival;
+		Start();
+		Hero.MakePlayerUnhittable();
+		RunUntil(() => Alive().Count == 2, 3f);
+		for (int wave = 0; wave < 3; wave++)
+		{
+			Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+			RunUntil(() => Alive().Count == 2, 5f);
+		}
+		Assert.Equal(6, DataManager.Instance.Kills);
+		Engine.Run(31f);
+		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
+		Assert.InRange(Ems.DifficultyFactor, 1.15f, 1.25f);
+		Assert.True(Ems.EnemyChanceOfSpawnInRage > 0.1f);
+		RunUntil(() => Alive().Count == 3, 5f);
+		NoErrors();
+	}
+
 	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
 	static Camera View()
 	{

@@ -76,6 +76,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void HintArrowShowsAfterIdlingAndHidesOnWalkingRight()
+	{
+		StartLevel();
+		GameObject arrow = Find<InGameGUIViewController>().ArrowMovement;
+		Engine.Run(3f);
+		Assert.False(arrow.activeSelf);
+		Engine.Run(5f);
+		Assert.True(arrow.activeSelf);
+		PressWheel(100f);
+		Engine.Run(0.5f);
+		Assert.False(arrow.activeSelf);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void MeleeSwingTakesPropEnergy()
 	{
 		Prop prop = null;
@@ -113,6 +128,7 @@ public class HeroTests : GameTest
 		Press("AttackButton", false);
 		Engine.Run(2f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+		Assert.Equal((ammo - 1) + "/" + ammo, GameObject.FindGameObjectWithTag("AmmoPanel").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text);
 		Assert.True(prop.Energy < 1000);
 		AssertNoErrors();
 	}
@@ -196,6 +212,88 @@ public class HeroTests : GameTest
 		RunUntil(() => !checkpoint.CurrentlyBeingEnforced, 5f);
 		Assert.Equal(3, Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length);
 		Assert.Equal(1.5f - checkpoint.BackDeltaX, camera.CameraMinX);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void VampireCounterCountsDownAndStartsTheEndAtZero()
+	{
+		CheckpointManager manager = null;
+		CinematicScene end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowVamps = true;
+			manager = root.GetComponentsInChildren<CheckpointManager>(true)[0];
+			manager.TotalEnemiesTarget = 2;
+			manager.EndOfNonBlockingLevelCinematicScene = end = Scenes.LevelEnd(root, 4f, "MainMenu", true);
+		});
+		UILabel label = GameObject.FindGameObjectWithTag("VampsContainer").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>();
+		Assert.Equal("002", label.text);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("001", label.text);
+		Assert.False(hero.DontAnswerToInput);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("000", label.text);
+		Assert.True(hero.DontAnswerToInput);
+		Assert.Same(end, manager.CurrentCinematicScene);
+		RunUntil(() => hero.Position.x > 3.5f, 10f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void CameraFollowsTheHeroButNotOutOfALockedArena()
+	{
+		Checkpoint checkpoint = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 3f, 100, vamp);
+		});
+		Transform camera = Find<ActorCamera>().transform;
+		float start = camera.position.x;
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 5f);
+		Assert.True(camera.position.x > start + 1f);
+		Engine.Run(4f);
+		Assert.True(checkpoint.CurrentlyBeingEnforced);
+		Assert.InRange(camera.position.x, 3f, 3f + checkpoint.FrontDeltaX);
+		Assert.True(camera.camera.WorldToViewportPoint(hero.Position).x <= 0.91f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void GodShakesTheCameraFlashesLightningAndFades()
+	{
+		StartLevel();
+		Transform camera = Find<ActorCamera>().transform;
+		Transform background = Find<ParallaxCamera>().transform;
+		Engine.Run(3f);
+		Vector3 rest = camera.position;
+		God.Instance.ShakeCamera(1.5f, 0.1f);
+		Engine.Step(5);
+		Assert.NotEqual(rest, camera.position);
+		Engine.Run(3f);
+		Assert.Equal(rest.x, camera.position.x, 2);
+		Assert.InRange(background.position.x, camera.position.x * 0.5f - 0.01f, camera.position.x * 0.5f + 0.01f);
+
+		GameObject lightning = Array.Find(Engine.SceneObjects(), go => go.tag == "Lightning");
+		God.Instance.Lightning(1, 0f);
+		Engine.Step(2);
+		Assert.True(lightning.activeSelf);
+		Assert.True(lightning.GetComponent<tk2dSprite>().color.a > 0f);
+		Engine.Run(1f);
+		Assert.False(lightning.activeSelf);
+
+		GameObject fade = Array.Find(Engine.SceneObjects(), go => go.tag == "Fade");
+		God.Instance.FadeOut(0.5f);
+		Engine.Run(1f);
+		Assert.True(fade.activeSelf);
+		Assert.Equal(1f, fade.GetComponent<tk2dSprite>().color.a);
+		God.Instance.FadeIn(0.5f);
+		Engine.Run(1f);
+		Assert.False(fade.activeSelf);
+		Assert.Equal(0f, fade.GetComponent<tk2dSprite>().color.a);
 		AssertNoErrors();
 	}
 
@@ -326,6 +424,23 @@ public class HeroTests : GameTest
 			UnityEngine.Object.Destroy(enemy);
 			UnityEngine.Object.Destroy(prop.gameObject);
 		}
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SubwayEndTakesTheHeroToTheDoorAndLoadsTheNextLevel()
+	{
+		CinematicPlayerRunToSubway end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root => Scenes.Checkpoint(root, 1.5f, 0, null, end = Scenes.SubwayEnd(root, "level1.1", false)));
+		PressWheel(100f);
+		RunUntil(() => hero.DontAnswerToInput, 5f);
+		float x = hero.Position.x;
+		Assert.Equal(x - 7f, end.Subway.transform.parent.position.x, 3);
+		RunUntil(() => Math.Abs(hero.Position.x - (x - 1f)) < 0.2f, 30f);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 10f);
+		Engine.Step();
+		Assert.Equal("level1.1", DataManager.Instance.LevelToLoad);
+		Assert.Equal(0, DataManager.Instance.MaxLevelUnlocked);
 		AssertNoErrors();
 	}
 }
