@@ -32,7 +32,6 @@ public class BossTests : GameTest
 	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight, float x = 6f) where B : Enemy
 	{
 		mMark = new Vector3(x, 0f, 0f);
-		Scenes.Enemies();
 		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
 		mScene = fight(root.transform, mMark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
 		Scenes.Activate(root);
