@@ -51,9 +51,9 @@ public class BossTests : GameTest
 	}
 
 	/// <summary>A melee hit as the hero's swing delivers it to the boss's weapon collider.</summary>
-	static void Hit(Enemy boss, int damage, WeaponName weapon = WeaponName.Katana)
+	static void Hit(Enemy boss, int damage)
 	{
-		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, weapon));
+		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
 	}
 
 	/// <summary>The boss's death: his achievement, the bar hidden, the kill counted; his drops, and he is gone.</summary>
@@ -86,13 +86,13 @@ public class BossTests : GameTest
 	{
 		FinanceBoss boss = Meet<FinanceBoss>(Scenes.FinanceBossFight);
 		Fight(boss);
-		Hit(boss, 300, WeaponName.Unarmed);
+		Hit(boss, 300);
 		Assert.Equal(1f, Bar.fillAmount);
 		boss.ATM.SendMessage("MeleeHit", new WeaponDamageInfo(boss.ATM.transform.position, 100, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
 		Until(() => boss.ActorBA.IsPlaying("mb"));
-		Hit(boss, 300, WeaponName.Unarmed);
+		Hit(boss, 300);
 		Assert.Equal(0.5f, Bar.fillAmount);
-		Hit(boss, 300, WeaponName.Unarmed);
+		Hit(boss, 300);
 		Dies(boss, "grp.MVA");
 		Assert.True(DataManager.Instance.MVA);
 		Assert.Equal(mMark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
@@ -122,13 +122,13 @@ public class BossTests : GameTest
 	{
 		Mortok boss = Meet<Mortok>(Scenes.MortokFight, 10046f);
 		Fight(boss);
-		Hit(boss, 5000, WeaponName.Bat);
+		Hit(boss, 5000);
 		Assert.Equal(0.5f, Bar.fillAmount);
-		Hit(boss, 5000, WeaponName.Bat);
+		Hit(boss, 5000);
 		Until(() => boss.Mortokv2.gameObject.activeSelf);
 		Assert.False(boss.Mortokv1.gameObject.activeSelf);
 		Assert.Equal(1f, Bar.fillAmount);
-		Hit(boss, 30000, WeaponName.Bat);
+		Hit(boss, 30000);
 		Until(() => Time.timeScale == 0f);
 		Until(() => LevelsLoaded.Contains("MainMenu"));
 		Assert.Equal("levelLoader", LevelsLoaded[0]);
@@ -182,7 +182,7 @@ public class BossTests : GameTest
 		Fight(boss);
 		Until(() => mScene.DidDialog);
 		Assert.True(Drones());
-		Hit(boss, 5000, WeaponName.Bat);
+		Hit(boss, 5000);
 		CheckpointManager.Instance.ReturnToLastCheckpoint();
 		Assert.True(BarPlays("BossHealthReset"));
 		Assert.False(Dialog.gameObject.activeSelf);
