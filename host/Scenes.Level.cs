@@ -49,7 +49,13 @@ public static partial class Scenes
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
 		camera.camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 1f, -10f);
+		// The heights ActorCamera keeps to (its defaults are another level's): the floor in view.
+		ActorCamera actorCamera = camera.GetComponent<ActorCamera>();
+		actorCamera.CameraMinY = actorCamera.CameraMaxY = actorCamera.CameraZoomedInMinY = actorCamera.CameraZoomedInMaxY = 0.4f;
+		actorCamera.CameraZoomedOutMinY = actorCamera.CameraZoomedOutMaxY = 0.4f;
 		ParallaxCamera background = Make("Background Camera", root.transform, null, typeof(Camera), typeof(ParallaxCamera)).GetComponent<ParallaxCamera>();
+		background.camera.orthographic = true;
+		background.transform.position = new Vector3(0f, 1f, -20f);
 		background.CameraToFollowTag = "Actor Camera";
 		background.XOffset = 0f;
 		background.SpeedX = 0.5f;
@@ -59,13 +65,7 @@ public static partial class Scenes
 			Make(plane, root.transform, plane);
 		}
 		BazookaMissile(root.transform);
-		EnemyManagementSystem ems = Make("EMS", root.transform, null, typeof(EnemyManagementSystem)).GetComponent<EnemyManagementSystem>();
-		ems.FloorHeight = 0f;
-		ems.LevelMinZ = -1f;
-		ems.LevelMaxZ = 1f;
-		ems.FoodCollectables = new[] { Collectable(Prefab("Food"), Vector3.zero, 20, 0, 0f).gameObject };
-		ems.ValuableCollectables = new[] { Collectable(Prefab("Cash"), Vector3.zero, 0, 10, 0f).gameObject };
-		ems.AmmoCollectables = new[] { Collectable(Prefab("Ammo"), Vector3.zero, 0, 0, 0.5f).gameObject };
+		EnemySystem(root.transform);
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
 		return root;
 	}
@@ -176,15 +176,8 @@ public static partial class Scenes
 	/// <summary>A pick-up: a trigger holding food (energy), cash or ammo (a fraction of a clip).</summary>
 	public static Collectable Collectable(Transform parent, Vector3 position, int energy, int cash, float ammo)
 	{
-		return Collectable(Make("Collectable", parent), position, energy, cash, ammo);
-	}
-
-	/// <summary>Makes the object a pick-up (a pooled one, as the enemy system drops them).</summary>
-	static Collectable Collectable(GameObject go, Vector3 position, int energy, int cash, float ammo)
-	{
-		go.tag = "Collectable";
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<PoolableObject>();
+		GameObject go = Make("Collectable", parent, "Collectable", typeof(BoxCollider), typeof(PoolableObject));
+		go.GetComponent<BoxCollider>().isTrigger = true;
 		go.transform.position = position;
 		Collectable c = go.AddComponent<Collectable>();
 		c.Energy = energy;
@@ -233,8 +226,8 @@ public static partial class Scenes
 		subway.Cars = new[] { car };
 		// The train seen passing (on the way back) before this one stops: out of sight here.
 		Transform roundtrip = Make("Roundtrip subway", parent).transform;
-		roundtrip.position = new Vector3(0f, -100f, 0f);
 		subway.RoundtripSubway = new[] { Make("Roundtrip car", roundtrip, null, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>() };
+		roundtrip.position = new Vector3(0f, -100f, 0f);
 		CinematicPlayerRunToSubway end = Make("Run to subway", parent).AddComponent<CinematicPlayerRunToSubway>();
 		end.Subway = subway;
 		end.LevelToLoad = next;
@@ -257,7 +250,9 @@ public static partial class Scenes
 	static void InGameGUI(Transform root)
 	{
 		Transform gui = Make("Ingame GUI", root).transform;
-		Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera)).camera.orthographic = true;
+		GameObject guiCamera = Make("Ingame GUI Camera", gui, "Ingame GUI Camera", typeof(Camera), typeof(UICamera));
+		guiCamera.camera.orthographic = true;
+		guiCamera.camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		Make("XP bar", gui, "XPBar", typeof(UIFilledSprite));
 		Make("Energy bar", gui, "EnergyBar", typeof(UIFilledSprite));
 		Make("Temp energy bar", gui, "TempEnergyBar", typeof(UIFilledSprite));

@@ -1,0 +1,345 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Story cut-scenes, survival, the tutorial and the decorative level parts.</summary>
+public class CinematicTests : LevelTest
+{
+	/// <summary>Taps through a dialog or message box once it is up: each tap ends the typing, the next turns the page.</summary>
+	void TapThrough(GameObject box, Func<bool> done)
+	{
+		RunUntil(() => box.activeInHierarchy, 20f);
+		for (int i = 0; i < 20 && !done(); i++)
+		{
+			Engine.Step(5);
+			Click(box);
+		}
+		Assert.True(done());
+	}
+
+	static DialogBoxMessage Line(string talker, string text)
+	{
+		return new DialogBoxMessage { TalkerSpriteName = talker, Text = text };
+	}
+
+	[Fact]
+	public void KidsCutSceneTalksThenReleasesItsWave()
+	{
+		Level();
+		CinematicKidsDialogLevel01 scene = Scenes.Make("Kids scene", Root.transform).AddComponent<CinematicKidsDialogLevel01>();
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Scenes.EnemyPrefab<Enemy>("Vampire");
+		scene.EnemyTypes = Array.ConvertAll(new Enemy[] { Scenes.ThrowerPrefab<Thrower>("Kid"), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 6;
+		bool first = false, second = false;
+		scene.DialogBox1 = Scenes.DialogBox(Root.transform, Line("kid", "Hey!"), Line("frank", "Go home."));
+		scene.DialogBox2 = Scenes.DialogBox(Root.transform, Line("kid", "Get him!"));
+		scene.DialogBox1.gameObject.SetActive(false);
+		scene.DialogBox2.gameObject.SetActive(false);
+		Checkpoint(2f, 0, 0).mCinematicScene = scene;
+		Start();
+		scene.DialogBox1.RegisterExitCallback(() => first = true);
+		Hero.Position = new Vector3(2f, Hero.Position.y, 0f);
+		RunUntil(() => Hero.DontAnswerToInput, 1f);
+		TapThrough(scene.DialogBox1.gameObject, () => first);
+		Assert.Single(Alive());
+		Assert.Equal(EnemyState.Idle, Alive()[0].mCurrentState);
+		scene.DialogBox2.RegisterExitCallback(() => second = true);
+		TapThrough(scene.DialogBox2.gameObject, () => second);
+		Assert.Equal(4, Alive().Count);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.All(Alive(), e => Assert.NotEqual(EnemyState.ControlledWalk, e.mCurrentState));
+		foreach (Enemy e in Alive())
+		{
+			Hit(e, "MeleeHit", 1000);
+		}
+		RunUntil(() => Alive().Count == 2, 5f);
+		NoErrors();
+	}
+
+	/// <summary>A cut-scene of type T that a checkpoint at x plays when the hero walks in.</summary>
+	T CutScene<T>(float x) where T : CinematicScene
+	{
+		T scene = Scenes.Make(typeof(T).Name, Root.transform).AddComponent<T>();
+		Checkpoint(x, 0, 0).mCinematicScene = scene;
+		return scene;
+	}
+
+	/// <summary>Starts the level and walks the hero into the checkpoint at x.</summary>
+	void Enter(float x)
+	{
+		Start();
+		Hero.Position = new Vector3(x, Hero.Position.y, 0f);
+	}
+
+	static DialogBox Dialog(Transform parent, int lines)
+	{
+		DialogBoxMessage[] messages = new DialogBoxMessage[lines];
+		for (int i = 0; i < lines; i++)
+		{
+			messages[i] = Line(i % 2 == 0 ? "frank" : "other", "Line " + i);
+		}
+		DialogBox box = Scenes.DialogBox(parent, messages);
+		box.gameObject.SetActive(false);
+		return box;
+	}
+
+	[Fact]
+	public void HipHopsWalkInTalkAndFight()
+	{
+		Level("level2.0");
+		CinematicHipHopsDialogLevel02 scene = CutScene<CinematicHipHopsDialogLevel02>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		Enemy vampire = Vampire();
+		scene.EnemyTypes = Array.ConvertAll(new[] { Vampire(), Vampire(), vampire, vampire }, Scenes.EnemyType);
+		scene.TotalNumEnemies = 4;
+		scene.DialogBox1 = Dialog(Root.transform, 2);
+		bool talked = false;
+		Enter(2f);
+		scene.DialogBox1.RegisterExitCallback(() => talked = true);
+		TapThrough(scene.DialogBox1.gameObject, () => talked);
+		Assert.Equal(4, Alive().Count);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Idle || e.mCurrentState == EnemyState.ControlledWalk));
+		RunUntil(() => scene.DidDialog, 3f);
+		Engine.Step(2);
+		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Walk || e.mCurrentState == EnemyState.Attacking));
+		Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+		RunUntil(() => Find<ActorCamera>().CameraMinX == 10004.2f, 10f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LawyerCutSceneBillsForTheTalkThenFights()
+	{
+		Level("level5.0");
+		CinematicLawyerDialogLevel05 scene = CutScene<CinematicLawyerDialogLevel05>(2f);
+		scene.Pos = new Vector3(2.5f, 0f, 0f);
+		scene.EnemyTypes = new[] { Scenes.EnemyType(Scenes.LawyerPrefab("Lawyer")) };
+		scene.TotalNumEnemies = 1;
+		scene.DialogBox1 = Dialog(Root.transform, 14);
+		scene.MessageBox1 = Scenes.MessageBox(Root.transform, "You have been billed.");
+		scene.MessageBox1.gameObject.SetActive(false);
+		bool noted = false;
+		Enter(2f);
+		DataManager.Instance.NumberOfCoins = 1000;
+		TapThrough(scene.DialogBox1.gameObject, () => scene.MessageBox1.gameObject.activeInHierarchy);
+		Assert.Equal(980, DataManager.Instance.NumberOfCoins);
+		scene.MessageBox1.RegisterExitCallback(() => noted = true);
+		TapThrough(scene.MessageBox1.gameObject, () => noted);
+		RunUntil(() => scene.DidDialog, 3f);
+		Assert.False(Hero.DontAnswerToInput);
+		Engine.Step(2);
+		Assert.Equal(EnemyState.Walk, Alive()[0].mCurrentState);
+		NoErrors();
+	}
+
+	[Fact]
+	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
+	{
+		Level("slevel1.0");
+		CinematicSurvival survival = Scenes.Make("Survival", Root.transform).AddComponent<CinematicSurvival>();
+		survival.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
+		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = survival;
+		Start();
+		Hero.MakePlayerUnhittable();
+		RunUntil(() => Alive().Count == 2, 3f);
+		for (int wave = 0; wave < 3; wave++)
+		{
+			Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
+			RunUntil(() => Alive().Count == 2, 5f);
+		}
+		Assert.Equal(6, DataManager.Instance.Kills);
+		Engine.Run(31f);
+		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
+		Assert.InRange(Ems.DifficultyFactor, 1.15f, 1.25f);
+		Assert.True(Ems.EnemyChanceOfSpawnInRage > 0.1f);
+		RunUntil(() => Alive().Count == 3, 5f);
+		NoErrors();
+	}
+
+	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
+	static Camera View()
+	{
+		Camera cam = Scenes.Make("Camera").AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		return cam;
+	}
+
+	/// <summary>An inactive object at x with the given components (set it up, then activate it).</summary>
+	static GameObject Part(string name, float x, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		foreach (Type t in components)
+		{
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
+	int Warned(string sound)
+	{
+		return Logs.FindAll(l => l.Contains("'" + sound + "'")).Count;
+	}
+
+	[Fact]
+	public void SpriteFadesOnlyWhileOnScreen()
+	{
+		View();
+		GameObject sign = Part("Sign", 50f, typeof(tk2dSprite), typeof(MeshRenderer));
+		SpriteAlphaAnimation fade = sign.AddComponent<SpriteAlphaAnimation>();
+		fade.Sprite = sign.GetComponent<tk2dSprite>();
+		fade.AlphaDownRate = fade.AlphaUpRate = 2f;
+		fade.DelayAtDown = fade.DelayAtUp = 0.5f;
+		fade.enabled = false;
+		sign.AddComponent<VisibilityActivator>().ObjectsToActivate = new Component[] { fade };
+		sign.SetActive(true);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, fade.Sprite.color.a);
+		sign.transform.position = Vector3.zero;
+		Engine.Run(0.3f);
+		Assert.True(fade.enabled);
+		float a = fade.Sprite.color.a;
+		Assert.InRange(a, 0.1f, 0.9f);
+		sign.transform.position = new Vector3(50f, 0f, 0f);
+		Engine.Run(0.5f);
+		Assert.False(fade.enabled);
+		Assert.InRange(fade.Sprite.color.a, a - 0.15f, a);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void DualSpritesCrossFadeAndStayOnWhileSeen()
+	{
+		View();
+		GameObject neon = Part("Neon", 0f, typeof(DualSpriteAlphaAnimation));
+		DualSpriteAlphaAnimation dual = neon.GetComponent<DualSpriteAlphaAnimation>();
+		dual.Sprite1 = Part("On", 0f, typeof(tk2dSprite), typeof(MeshRenderer)).GetComponent<tk2dSprite>();
+		dual.Sprite2 = Part("Off", 0f, typeof(tk2dSprite), typeof(MeshRenderer)).GetComponent<tk2dSprite>();
+		dual.Sprite2.color = new Color(1f, 1f, 1f, 0f);
+		dual.AlphaRate = 2f;
+		dual.Sprite1.gameObject.SetActive(true);
+		dual.Sprite2.gameObject.SetActive(true);
+		Engine.Step();
+		neon.SetActive(true);
+		Engine.Run(0.3f);
+		Assert.InRange(dual.Sprite1.color.a, 0.1f, 0.9f);
+		Assert.Equal(1f, dual.Sprite1.color.a + dual.Sprite2.color.a, 3);
+		dual.enabled = false;
+		Assert.True(dual.enabled);
+		dual.StopAnimate();
+		Assert.Equal(1f, dual.Sprite2.color.a);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void StutterFlickersWithoutFinishingAFade()
+	{
+		View();
+		GameObject lamp = Part("Lamp", 0f, typeof(tk2dSprite), typeof(MeshRenderer));
+		SpriteAlphaStutter stutter = lamp.AddComponent<SpriteAlphaStutter>();
+		stutter.Sprite = lamp.GetComponent<tk2dSprite>();
+		stutter.AlphaDownRate = stutter.AlphaUpRate = 0.5f;
+		lamp.SetActive(true);
+		Engine.Step();
+		stutter.enabled = false;
+		stutter.enabled = true;
+		float lowest = 1f;
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Step();
+			lowest = Math.Min(lowest, stutter.Sprite.color.a);
+		}
+		Assert.InRange(lowest, 0.01f, 0.99f);
+		stutter.StopAnimate();
+		Assert.Equal(1f, stutter.Sprite.color.a);
+	}
+
+	[Fact]
+	public void LevelPartsSwitchThemselves()
+	{
+		AtlasSwitch.IsPowerful = false;
+		GameObject smoke = Part("Smoke", 0f, typeof(Deactivator));
+		GameObject androidOnly = Part("Android only", 0f, typeof(DisableIfAndroid));
+		GameObject rich = Part("Rich effect", 0f, typeof(PowerfulActivator));
+		GameObject arrow = Part("Arrow", 0f, typeof(Animation), typeof(ArrowMovement));
+		arrow.GetComponent<Animation>()["ArrowMovement"].wrapMode = WrapMode.Loop;
+		arrow.GetComponent<Animation>().Play("ArrowMovement");
+		foreach (GameObject go in new[] { smoke, androidOnly, rich, arrow })
+		{
+			go.SetActive(true);
+		}
+		Assert.False(androidOnly.activeSelf);
+		Assert.False(rich.activeSelf);
+		Engine.Run(0.2f);
+		Assert.True(smoke.activeSelf);
+		Engine.Run(0.2f);
+		Assert.False(smoke.activeSelf);
+		Engine.Run(2.5f);
+		Assert.Equal(3, Warned("ArrowMovement"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void RandomActivatorLeavesOneOfEachContainerOn()
+	{
+		GameObject[] a = { Scenes.Make("A1"), Scenes.Make("A2"), Scenes.Make("A3") };
+		GameObject[] b = { Scenes.Make("B1"), Scenes.Make("B2") };
+		GameObject holder = Scenes.Make("Holder", null, null, typeof(RandomActivator));
+		holder.GetComponent<RandomActivator>().Containers = new[] { new RAContainer { GOs = a }, new RAContainer { GOs = b } };
+		holder.SendMessage("Energize");
+		Assert.Single(Array.FindAll(a, go => go.activeSelf));
+		Assert.Single(Array.FindAll(b, go => go.activeSelf));
+	}
+
+	/// <summary>The main menu's campaign button as the tutorial uses it, with the loading screen it fades in.</summary>
+	static GameObject TutorialButton()
+	{
+		Scenes.Common();
+		AtlasSwitch atlases = Part("AtlasSwitch", 0f, typeof(AtlasSwitch)).GetComponent<AtlasSwitch>();
+		atlases.Atlases = new AtlasSet[0];
+		atlases.Fonts = new FontSet[0];
+		atlases.Materials = new MaterialSet[0];
+		atlases.gameObject.SetActive(true);
+		GameObject loading = Part("Loading UI", 0f, typeof(FadeScreen));
+		loading.GetComponent<FadeScreen>().FadePanel = Scenes.Make("Fade panel", loading.transform);
+		GameObject button = Part("Campaign", 0f, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
+		button.GetComponent<PlayTutorial>().LoadingUIIn = loading;
+		button.SetActive(true);
+		return button;
+	}
+
+	[Fact]
+	public void FirstCampaignClickPlaysTheTutorialLevel()
+	{
+		GameObject button = TutorialButton();
+		Engine.Step();
+		Assert.Null(button.GetComponent<SubmenuTransition>());
+		Click(button);
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 5f);
+		Assert.Equal("level30.0", DataManager.Instance.LevelToLoad);
+		Assert.Equal(30, DataManager.Instance.LastLevelPlayed);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SkippingTheTutorialIsSavedAndKeepsTheMenu()
+	{
+		GameObject skip = Scenes.Button("Skip tutorial", null);
+		Scenes.Common();
+		skip.AddComponent<ForcePlayedTutorial>();
+		Click(skip);
+		Engine.Reset(DataDir);
+		GameObject button = TutorialButton();
+		Engine.Step();
+		Assert.True(DataManager.Instance.PlayedTutorial);
+		Assert.NotNull(button.GetComponent<SubmenuTransition>());
+		Click(button);
+		Engine.Run(2f);
+		Assert.Empty(LevelsLoaded);
+	}
+}
