@@ -222,8 +222,8 @@ public static partial class Scenes
 		subway.Cars = new[] { car };
 		// The train seen passing (on the way back) before this one stops: out of sight here.
 		Transform roundtrip = Make("Roundtrip subway", parent).transform;
-		roundtrip.position = new Vector3(0f, -100f, 0f);
 		subway.RoundtripSubway = new[] { Make("Roundtrip car", roundtrip, null, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>() };
+		roundtrip.position = new Vector3(0f, -100f, 0f);
 		CinematicPlayerRunToSubway end = Make("Run to subway", parent).AddComponent<CinematicPlayerRunToSubway>();
 		end.Subway = subway;
 		end.LevelToLoad = next;

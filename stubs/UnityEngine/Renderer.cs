@@ -54,7 +54,16 @@ namespace UnityEngine
 			{
 				if ((c.cullingMask & 1 << gameObject.layer) == 0)
 					continue;
-				Vector3 p = c.WorldToViewportPoint(b.min), q = c.WorldToViewportPoint(b.max);
+				Vector3 lo = b.min, hi = b.max;
+				if (!c.orthographic)
+				{
+					// Only the part in front of the near plane is seen (a corner behind the camera
+					// projects to the far side); the cameras here look along +Z.
+					float near = c.transform.position.z + c.nearClipPlane;
+					lo.z = Math.Max(lo.z, near);
+					hi.z = Math.Max(hi.z, near);
+				}
+				Vector3 p = c.WorldToViewportPoint(lo), q = c.WorldToViewportPoint(hi);
 				if (Math.Min(p.x, q.x) <= 1f && Math.Max(p.x, q.x) >= 0f && Math.Min(p.y, q.y) <= 1f && Math.Max(p.y, q.y) >= 0f
 					&& Math.Max(p.z, q.z) >= c.nearClipPlane && Math.Min(p.z, q.z) <= c.farClipPlane)
 					return true;
