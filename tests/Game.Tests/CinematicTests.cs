@@ -136,6 +136,92 @@ public class CinematicTests : LevelTest
 	}
 
 	[Fact]
+	public void MessageBoxesHoldTheTimerAndTheHeroUntilRead()
+	{
+		Level();
+		CinematicMessageBoxes scene = CutScene<CinematicMessageBoxes>(2f);
+		scene.Delay = 0.5f;
+		scene.MessageBoxes = new[] { Scenes.MessageBox(Root.transform, "Vampires ahead.").gameObject, Scenes.MessageBox(Root.transform, "Mind the bats.", "Go!").gameObject };
+		Array.ForEach(scene.MessageBoxes, box => box.SetActive(false));
+		CinematicStopTimer stop = CutScene<CinematicStopTimer>(6f);
+		stop.TimerText = "--:--";
+		Enter(2f);
+		InGameGUIViewController hud = Find<InGameGUIViewController>();
+		RunUntil(() => Hero.DontAnswerToInput, 1f);
+		int time = hud.LevelTime;
+		TapThrough(scene.MessageBoxes[0], () => scene.MessageBoxes[1].activeInHierarchy);
+		Assert.Equal(time, hud.LevelTime);
+		Assert.True(Hero.DontAnswerToInput);
+		TapThrough(scene.MessageBoxes[1], () => !Hero.DontAnswerToInput);
+		RunUntil(() => hud.LevelTime < time, 2f);
+		Hero.Position = new Vector3(6f, Hero.Position.y, 0f);
+		Engine.Run(2.5f);
+		time = hud.LevelTime;
+		Engine.Run(2f);
+		Assert.Equal(time, hud.LevelTime);
+		Assert.Contains(GameObject.FindGameObjectWithTag("TimerContainer").GetComponentsInChildren<UILabel>(true), l => l.text == "--:--");
+		Assert.False(Hero.DontAnswerToInput);
+		NoErrors();
+	}
+
+	[Fact]
+	public void EnteringTheCastleMovesTheHeroAndTheCamera()
+	{
+		Level("level4.0");
+		CinematicEnterCastleRoom scene = CutScene<CinematicEnterCastleRoom>(2f);
+		scene.Pos = new Vector3(10046f, 0f, 0f);
+		Enter(2f);
+		RunUntil(() => Hero.Unhittable, 1f);
+		RunUntil(() => Hero.Position.x > 10000f, 3f);
+		Assert.Equal(10044.77f, Find<ActorCamera>().CameraMinX, 2);
+		RunUntil(() => !Hero.Unhittable && !Hero.DontAnswerToInput, 2f);
+		NoErrors();
+	}
+
+	/// <summary>A room light as the scene holds it: off, with its flicker clip.</summary>
+	GameObject Light(string clip)
+	{
+		GameObject light = Part(clip, 0f, typeof(Animation));
+		light.transform.parent = Root.transform;
+		light.GetComponent<Animation>().clip = new AnimationClip { name = clip };
+		light.GetComponent<Animation>().AddClip(light.GetComponent<Animation>().clip, clip);
+		return light;
+	}
+
+	[Fact]
+	public void VamptasiaRoomRaisesWavesUntilTheDeathMenuResetsIt()
+	{
+		Level("level3.0");
+		Checkpoint room = Checkpoint(2f, 0, 0, Vampire());
+		CinematicCheckpointVamptasiaRoom scene = room.gameObject.AddComponent<CinematicCheckpointVamptasiaRoom>();
+		room.mCinematicScene = scene;
+		scene.Fade = Part("Fade", 0f);
+		scene.PinkLight = Light("Right light animation");
+		scene.BlueLight = Light("Center light animation");
+		scene.YellowLight = Light("Left light animation");
+		CinematicStopTimerVamptasiaRoom1 stop = CutScene<CinematicStopTimerVamptasiaRoom1>(3f);
+		stop.Fade = scene.Fade;
+		stop.PinkLight = scene.PinkLight;
+		stop.BlueLight = scene.BlueLight;
+		stop.YellowLight = scene.YellowLight;
+		Enter(2f);
+		Hero.MakePlayerUnhittable();
+		Engine.Run(12f);
+		Assert.True(scene.Fade.activeSelf && scene.PinkLight.activeSelf);
+		Assert.Empty(Alive());
+		Engine.Run(11f);
+		Assert.True(scene.BlueLight.activeSelf && scene.YellowLight.activeSelf);
+		RunUntil(() => Alive().Count == 3, 5f);
+		Hero.Position = new Vector3(3f, Hero.Position.y, 0f);
+		Engine.Run(1f);
+		Root.GetComponentsInChildren<DeathMenuViewController>(true)[0].ContinueCallback();
+		Assert.False(scene.PinkLight.activeSelf || scene.BlueLight.activeSelf || scene.YellowLight.activeSelf || scene.Fade.activeSelf);
+		Engine.Run(46f);
+		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
+		NoErrors();
+	}
+
+	[Fact]
 	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
 	{
 		Level("slevel1.0");
