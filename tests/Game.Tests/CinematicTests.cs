@@ -221,6 +221,47 @@ public class CinematicTests : LevelTest
 		NoErrors();
 	}
 
+	MessageBox Pages(int pages)
+	{
+		string[] text = new string[pages];
+		for (int i = 0; i < pages; i++)
+		{
+			text[i] = "Page " + i;
+		}
+		MessageBox box = Scenes.MessageBox(Root.transform, text);
+		box.gameObject.SetActive(false);
+		return box;
+	}
+
+	[Fact]
+	public void TutorialTeachesFightsAndMarksItselfPlayed()
+	{
+		Level("level30.0");
+		CinematicTutorial tutorial = Scenes.Make("Tutorial", Root.transform).AddComponent<CinematicTutorial>();
+		tutorial.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
+		tutorial.TutMessageBox = Pages(10);
+		tutorial.TutMessageBox2 = Pages(4);
+		tutorial.TutMessageBox3 = Pages(1);
+		tutorial.TutMessageBoxVamp = Pages(1);
+		tutorial.TutMessageBoxMailbox = Pages(1);
+		tutorial.MailBox = Scenes.Prop(Root.transform, new Vector3(3f, 0f, 0f), 10);
+		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = tutorial;
+		Start();
+		Transform wheel = GameObject.FindGameObjectWithTag("DirectionWheel").transform;
+		TapThrough(tutorial.TutMessageBox.gameObject, () => wheel.localScale.x > 1.05f);
+		TapThrough(tutorial.TutMessageBox.gameObject, () => Alive().Count == 1);
+		Assert.False(DataManager.Instance.PlayedTutorial);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		Collider mailbox = tutorial.MailBox.GetComponent<Collider>();
+		Assert.False(mailbox.enabled);
+		TapThrough(tutorial.TutMessageBox2.gameObject, () => mailbox.enabled);
+		TapThrough(tutorial.TutMessageBox2.gameObject, () => !tutorial.TutMessageBox2.GetComponent<Collider>().enabled);
+		tutorial.MailBox.SendMessage("MeleeHit", new WeaponDamageInfo(tutorial.MailBox.transform.position, 100, WeaponName.Katana));
+		RunUntil(() => DataManager.Instance.PlayedTutorial, 2f);
+		Assert.True(tutorial.TutMessageBox3.gameObject.activeSelf);
+		NoErrors();
+	}
+
 	[Fact]
 	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
 	{
