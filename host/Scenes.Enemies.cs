@@ -61,8 +61,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A thrower prefab (or a Lawyer): it throws from its head, vomit or cake, with its two throw
-	/// effects (particle systems, off until thrown).
+	/// A thrower prefab (or a Lawyer): it throws from its head vomit (its two effects, particle
+	/// systems off until thrown) or a cake.
 	/// </summary>
 	public static T ThrowerPrefab<T>(string name, ThrowObject thrown = ThrowObject.Vomit) where T : Thrower
 	{
@@ -80,6 +80,21 @@ public static partial class Scenes
 		t.ThrowRange = 3f;
 		t.ThrowSound = t.PreThrowSound = t.EndOfThrowSound = name + " throw";
 		t.PreThrowAnim = t.ThrowAnim = "throw";
+		if (thrown == ThrowObject.Cake)
+		{
+			// The cake flies as a pooled object of its own; its throw clip carries the part that
+			// hits a unit ahead.
+			t.PreThrowLoop = true;
+			t.PreThrowLoopDuration = 0.5f;
+			UnityEngine.Object.DestroyImmediate(t.ThrowRight);
+			t.ThrowRight = Make("Cake", t.transform, null, typeof(PoolableObject));
+			t.ThrowRight.SetActive(false);
+			t.ThrowRight.AddComponent<ThrowObjectDestroyer>().ActorBA = t.ThrowRight.AddComponent<BoneAnimation>();
+			Make("Cake body", t.ThrowRight.transform).transform.localPosition = new Vector3(-1f, 0f, 0f);
+			t.ThrowObjectToCheckCollision = "Cake body";
+			t.ThrowObjectThrowAnim = "throw";
+			t.ThrowObjectImpactAnim = "impact";
+		}
 		return t;
 	}
 

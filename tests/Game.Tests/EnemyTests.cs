@@ -293,4 +293,35 @@ public class EnemyTests : LevelTest
 		Assert.Equal(1, DataManager.Instance.Kills);
 		NoErrors();
 	}
+
+	[Fact]
+	public void CakeKnocksTheHeroDownAndGoesBackToThePool()
+	{
+		Level();
+		Start();
+		Thrower kid = (Thrower)One(Scenes.ThrowerPrefab<Thrower>("Party kid", ThrowObject.Cake));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		RunUntil(() => Hero.IsKO(), 1f);
+		GameObject cake = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(ThrowObjectDestroyer)), o => ((Component)o).gameObject), go => go.name.EndsWith("(Clone)"));
+		Assert.True(cake.GetComponent<SmoothMoves.BoneAnimation>().IsPlaying("impact"));
+		RunUntil(() => !cake.activeSelf, 4f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void NavAgentEnemyHeadsForTheHero()
+	{
+		Level();
+		GameObject walker = Scenes.Make("Walker", Root.transform, null, typeof(NavMeshAgent), typeof(Rigidbody), typeof(EnemyNavAgent));
+		walker.transform.position = new Vector3(6f, 0f, 0.5f);
+		Start();
+		NavMeshAgent agent = walker.GetComponent<NavMeshAgent>();
+		Assert.InRange(agent.speed, 0.7f, 1.5f);
+		float x = walker.transform.position.x;
+		Engine.Run(2f);
+		Assert.InRange(walker.transform.position.x, x - 2.1f * agent.speed, x - 1.5f * agent.speed);
+		RunUntil(() => Vector3.Distance(walker.transform.position, Hero.Position) < 0.1f, 10f);
+		NoErrors();
+	}
 }
