@@ -139,27 +139,15 @@ public static partial class Scenes
 		ems.PlayerZForLowerPlacement = -0.5f;
 		ems.PlayerZForUpperPlacement = 0.5f;
 		ems.LowestEnemyEnergy = 50;
-		ems.FoodCollectables = new[] { Drop("Burger", parent) };
-		ems.ValuableCollectables = new[] { Drop("Coin", parent) };
-		ems.AmmoCollectables = new[] { Drop("Ammo", parent) };
-		ems.FoodCollectables[0].GetComponent<Collectable>().Energy = 20;
-		ems.ValuableCollectables[0].GetComponent<Collectable>().Cash = 10;
-		ems.AmmoCollectables[0].GetComponent<Collectable>().Ammo = 0.3f;
+		ems.FoodCollectables = new[] { Collectable(Prefab("Food"), Vector3.zero, 20, 0, 0f).gameObject };
+		ems.ValuableCollectables = new[] { Collectable(Prefab("Cash"), Vector3.zero, 0, 10, 0f).gameObject };
+		ems.AmmoCollectables = new[] { Collectable(Prefab("Ammo"), Vector3.zero, 0, 0, 0.5f).gameObject };
 		GameObject skeleton = Make("Skeleton", parent, "Skeleton", typeof(PoolableObject));
 		skeleton.transform.position = new Vector3(0f, -100f, 0f);
 		skeleton.AddComponent<SkeletonDeath>().ActorBA = Make("Skeleton bone animation", skeleton.transform).AddComponent<BoneAnimation>();
 		return ems;
 	}
 
-	static GameObject Drop(string name, Transform parent)
-	{
-		GameObject go = Make(name, parent);
-		go.SetActive(false);
-		go.AddComponent<PoolableObject>();
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<Collectable>();
-		return go;
-	}
 }
 
 /// <summary>

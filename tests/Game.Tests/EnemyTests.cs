@@ -149,7 +149,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(2, DataManager.Instance.TotalKills);
 		Assert.Equal(xp + 2 * 50f / 50f / ((DataManager.Instance.PlayerLevel + 1) / 3f), Hero.XP, 3);
 		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length > 0, 5f);
-		Assert.Equal("Coin(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
+		Assert.Equal("Cash(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
 		NoErrors();
 	}

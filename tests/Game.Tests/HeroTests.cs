@@ -11,7 +11,7 @@ public class HeroTests : GameTest
 	/// <summary>Puts in the level with the saved weapon in hand and lets it start.</summary>
 	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null)
 	{
-		GameObject root = Scenes.LevelRoot("level1.0");
+		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
 		if (Array.IndexOf(DataManager.Instance.EquippedWeapons, weapon) < 0)
 		{
 			// The level's start fills every equipped weapon's ammo.
@@ -76,6 +76,21 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void HintArrowShowsAfterIdlingAndHidesOnWalkingRight()
+	{
+		StartLevel();
+		GameObject arrow = Find<InGameGUIViewController>().ArrowMovement;
+		Engine.Run(3f);
+		Assert.False(arrow.activeSelf);
+		Engine.Run(5f);
+		Assert.True(arrow.activeSelf);
+		PressWheel(100f);
+		Engine.Run(0.5f);
+		Assert.False(arrow.activeSelf);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void MeleeSwingTakesPropEnergy()
 	{
 		Prop prop = null;
@@ -85,6 +100,29 @@ public class HeroTests : GameTest
 		Engine.Run(4f);
 		Assert.Equal(1000 - DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
 		Assert.True(hero.IsIdlingOrRunning());
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SecondJumpPressInTheAirSpinsHigher()
+	{
+		Player hero = StartLevel();
+		float[] peaks = new float[2];
+		for (int spin = 0; spin < 2; spin++)
+		{
+			Press("JumpButton", true);
+			Press("JumpButton", false);
+			Engine.Run(1.1f);
+			if (spin == 1)
+			{
+				Press("JumpButton", true);
+				Press("JumpButton", false);
+			}
+			RunUntil(() => { peaks[spin] = Math.Max(peaks[spin], hero.Position.y); return !hero.IsJumping(); }, 5f);
+			Engine.Run(1f);
+		}
+		Assert.True(peaks[0] > 0.5f);
+		Assert.True(peaks[1] > peaks[0] + 0.5f);
 		AssertNoErrors();
 	}
 
@@ -113,7 +151,35 @@ public class HeroTests : GameTest
 		Press("AttackButton", false);
 		Engine.Run(2f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+		Assert.Equal((ammo - 1) + "/" + ammo, GameObject.FindGameObjectWithTag("AmmoPanel").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text);
 		Assert.True(prop.Energy < 1000);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void PropCracksBreaksAndDropsCashTheHeroPicksUp()
+	{
+		Prop prop = null;
+		StartLevel(WeaponName.Shotgun, root =>
+		{
+			prop = Scenes.Prop(root, new Vector3(1.2f, 1f, 0f), 200);
+			prop.ChanceOfCollectable = prop.ChanceOfValuableCollectable = 1f;
+		});
+		tk2dSprite sprite = prop.Sprite.GetComponent<tk2dSprite>();
+		int coins = DataManager.Instance.NumberOfCoins;
+		for (int shot = 0; shot < 6 && prop.Energy > 0; shot++)
+		{
+			Press("AttackButton", true);
+			Press("AttackButton", false);
+			Engine.Run(1.5f);
+			Assert.Equal(sprite.GetSpriteIdByName(prop.Energy == 0 ? "broken" : prop.Energy < 100 ? "cracked" : "intact"), sprite.spriteId);
+		}
+		Assert.Equal(0, prop.Energy);
+		Assert.True(prop.PiecesFlying.activeSelf && prop.DestructionSmoke.activeSelf);
+		// The cash drops at the prop and the hero walks over it.
+		PressWheel(100f);
+		RunUntil(() => DataManager.Instance.NumberOfCoins > coins, 5f);
+		Assert.Equal(coins + 10, DataManager.Instance.NumberOfCoins);
 		AssertNoErrors();
 	}
 
@@ -160,6 +226,24 @@ public class HeroTests : GameTest
 		AssertNoErrors();
 	}
 
+	/// <summary>A bite slows the hero to half speed while he wobbles; a second bite restarts the wobble at half speed, not a quarter.</summary>
+	[Fact]
+	public void BitesSlowTheHeroToHalfSpeedOnlyWhileHeWobbles()
+	{
+		Player hero = StartLevel();
+		float speed = hero.Speed.x;
+		hero.Hit1Event(5f);
+		Engine.Step(3);
+		Assert.Equal(speed / 2f, hero.Speed.x);
+		hero.Hit1Event(5f);
+		Engine.Step(3);
+		Assert.Equal(speed / 2f, hero.Speed.x);
+		Engine.Run(5f);
+		Assert.Equal(speed, hero.Speed.x);
+		Assert.Equal(DataManager.Instance.PlayerMaxEnergy - 10f, hero.Energy, 3);
+		AssertNoErrors();
+	}
+
 	[Fact]
 	public void FoodRestoresEnergyUpToTheMaximum()
 	{
@@ -196,6 +280,31 @@ public class HeroTests : GameTest
 		RunUntil(() => !checkpoint.CurrentlyBeingEnforced, 5f);
 		Assert.Equal(3, Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length);
 		Assert.Equal(1.5f - checkpoint.BackDeltaX, camera.CameraMinX);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void VampireCounterCountsDownAndStartsTheEndAtZero()
+	{
+		CheckpointManager manager = null;
+		CinematicScene end = null;
+		Player hero = StartLevel(WeaponName.Shotgun, root =>
+		{
+			root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowVamps = true;
+			manager = root.GetComponentsInChildren<CheckpointManager>(true)[0];
+			manager.TotalEnemiesTarget = 2;
+			manager.EndOfNonBlockingLevelCinematicScene = end = Scenes.LevelEnd(root, 4f, "MainMenu", true);
+		});
+		UILabel label = GameObject.FindGameObjectWithTag("VampsContainer").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>();
+		Assert.Equal("002", label.text);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("001", label.text);
+		Assert.False(hero.DontAnswerToInput);
+		manager.TotalEnemiesCurrentValue--;
+		Assert.Equal("000", label.text);
+		Assert.True(hero.DontAnswerToInput);
+		Assert.Same(end, manager.CurrentCinematicScene);
+		RunUntil(() => hero.Position.x > 3.5f, 10f);
 		AssertNoErrors();
 	}
 
@@ -269,9 +378,15 @@ public class HeroTests : GameTest
 		PressWheel(100f);
 		RunUntil(() => !checkpoint.DetectCollisions, 3f);
 		float crossedAt = hero.Position.x;
+		int ammo = DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
 		Engine.Run(1f);
 		Press("DirectionWheel", false);
 		Assert.True(hero.Position.x > crossedAt + 0.5f);
+		Engine.Run(1f);
+		Press("AttackButton", true);
+		Press("AttackButton", false);
+		Engine.Run(1.5f);
+		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		hero.Hit1Event(1000f);
 		DeathMenuViewController menu = null;
 		RunUntil(() => (menu = Find<DeathMenuViewController>()) != null, 5f);
@@ -280,7 +395,12 @@ public class HeroTests : GameTest
 		Engine.Run(1f);
 		Assert.InRange(hero.Position.x, crossedAt - 0.55f, crossedAt - 0.45f);
 		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, hero.Energy);
+		Assert.Equal(ammo, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		Assert.True(checkpoint.DetectCollisions);
+		float x = hero.Position.x;
+		PressWheel(-100f);
+		Engine.Run(1f);
+		Assert.True(hero.Position.x < x - 0.5f);
 		AssertNoErrors();
 	}
 
@@ -339,6 +459,28 @@ public class HeroTests : GameTest
 			Assert.Equal(0, DataManager.Instance.GetWeapon(WeaponName.Machinegun).CurrentAmmo);
 			Assert.Equal(auto ? DataManager.Instance.GetMostPowerfulWeaponWithAmmo() : WeaponName.Machinegun, hero.WeaponBeingUsed);
 			Assert.NotEqual(WeaponName.Machinegun, DataManager.Instance.GetMostPowerfulWeaponWithAmmo());
+			AssertNoErrors();
+		}
+	}
+
+	[Fact]
+	public void FlamesPierceToThePropBehindButBulletsStopAtTheFirst()
+	{
+		foreach (WeaponName weapon in new[] { WeaponName.Flamethrower, WeaponName.Machinegun })
+		{
+			Engine.Reset(DataDir);
+			Prop near = null, far = null;
+			StartLevel(weapon, root =>
+			{
+				near = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000);
+				far = Scenes.Prop(root, new Vector3(2.6f, 1f, 0f), 100000);
+			});
+			Press("AttackButton", true);
+			Engine.Run(1f);
+			Press("AttackButton", false);
+			Engine.Run(2f);
+			Assert.True(near.Energy < 100000, weapon.ToString());
+			Assert.Equal(weapon == WeaponName.Flamethrower, far.Energy < 100000);
 			AssertNoErrors();
 		}
 	}
