@@ -324,4 +324,39 @@ public class EnemyTests : LevelTest
 		RunUntil(() => Vector3.Distance(walker.transform.position, Hero.Position) < 0.1f, 10f);
 		NoErrors();
 	}
+
+	[Fact]
+	public void HarderEnemiesComeEnragedWithMoreEnergyAndBiteHarder()
+	{
+		Level();
+		Start();
+		Ems.EnemyChanceOfSpawnInRage = 1f;
+		Ems.DifficultyFactor = 1.5f;
+		Enemy e = One(Vampire());
+		Assert.Equal(75, e.CurrentEnergy());
+		Assert.True(e.ActorBA.IsPlaying("walkinrage"));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		Assert.Equal(energy - 12f, Hero.VariableEnergy, 3);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ContinuingFromACheckpointClearsTheWave()
+	{
+		Level();
+		Start();
+		Wave(5, 3, Vampire());
+		RunUntil(() => Alive().Count == 3, 5f);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		Engine.Step();
+		CheckpointManager.Instance.ReturnToLastCheckpoint();
+		Engine.Run(1f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)));
+		Assert.False(Ems.AreEnemiesOnScreen());
+		Engine.Run(3f);
+		Assert.Empty(Alive());
+		Assert.Equal(1, DataManager.Instance.Kills);
+		NoErrors();
+	}
 }
