@@ -12,7 +12,8 @@ public static partial class Scenes
 	/// prefab is: the pooled body on "Enemies" (nav agent, rigidbody, collider), its weapon and
 	/// shotgun colliders on their layers, and its bone animation with the bones the scripts look
 	/// up, a renderer and the visibility relay. Every clip is named after its field ("WalkAnim" is
-	/// "walk"); the walk clips carry root motion. It gives up on the hero (repositions) ten units away.
+	/// "walk"); the walk clips carry root motion. It gives up on the hero (is repositioned) ten
+	/// units away.
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
@@ -70,7 +71,7 @@ public static partial class Scenes
 		t.ObjectToThrow = thrown;
 		t.ThrowObjectParent = "/Root/motion/body/upperbody/head";
 		t.ThrowLeft = Make("Throw left", t.transform, null, typeof(ParticleSystem));
-		t.ThrowRight = Make("Throw right", t.transform, null, typeof(ParticleSystem));
+		t.ThrowRight = thrown == ThrowObject.Cake ? Make("Cake", t.transform) : Make("Throw right", t.transform, null, typeof(ParticleSystem));
 		t.ThrowLeft.SetActive(false);
 		t.ThrowRight.SetActive(false);
 		t.AttackingXDistance = 2.5f;
@@ -86,9 +87,7 @@ public static partial class Scenes
 			// hits a unit ahead.
 			t.PreThrowLoop = true;
 			t.PreThrowLoopDuration = 0.5f;
-			UnityEngine.Object.DestroyImmediate(t.ThrowRight);
-			t.ThrowRight = Make("Cake", t.transform, null, typeof(PoolableObject));
-			t.ThrowRight.SetActive(false);
+			t.ThrowRight.AddComponent<PoolableObject>();
 			t.ThrowRight.AddComponent<ThrowObjectDestroyer>().ActorBA = t.ThrowRight.AddComponent<BoneAnimation>();
 			Make("Cake body", t.ThrowRight.transform).transform.localPosition = new Vector3(-1f, 0f, 0f);
 			t.ThrowObjectToCheckCollision = "Cake body";
