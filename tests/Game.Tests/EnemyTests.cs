@@ -359,4 +359,25 @@ public class EnemyTests : LevelTest
 		Assert.Equal(1, DataManager.Instance.Kills);
 		NoErrors();
 	}
+
+	[Fact]
+	public void EveryKillingBlowEndsInADeathThatPays()
+	{
+		Level();
+		Start();
+		Hero.MakePlayerUnhittable();
+		string[] blows = { "MissileCollision", "AirHit", "ChainsawCollision", "BirdHit", "ParticleCollision", "WeaponCollision" };
+		for (int i = 0; i < blows.Length; i++)
+		{
+			Enemy e = One(Vampire());
+			Hit(e, blows[i], 5000, WeaponName.Bazooka, MeleeHitType.KO);
+			if (blows[i] == "WeaponCollision")
+			{
+				Hit(e, "MeleeHit", 5000, WeaponName.None);
+			}
+			RunUntil(() => !e.gameObject.activeSelf, 8f);
+			Assert.Equal(i + 1, DataManager.Instance.Kills);
+		}
+		NoErrors();
+	}
 }
