@@ -9,9 +9,9 @@ using Xunit;
 public class HeroTests : GameTest
 {
 	/// <summary>Puts in the level with the saved weapon in hand and lets it start.</summary>
-	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null)
+	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null, string level = "level1.0")
 	{
-		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
+		GameObject root = Scenes.InGame(Scenes.LevelRoot(level));
 		if (Array.IndexOf(DataManager.Instance.EquippedWeapons, weapon) < 0)
 		{
 			// The level's start fills every equipped weapon's ammo.
@@ -261,6 +261,44 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void AmmoPickupRefillsHalfAClipOfOneOfTheTwoFirearms()
+	{
+		StartLevel();
+		DataManager data = DataManager.Instance;
+		data.SetWeaponAmmo(WeaponName.Pistol, 0, false);
+		data.SetWeaponAmmo(WeaponName.Shotgun, 0, true);
+		Collectable ammo = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 0, 0, 0.5f);
+		PressWheel(100f);
+		RunUntil(() => ammo == null, 3f);
+		int pistol = data.GetWeapon(WeaponName.Pistol).CurrentAmmo, shotgun = data.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
+		int halfPistol = data.GetWeapon(WeaponName.Pistol).MaxAmountOfAmmo[0] / 2, halfShotgun = data.GetWeapon(WeaponName.Shotgun).MaxAmountOfAmmo[0] / 2;
+		Assert.True(pistol == halfPistol && shotgun == 0 || pistol == 0 && shotgun == halfShotgun, pistol + " " + shotgun);
+		AssertNoErrors();
+	}
+
+	/// <summary>A level's first part refills energy, ammo and the score; a later part keeps what the hero brings.</summary>
+	[Fact]
+	public void FirstPartOfALevelRefillsLaterPartsKeepWhatTheHeroBrings()
+	{
+		foreach (string level in new[] { "level1.0", "level1.1" })
+		{
+			Engine.Reset(DataDir);
+			Player hero = StartLevel(WeaponName.Shotgun, root =>
+			{
+				DataManager.Instance.LevelToLoad = level;
+				DataManager.Instance.PlayerEnergy = DataManager.Instance.PlayerVariableEnergy = 40f;
+				DataManager.Instance.SetWeaponAmmo(WeaponName.Shotgun, 7, false);
+				DataManager.Instance.Score = 500;
+			}, level);
+			bool first = level.EndsWith("0");
+			Assert.Equal(first ? DataManager.Instance.PlayerMaxEnergy : 40f, hero.Energy);
+			Assert.Equal(first ? 50 : 7, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+			Assert.Equal(first ? 0 : 500, DataManager.Instance.Score);
+			AssertNoErrors();
+		}
+	}
+
+	[Fact]
 	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
 	{
 		Checkpoint checkpoint = null;
@@ -305,6 +343,30 @@ public class HeroTests : GameTest
 		Assert.True(hero.DontAnswerToInput);
 		Assert.Same(end, manager.CurrentCinematicScene);
 		RunUntil(() => hero.Position.x > 3.5f, 10f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void NonBlockingCheckpointStopsItsWaveWhenTheHeroWalksAwayAndRearms()
+	{
+		Checkpoint checkpoint = null;
+		StartLevel(WeaponName.Shotgun, root =>
+		{
+			GameObject vamp = Scenes.Make("Vamp", root);
+			vamp.SetActive(false);
+			checkpoint = Scenes.Checkpoint(root, 1.5f, 1000, vamp);
+			checkpoint.NonBlocking = true;
+		});
+		Func<int> spawned = () => Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length;
+		PressWheel(100f);
+		RunUntil(() => !checkpoint.DetectCollisions, 3f);
+		Assert.False(checkpoint.CurrentlyBeingEnforced);
+		RunUntil(() => checkpoint.DetectCollisions, 8f);
+		Press("DirectionWheel", false);
+		int count = spawned();
+		Assert.InRange(count, 1, 999);
+		Engine.Run(2f);
+		Assert.Equal(count, spawned());
 		AssertNoErrors();
 	}
 
@@ -436,9 +498,8 @@ public class HeroTests : GameTest
 	[Fact]
 	public void MachinegunFiresWhileHeldAndStopsOnRelease()
 	{
-		InventoryWeapon gun = null;
 		(int damage, int used) = Fire(WeaponName.Machinegun, 1f);
-		gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
+		InventoryWeapon gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
 		Assert.InRange(used, gun.RoundsPerSecond[0] * 0.8f, gun.RoundsPerSecond[0] * 1.2f);
 		Assert.True(damage >= used * gun.DamagePerRound[0] / 2);
 	}
