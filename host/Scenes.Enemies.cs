@@ -12,7 +12,8 @@ public static partial class Scenes
 	/// prefab is: the pooled body on "Enemies" (nav agent, rigidbody, collider), its weapon and
 	/// shotgun colliders on their layers, and its bone animation with the bones the scripts look
 	/// up, a renderer and the visibility relay. Every clip is named after its field ("WalkAnim" is
-	/// "walk"); the walk clips carry root motion. It gives up on the hero (repositions) ten units away.
+	/// "walk"); the walk clips carry root motion. It gives up on the hero (is repositioned) ten
+	/// units away.
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
@@ -61,8 +62,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A thrower prefab (or a Lawyer): it throws from its head, vomit or cake, with its two throw
-	/// effects (particle systems, off until thrown).
+	/// A thrower prefab (or a Lawyer): it throws from its head vomit (its two effects, particle
+	/// systems off until thrown) or a cake.
 	/// </summary>
 	public static T ThrowerPrefab<T>(string name, ThrowObject thrown = ThrowObject.Vomit) where T : Thrower
 	{
@@ -70,7 +71,7 @@ public static partial class Scenes
 		t.ObjectToThrow = thrown;
 		t.ThrowObjectParent = "/Root/motion/body/upperbody/head";
 		t.ThrowLeft = Make("Throw left", t.transform, null, typeof(ParticleSystem));
-		t.ThrowRight = Make("Throw right", t.transform, null, typeof(ParticleSystem));
+		t.ThrowRight = thrown == ThrowObject.Cake ? Make("Cake", t.transform) : Make("Throw right", t.transform, null, typeof(ParticleSystem));
 		t.ThrowLeft.SetActive(false);
 		t.ThrowRight.SetActive(false);
 		t.AttackingXDistance = 2.5f;
@@ -80,6 +81,19 @@ public static partial class Scenes
 		t.ThrowRange = 3f;
 		t.ThrowSound = t.PreThrowSound = t.EndOfThrowSound = name + " throw";
 		t.PreThrowAnim = t.ThrowAnim = "throw";
+		if (thrown == ThrowObject.Cake)
+		{
+			// The cake flies as a pooled object of its own; its throw clip carries the part that
+			// hits a unit ahead.
+			t.PreThrowLoop = true;
+			t.PreThrowLoopDuration = 0.5f;
+			t.ThrowRight.AddComponent<PoolableObject>();
+			t.ThrowRight.AddComponent<ThrowObjectDestroyer>().ActorBA = t.ThrowRight.AddComponent<BoneAnimation>();
+			Make("Cake body", t.ThrowRight.transform).transform.localPosition = new Vector3(-1f, 0f, 0f);
+			t.ThrowObjectToCheckCollision = "Cake body";
+			t.ThrowObjectThrowAnim = "throw";
+			t.ThrowObjectImpactAnim = "impact";
+		}
 		return t;
 	}
 
@@ -124,27 +138,15 @@ public static partial class Scenes
 		ems.PlayerZForLowerPlacement = -0.5f;
 		ems.PlayerZForUpperPlacement = 0.5f;
 		ems.LowestEnemyEnergy = 50;
-		ems.FoodCollectables = new[] { Drop("Burger", parent) };
-		ems.ValuableCollectables = new[] { Drop("Coin", parent) };
-		ems.AmmoCollectables = new[] { Drop("Ammo", parent) };
-		ems.FoodCollectables[0].GetComponent<Collectable>().Energy = 20;
-		ems.ValuableCollectables[0].GetComponent<Collectable>().Cash = 10;
-		ems.AmmoCollectables[0].GetComponent<Collectable>().Ammo = 0.3f;
+		ems.FoodCollectables = new[] { Collectable(Prefab("Food"), Vector3.zero, 20, 0, 0f).gameObject };
+		ems.ValuableCollectables = new[] { Collectable(Prefab("Cash"), Vector3.zero, 0, 10, 0f).gameObject };
+		ems.AmmoCollectables = new[] { Collectable(Prefab("Ammo"), Vector3.zero, 0, 0, 0.5f).gameObject };
 		GameObject skeleton = Make("Skeleton", parent, "Skeleton", typeof(PoolableObject));
 		skeleton.transform.position = new Vector3(0f, -100f, 0f);
 		skeleton.AddComponent<SkeletonDeath>().ActorBA = Make("Skeleton bone animation", skeleton.transform).AddComponent<BoneAnimation>();
 		return ems;
 	}
 
-	static GameObject Drop(string name, Transform parent)
-	{
-		GameObject go = Make(name, parent);
-		go.SetActive(false);
-		go.AddComponent<PoolableObject>();
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<Collectable>();
-		return go;
-	}
 }
 
 /// <summary>

@@ -149,7 +149,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(2, DataManager.Instance.TotalKills);
 		Assert.Equal(xp + 2 * 50f / 50f / ((DataManager.Instance.PlayerLevel + 1) / 3f), Hero.XP, 3);
 		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length > 0, 5f);
-		Assert.Equal("Coin(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
+		Assert.Equal("Cash(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
 		NoErrors();
 	}
@@ -291,6 +291,93 @@ public class EnemyTests : LevelTest
 		Hit(brute, "MeleeHit", 1000);
 		RunUntil(() => !brute.gameObject.activeSelf, 5f);
 		Assert.Equal(1, DataManager.Instance.Kills);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CakeKnocksTheHeroDownAndGoesBackToThePool()
+	{
+		Level();
+		Start();
+		Thrower kid = (Thrower)One(Scenes.ThrowerPrefab<Thrower>("Party kid", ThrowObject.Cake));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		RunUntil(() => Hero.IsKO(), 1f);
+		GameObject cake = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(ThrowObjectDestroyer)), o => ((Component)o).gameObject), go => go.name.EndsWith("(Clone)"));
+		Assert.True(cake.GetComponent<SmoothMoves.BoneAnimation>().IsPlaying("impact"));
+		RunUntil(() => !cake.activeSelf, 4f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void NavAgentEnemyHeadsForTheHero()
+	{
+		Level();
+		GameObject walker = Scenes.Make("Walker", Root.transform, null, typeof(NavMeshAgent), typeof(Rigidbody), typeof(EnemyNavAgent));
+		walker.transform.position = new Vector3(6f, 0f, 0.5f);
+		Start();
+		NavMeshAgent agent = walker.GetComponent<NavMeshAgent>();
+		Assert.InRange(agent.speed, 0.7f, 1.5f);
+		float x = walker.transform.position.x;
+		Engine.Run(2f);
+		Assert.InRange(walker.transform.position.x, x - 2.1f * agent.speed, x - 1.5f * agent.speed);
+		RunUntil(() => Vector3.Distance(walker.transform.position, Hero.Position) < 0.1f, 10f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void HarderEnemiesComeEnragedWithMoreEnergyAndBiteHarder()
+	{
+		Level();
+		Start();
+		Ems.EnemyChanceOfSpawnInRage = 1f;
+		Ems.DifficultyFactor = 1.5f;
+		Enemy e = One(Vampire());
+		Assert.Equal(75, e.CurrentEnergy());
+		Assert.True(e.ActorBA.IsPlaying("walkinrage"));
+		float energy = Hero.VariableEnergy;
+		RunUntil(() => Hero.VariableEnergy < energy, 20f);
+		Assert.Equal(energy - 12f, Hero.VariableEnergy, 3);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ContinuingFromACheckpointClearsTheWave()
+	{
+		Level();
+		Start();
+		Wave(5, 3, Vampire());
+		RunUntil(() => Alive().Count == 3, 5f);
+		Hit(Alive()[0], "MeleeHit", 1000);
+		Engine.Step();
+		CheckpointManager.Instance.ReturnToLastCheckpoint();
+		Engine.Run(1f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)));
+		Assert.False(Ems.AreEnemiesOnScreen());
+		Engine.Run(3f);
+		Assert.Empty(Alive());
+		Assert.Equal(1, DataManager.Instance.Kills);
+		NoErrors();
+	}
+
+	[Fact]
+	public void EveryKillingBlowEndsInADeathThatPays()
+	{
+		Level();
+		Start();
+		Hero.MakePlayerUnhittable();
+		string[] blows = { "MissileCollision", "AirHit", "ChainsawCollision", "BirdHit", "ParticleCollision", "WeaponCollision" };
+		for (int i = 0; i < blows.Length; i++)
+		{
+			Enemy e = One(Vampire());
+			Hit(e, blows[i], 5000, WeaponName.Bazooka, MeleeHitType.KO);
+			if (blows[i] == "WeaponCollision")
+			{
+				Hit(e, "MeleeHit", 5000, WeaponName.None);
+			}
+			RunUntil(() => !e.gameObject.activeSelf, 8f);
+			Assert.Equal(i + 1, DataManager.Instance.Kills);
+		}
 		NoErrors();
 	}
 }
