@@ -176,8 +176,15 @@ public static partial class Scenes
 	/// <summary>A pick-up: a trigger holding food (energy), cash or ammo (a fraction of a clip).</summary>
 	public static Collectable Collectable(Transform parent, Vector3 position, int energy, int cash, float ammo)
 	{
-		GameObject go = Make("Collectable", parent, "Collectable", typeof(BoxCollider), typeof(PoolableObject));
-		go.GetComponent<BoxCollider>().isTrigger = true;
+		return Collectable(Make("Collectable", parent), position, energy, cash, ammo);
+	}
+
+	/// <summary>Makes the object a pick-up (a pooled one, as the enemy system drops them).</summary>
+	static Collectable Collectable(GameObject go, Vector3 position, int energy, int cash, float ammo)
+	{
+		go.tag = "Collectable";
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<PoolableObject>();
 		go.transform.position = position;
 		Collectable c = go.AddComponent<Collectable>();
 		c.Energy = energy;
