@@ -969,16 +969,15 @@ public class GameParticleController: Entity {
 		pe.maxSize = maxSize;
 	}
 	public void PlasmagunStopBallLoop() {
-		// Unlike the other jobs this one is started with false as the last flag. The job runs a
-		// frame later, so it is handed what is shown now: a ray started meanwhile is not stopped.
-		StartJob(StopBallLoopCo(mIsRay, mPlasmagunBall, mPlasmagunBallAndRay),true, true, false);
+		// Unlike the other jobs this one is started with false as the last flag.
+		StartJob(StopBallLoopCo(),true, true, false);
 	}
-	IEnumerator StopBallLoopCo(bool isRay, GameObject ball, GameObject ballAndRay) {
+	IEnumerator StopBallLoopCo() {
 		// Stopping growth first stops it from raising sizes on a ball that is being pooled.
 		StopJob(mGrowBallJobId);
-		if(!isRay) {
-			if(ball != null) {
-				PlasmaGunTrail pgt = ball.GetComponent<PlasmaGunTrail>();
+		if(!mIsRay) {
+			if(mPlasmagunBall != null) {
+				PlasmaGunTrail pgt = mPlasmagunBall.GetComponent<PlasmaGunTrail>();
 				if(pgt != null) {
 					// A zero duration ends the trail, and the wait lets it finish before the ball
 					// returns to the pool.
@@ -986,12 +985,12 @@ public class GameParticleController: Entity {
 					yield return new WaitForSeconds(0.2f);
 				}
 				yield return null;
-				ObjectPoolController.Destroy(ball);
+				ObjectPoolController.Destroy(mPlasmagunBall);
 			}
 		}
 		else {
-			if(ballAndRay != null) {
-				ObjectPoolController.Destroy(ballAndRay);
+			if(mPlasmagunBallAndRay != null) {
+				ObjectPoolController.Destroy(mPlasmagunBallAndRay);
 			}
 		}
 	}

@@ -22,6 +22,7 @@ namespace Utility
 		long mJobID;
 		bool mPaused;
 		bool mKilled;
+		bool mInMake;
 
 		public long JobID
 		{
@@ -39,7 +40,11 @@ namespace Utility
 			mJobID = JobManager.instance.Counter;
 			if (shouldStart)
 			{
-				JobManager.instance.StartCoroutine(Run(true));
+				// The first step runs now, as a coroutine's does; an end reached inside make is
+				// reported a frame later, once the maker has subscribed to jobComplete.
+				mInMake = true;
+				JobManager.instance.StartCoroutine(Run());
+				mInMake = false;
 			}
 		}
 
@@ -54,7 +59,7 @@ namespace Utility
 		/// </summary>
 		public IEnumerator startAsCoroutine()
 		{
-			return Run(false);
+			return Run();
 		}
 
 		/// <summary>
@@ -75,14 +80,8 @@ namespace Utility
 			mPaused = false;
 		}
 
-		IEnumerator Run(bool fromMake)
+		IEnumerator Run()
 		{
-			if (fromMake)
-			{
-				// The first step waits a frame: the maker registers the job, sets its flags and
-				// subscribes to jobComplete after make returns.
-				yield return null;
-			}
 			while (!mKilled)
 			{
 				if (mPaused)
@@ -97,6 +96,10 @@ namespace Utility
 				{
 					break;
 				}
+			}
+			if (mInMake)
+			{
+				yield return null;
 			}
 			if (jobComplete != null)
 			{

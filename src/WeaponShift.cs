@@ -77,9 +77,7 @@ public class WeaponShift : Entity {
         mWeaponNameToIndex = new Dictionary<WeaponName, int>();
         RefreshWeaponNameToIndexList();
 
-        // The player takes his first weapon through a job a frame after his Start, so the wheel
-        // starts on the one Player.Start asks for: the saved weapon if equipped, else the middle slot.
-        mCurrentWeapon = System.Array.IndexOf(mPlayer.EquippedWeapons, DataManager.Instance.WeaponBeingUsed) >= 0 ? DataManager.Instance.WeaponBeingUsed : mPlayer.EquippedWeapons[mPlayer.EquippedWeapons.Length / 2];
+        mCurrentWeapon = mPlayer.WeaponBeingUsed;
         FillIconList(mCurrentWeapon);
 
         UIEventListener.Get(GameObject.FindGameObjectWithTag("WeaponShiftButton")).onDrag += Flick;

@@ -75,16 +75,16 @@ public class JobTests : GameTest
 
 		mWorker.StopAllJobs();
 		Engine.Step(3);
-		Assert.Equal(4, StepsOf("a"));
-		Assert.Equal(4, StepsOf("b"));
-		Assert.Equal(7, StepsOf("c"));
+		Assert.Equal(5, StepsOf("a"));
+		Assert.Equal(5, StepsOf("b"));
+		Assert.Equal(8, StepsOf("c"));
 		Assert.Equal(new[] { "ended " + d, "killed " + a, "killed " + b }, mCompleted);
 		Assert.Equal(1, mWorker.GetNumberActiveJobs());
 
 		// kill() ignores CanBeKilled.
 		mWorker.StopJob(c);
 		Engine.Step(3);
-		Assert.Equal(7, StepsOf("c"));
+		Assert.Equal(8, StepsOf("c"));
 		Assert.Equal("killed " + c, mCompleted.Last());
 		Assert.Equal(0, mWorker.GetNumberActiveJobs());
 		Assert.Empty(Engine.Errors);
@@ -100,10 +100,11 @@ public class JobTests : GameTest
 		long all = Start(mWorker.Loop("all", () => mWorker.StopAllJobs()));
 		Engine.Step(4);
 
-		Assert.Equal(1, StepsOf("self"));
-		Assert.Equal(1, StepsOf("all"));
+		// The first step runs inside make, before the job is in the table: the kills land at the second.
+		Assert.Equal(2, StepsOf("self"));
+		Assert.Equal(2, StepsOf("all"));
 		Assert.Equal(3, StepsOf("other"));
-		Assert.Equal(new[] { "killed " + self, "killed " + all, "killed " + other }, mCompleted);
+		Assert.Equal(new[] { "killed " + self, "killed " + other, "killed " + all }, mCompleted);
 		Assert.Equal(0, mWorker.GetNumberActiveJobs());
 		Assert.Empty(Engine.Errors);
 	}
@@ -116,12 +117,12 @@ public class JobTests : GameTest
 		Engine.Step(2);
 		mWorker.PauseAllJobs();
 		Engine.Step(3);
-		Assert.Equal(2, StepsOf("held"));
-		Assert.Equal(5, StepsOf("free"));
+		Assert.Equal(3, StepsOf("held"));
+		Assert.Equal(6, StepsOf("free"));
 
 		mWorker.UnpauseAllJobs();
 		Engine.Step(2);
-		Assert.Equal(4, StepsOf("held"));
+		Assert.Equal(5, StepsOf("held"));
 
 		// A paused job still ends when killed.
 		mWorker.PauseAllJobs();

@@ -46,7 +46,7 @@ public class MenuTests : MenuTest
 		MapViewController map = Gui("Map GUI").GetComponent<MapViewController>();
 		Tap(menu.CampaignButton);
 		Assert.False(menu.SurvivalButton.GetComponent<Collider>().enabled);
-		Engine.Run(0.25f);
+		Engine.Run(0.2f);
 		Assert.Equal(1f, fade.GetComponent<tk2dSprite>().color.a);
 		Assert.True(map.gameObject.activeSelf);
 		Assert.False(Gui("Main menu").activeSelf);
