@@ -1,4 +1,4 @@
-// Stand-in for Unity's Bounds and Ray (Unity 4), written from this game's calls; not Unity's code.
+// Stand-in for Unity's Bounds (Unity 4), written from this game's calls; not Unity's code.
 using System;
 
 namespace UnityEngine
@@ -30,23 +30,5 @@ namespace UnityEngine
 		}
 
 		public override string ToString() => "Center: " + center + ", Extents: " + extents;
-	}
-
-	/// <summary>A half-line: origin and unit direction.</summary>
-	public struct Ray
-	{
-		Vector3 mDirection;
-
-		public Vector3 origin;
-		public Vector3 direction
-		{
-			get { return mDirection; }
-			set { mDirection = value.normalized; }
-		}
-
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; mDirection = direction.normalized; }
-
-		public Vector3 GetPoint(float distance) => origin + mDirection * distance;
-		public override string ToString() => "Origin: " + origin + ", Dir: " + mDirection;
 	}
 }

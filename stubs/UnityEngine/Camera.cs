@@ -92,15 +92,5 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
 		public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
-
-		/// <summary>From the near plane through the viewport point.</summary>
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			v.z = nearClipPlane;
-			Vector3 o = ViewportToWorldPoint(v);
-			return new Ray(o, orthographic ? transform.forward : o - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
 	}
 }

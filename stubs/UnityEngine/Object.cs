@@ -20,11 +20,6 @@ namespace UnityEngine
 			set { mName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return mID;
-		}
-
 		public static bool operator ==(Object a, Object b)
 		{
 			bool aNull = (object)a == null || a.mDestroyed;

@@ -82,11 +82,6 @@ namespace UnityEngine
 			return Values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			mDirty |= Values.Remove(key);
-		}
-
 		public static void DeleteAll()
 		{
 			Values.Clear();

@@ -26,10 +26,5 @@ namespace UnityEngine
 		{
 			get { return (float)mRealTime; }
 		}
-
-		public static int frameCount
-		{
-			get { return mFrameCount; }
-		}
 	}
 }
