@@ -34,21 +34,19 @@ public class UICamera : MonoBehaviour
 }
 
 /// <summary>
-/// A camera moved by drags (UIDragCamera) and scrolls, scale units per unit moved on each axis.
+/// A camera moved sideways by drags (UIDragCamera) and scrolls.
 /// </summary>
 public class UIDraggableCamera : MonoBehaviour
 {
-	public Vector2 scale = new Vector2(1f, 0f);
-
-	/// <summary>Moves the view along with the drag.</summary>
+	/// <summary>Moves the view along with the drag's horizontal part.</summary>
 	internal void Drag(Vector2 delta)
 	{
-		transform.localPosition -= new Vector3(delta.x * scale.x, delta.y * scale.y, 0f);
+		Scroll(delta.x);
 	}
 
 	public void Scroll(float delta)
 	{
-		Drag(new Vector2(delta, delta));
+		transform.localPosition -= new Vector3(delta, 0f, 0f);
 	}
 }
 

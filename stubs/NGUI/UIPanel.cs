@@ -60,13 +60,11 @@ public class UIAnchor : MonoBehaviour
 }
 
 /// <summary>
-/// Lays its children out in name order, in rows of maxPerLine (0: one row) cells.
+/// Lays its children out in name order, in one row of cellWidth-wide cells.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine;
 
 	internal override void EngineFrame()
 	{
@@ -83,9 +81,7 @@ public class UIGrid : MonoBehaviour
 		list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < list.Count; i++)
 		{
-			int x = maxPerLine > 0 ? i % maxPerLine : i;
-			int y = maxPerLine > 0 ? i / maxPerLine : 0;
-			list[i].localPosition = new Vector3(x * cellWidth, -y * cellHeight, list[i].localPosition.z);
+			list[i].localPosition = new Vector3(i * cellWidth, 0f, list[i].localPosition.z);
 		}
 	}
 }
