@@ -7,11 +7,10 @@ using UnityEngine;
 /// </summary>
 public class HUDText : MonoBehaviour
 {
-	/// <summary>A shown text; value is its amount when it was added as a number.</summary>
+	/// <summary>A shown text.</summary>
 	public class Entry
 	{
 		public string text;
-		public float? value;
 		public Color color;
 		public float stay;
 		public float time;
@@ -21,25 +20,13 @@ public class HUDText : MonoBehaviour
 	public readonly List<Entry> list = new List<Entry>();
 
 	/// <summary>
-	/// Shows obj (a number shows signed, "+5"); with combine a number is added to the newest
-	/// numeric entry instead.
+	/// Shows obj; a positive whole number (a coin amount) shows signed, "+5". The game never asks
+	/// to combine.
 	/// </summary>
 	public void Add(object obj, Color c, float stayDuration, bool combine)
 	{
-		float? value = null;
-		if (obj is int || obj is float || obj is double || obj is long)
-		{
-			value = System.Convert.ToSingle(obj);
-		}
-		Entry last = list.Count > 0 ? list[list.Count - 1] : null;
-		if (combine && value != null && last != null && last.value != null)
-		{
-			value += last.value;
-			list.Remove(last);
-		}
 		Entry e = new Entry();
-		e.value = value;
-		e.text = value == null ? obj.ToString() : (value > 0 ? "+" : "") + value;
+		e.text = (obj is int && (int)obj > 0 ? "+" : "") + obj;
 		e.color = c;
 		e.stay = stayDuration;
 		e.time = Time.time;
