@@ -23,13 +23,15 @@ public class tk2dSprite : MonoBehaviour
 	}
 }
 
-/// <summary>A sprite that plays a clip: its frames (sprite ids) shown at fps, once.</summary>
+/// <summary>
+/// A sprite that plays a clip. No art ships and nothing reads the frame shown, so playing makes
+/// the clip current and no more.
+/// </summary>
 public class tk2dAnimatedSprite : tk2dSprite
 {
 	/// <summary>The clip Play starts.</summary>
 	public tk2dSpriteAnimationClip DefaultClip = new tk2dSpriteAnimationClip();
 	tk2dSpriteAnimationClip mClip;
-	float mTime = -1f;
 
 	/// <summary>The clip playing or last played.</summary>
 	public tk2dSpriteAnimationClip CurrentClip
@@ -40,28 +42,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 	public void Play()
 	{
 		mClip = DefaultClip;
-		mTime = 0f;
-		ShowFrame();
-	}
-
-	internal override void EngineFrame()
-	{
-		if (mTime >= 0f)
-		{
-			mTime += Time.deltaTime;
-			ShowFrame();
-		}
-	}
-
-	void ShowFrame()
-	{
-		int frame = (int)(mTime * mClip.fps);
-		if (frame >= mClip.frames.Length)
-		{
-			mTime = -1f;
-			return;
-		}
-		spriteId = mClip.frames[frame];
 	}
 }
 
