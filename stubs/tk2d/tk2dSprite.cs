@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// A sprite: its tint colour and which sprite of its collection it shows. No art ships, so the
-/// collection is built by name as names are asked for.
+/// collection is built by name as names are asked for; id 0 is the sprite it starts with.
 /// </summary>
 public class tk2dSprite : MonoBehaviour
 {
@@ -12,14 +12,14 @@ public class tk2dSprite : MonoBehaviour
 	public int spriteId;
 	List<string> mNames = new List<string>();
 
-	/// <summary>The id of the named sprite in this sprite's collection.</summary>
+	/// <summary>The id of the named sprite in this sprite's collection (from 1).</summary>
 	public int GetSpriteIdByName(string name)
 	{
 		if (!mNames.Contains(name))
 		{
 			mNames.Add(name);
 		}
-		return mNames.IndexOf(name);
+		return mNames.IndexOf(name) + 1;
 	}
 }
 
