@@ -3,31 +3,26 @@ using UnityEngine;
 
 /// <summary>
 /// A sound being played: its AudioSource sounds the picked sub-item's clip after the delay,
-/// with the volume and pitch kept up to date each frame. When it ends or is stopped it goes
+/// with its volume kept up to date each frame. When it ends or is stopped it goes
 /// back to the pool.
 /// </summary>
 public class AudioObject : MonoBehaviour
 {
 	/// <summary>The sub-item sounding (its PitchShift, in semitones, is kept: the engine's AudioSource has no pitch).</summary>
 	public AudioSubItem subItem;
+	/// <summary>This sound's own volume, before the sub-item, item, category and global ones.</summary>
+	public float volume;
 	internal AudioItem mItem;
 	AudioCategory mCategory;
-	float mVolume, mDelay, mFade, mFadeTime;
+	float mDelay, mFade, mFadeTime;
 	bool mPaused;
-
-	/// <summary>This sound's own volume, before the sub-item, item, category and global ones.</summary>
-	public float volume
-	{
-		get { return mVolume; }
-		set { mVolume = value; }
-	}
 
 	internal void Begin(AudioCategory category, AudioItem item, AudioSubItem sub, float volume, float delay)
 	{
 		mCategory = category;
 		mItem = item;
 		subItem = sub;
-		mVolume = volume;
+		this.volume = volume;
 		mDelay = delay;
 		mFade = mFadeTime = 0f;
 		Pause(false);
@@ -43,7 +38,7 @@ public class AudioObject : MonoBehaviour
 	void Apply()
 	{
 		float fade = mFadeTime > 0f ? mFade / mFadeTime : 1f;
-		audio.volume = mVolume * subItem.Volume * mItem.Volume * mCategory.Volume * AudioController.GetGlobalVolume() * fade;
+		audio.volume = volume * subItem.Volume * mItem.Volume * mCategory.Volume * AudioController.GetGlobalVolume() * fade;
 	}
 
 	/// <summary>Stops now, or fades out over fadeOut seconds and then stops.</summary>
