@@ -22,7 +22,7 @@ public static class GooglePlayDownloader
 	/// <summary>The main expansion file's path if it is in expansionFilePath, else null.</summary>
 	public static string GetMainOBBPath(string expansionFilePath)
 	{
-		if (expansionFilePath == null || !Directory.Exists(expansionFilePath))
+		if (!Directory.Exists(expansionFilePath))
 		{
 			return null;
 		}
