@@ -13,13 +13,40 @@ public static class EncryptedPlayerPrefs
 	public static string[] keys;
 	static readonly CheckedPrefs mPrefs = new CheckedPrefs(() => keys, PlayerPrefs.HasKey, k => PlayerPrefs.GetString(k), PlayerPrefs.SetString);
 
-	public static bool HasKey(string key) { return mPrefs.Has(key); }
-	public static void SetInt(string key, int value) { mPrefs.Set(key, value); }
-	public static int GetInt(string key) { return mPrefs.Get(key, 0); }
-	public static void SetFloat(string key, float value) { mPrefs.Set(key, value); }
-	public static float GetFloat(string key) { return mPrefs.Get(key, 0f); }
-	public static void SetString(string key, string value) { mPrefs.Set(key, value); }
-	public static string GetString(string key) { return mPrefs.Get(key, ""); }
+	public static bool HasKey(string key)
+	{
+		return mPrefs.Has(key);
+	}
+
+	public static void SetInt(string key, int value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static int GetInt(string key)
+	{
+		return mPrefs.Get(key, 0);
+	}
+
+	public static void SetFloat(string key, float value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static float GetFloat(string key)
+	{
+		return mPrefs.Get(key, 0f);
+	}
+
+	public static void SetString(string key, string value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static string GetString(string key)
+	{
+		return mPrefs.Get(key, "");
+	}
 }
 
 /// <summary>
@@ -30,13 +57,40 @@ public static class EncryptedPlayerPrefsCloud
 	public static string[] keys;
 	static readonly CheckedPrefs mPrefs = new CheckedPrefs(() => keys, JCloudData.HasKey, JCloudData.GetString, JCloudData.SetString);
 
-	public static bool HasKey(string key) { return mPrefs.Has(key); }
-	public static void SetInt(string key, int value) { mPrefs.Set(key, value); }
-	public static int GetInt(string key) { return mPrefs.Get(key, 0); }
-	public static void SetFloat(string key, float value) { mPrefs.Set(key, value); }
-	public static float GetFloat(string key) { return mPrefs.Get(key, 0f); }
-	public static void SetString(string key, string value) { mPrefs.Set(key, value); }
-	public static string GetString(string key) { return mPrefs.Get(key, ""); }
+	public static bool HasKey(string key)
+	{
+		return mPrefs.Has(key);
+	}
+
+	public static void SetInt(string key, int value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static int GetInt(string key)
+	{
+		return mPrefs.Get(key, 0);
+	}
+
+	public static void SetFloat(string key, float value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static float GetFloat(string key)
+	{
+		return mPrefs.Get(key, 0f);
+	}
+
+	public static void SetString(string key, string value)
+	{
+		mPrefs.Set(key, value);
+	}
+
+	public static string GetString(string key)
+	{
+		return mPrefs.Get(key, "");
+	}
 }
 
 /// <summary>
