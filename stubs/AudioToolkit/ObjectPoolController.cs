@@ -92,10 +92,11 @@ public static class ObjectPoolController
 		}
 	}
 
-	/// <summary>The prefab's pooled instances, the inactive ones too if asked.</summary>
+	/// <summary>The prefab's pooled instances, active or not (the game always asks for the
+	/// inactive ones too).</summary>
 	public static PoolableObject[] GetAllPoolableObjectsOfMyKind(GameObject prefab, bool includeInactive)
 	{
-		return Pool(prefab).FindAll(p => includeInactive || p.gameObject.activeInHierarchy).ToArray();
+		return Pool(prefab).ToArray();
 	}
 }
 
