@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// A sprite: its tint colour and which sprite of its collection it shows. No art ships, so the
-/// collection is built by name as names are asked for.
+/// collection is built by name as names are asked for; id 0 is the sprite it starts with.
 /// </summary>
 public class tk2dSprite : MonoBehaviour
 {
@@ -12,24 +12,26 @@ public class tk2dSprite : MonoBehaviour
 	public int spriteId;
 	List<string> mNames = new List<string>();
 
-	/// <summary>The id of the named sprite in this sprite's collection.</summary>
+	/// <summary>The id of the named sprite in this sprite's collection (from 1).</summary>
 	public int GetSpriteIdByName(string name)
 	{
 		if (!mNames.Contains(name))
 		{
 			mNames.Add(name);
 		}
-		return mNames.IndexOf(name);
+		return mNames.IndexOf(name) + 1;
 	}
 }
 
-/// <summary>A sprite that plays a clip: its frames (sprite ids) shown at fps, once.</summary>
+/// <summary>
+/// A sprite that plays a clip. No art ships and nothing reads the frame shown, so playing makes
+/// the clip current and no more.
+/// </summary>
 public class tk2dAnimatedSprite : tk2dSprite
 {
 	/// <summary>The clip Play starts.</summary>
 	public tk2dSpriteAnimationClip DefaultClip = new tk2dSpriteAnimationClip();
 	tk2dSpriteAnimationClip mClip;
-	float mTime = -1f;
 
 	/// <summary>The clip playing or last played.</summary>
 	public tk2dSpriteAnimationClip CurrentClip
@@ -40,28 +42,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 	public void Play()
 	{
 		mClip = DefaultClip;
-		mTime = 0f;
-		ShowFrame();
-	}
-
-	internal override void EngineFrame()
-	{
-		if (mTime >= 0f)
-		{
-			mTime += Time.deltaTime;
-			ShowFrame();
-		}
-	}
-
-	void ShowFrame()
-	{
-		int frame = (int)(mTime * mClip.fps);
-		if (frame >= mClip.frames.Length)
-		{
-			mTime = -1f;
-			return;
-		}
-		spriteId = mClip.frames[frame];
 	}
 }
 
