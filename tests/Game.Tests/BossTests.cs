@@ -12,16 +12,6 @@ public class BossTests : GameTest
 
 	static bool BarPlays(string clip) => GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying(clip);
 
-	/// <summary>RunUntil that tells, on timeout, what the scripts threw.</summary>
-	static void Until(Func<bool> condition, float seconds = 30f)
-	{
-		for (float t = 0; !condition(); t += Engine.FrameStep)
-		{
-			Assert.True(t < seconds, "timed out\n" + string.Join("\n", Engine.Errors));
-			Engine.Step();
-		}
-	}
-
 	DialogBox Dialog => (DialogBox)mScene.GetType().GetField("DialogBox1").GetValue(mScene);
 
 	/// <summary>
@@ -37,7 +27,7 @@ public class BossTests : GameTest
 		Scenes.Activate(root);
 		Engine.Step();
 		Find<Player>().transform.position = GameObject.FindWithTag("Checkpoint").transform.position;
-		Until(() => Dialog.gameObject.activeSelf);
+		RunUntil(() => Dialog.gameObject.activeSelf);
 		Assert.True(BarPlays("BossHealthShow"));
 		Assert.Equal(1f, Bar.fillAmount);
 		return Find<B>();
@@ -47,7 +37,7 @@ public class BossTests : GameTest
 	void Fight(Enemy boss)
 	{
 		Click(Dialog.SkipButton);
-		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
+		RunUntil(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
 	}
 
 	/// <summary>A melee hit as the hero's swing delivers it to the boss's weapon collider.</summary>
@@ -63,7 +53,7 @@ public class BossTests : GameTest
 		Assert.Equal(100d, Social.Achievements[achievement]);
 		Assert.True(BarPlays("BossHealthHide"));
 		Assert.Equal(1, DataManager.Instance.Kills);
-		Until(() => boss == null || !boss.gameObject.activeSelf);
+		RunUntil(() => boss == null || !boss.gameObject.activeSelf);
 		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Collectable"));
 	}
 
@@ -78,7 +68,7 @@ public class BossTests : GameTest
 		Dies(boss, "grp.MrsSullivan");
 		Assert.True(DataManager.Instance.MrsSullivan);
 		Assert.Equal(mMark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -89,14 +79,14 @@ public class BossTests : GameTest
 		Hit(boss, 300);
 		Assert.Equal(1f, Bar.fillAmount);
 		boss.ATM.SendMessage("MeleeHit", new WeaponDamageInfo(boss.ATM.transform.position, 100, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
-		Until(() => boss.ActorBA.IsPlaying("mb"));
+		RunUntil(() => boss.ActorBA.IsPlaying("mb"));
 		Hit(boss, 300);
 		Assert.Equal(0.5f, Bar.fillAmount);
 		Hit(boss, 300);
 		Dies(boss, "grp.MVA");
 		Assert.True(DataManager.Instance.MVA);
 		Assert.Equal(mMark.x - 1.6f, Find<ActorCamera>().CameraMinX, 1);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -105,8 +95,8 @@ public class BossTests : GameTest
 		Transformer boss = Meet<Transformer>(Scenes.TransformerFight, 10217f);
 		Assert.True(boss.ActorBA.IsPlaying("idle prejoin"));
 		Click(Dialog.SkipButton);
-		Until(() => boss.ActorBA.IsPlaying("join"));
-		Until(() => boss.ActorBA.IsPlaying("rotating_loop_t1"));
+		RunUntil(() => boss.ActorBA.IsPlaying("join"));
+		RunUntil(() => boss.ActorBA.IsPlaying("rotating_loop_t1"));
 		Hit(boss, 300);
 		Assert.Equal(0.5f, Bar.fillAmount);
 		Assert.True(boss.ActorBA.IsPlaying("rotating_loop_t2"));
@@ -114,7 +104,7 @@ public class BossTests : GameTest
 		Dies(boss, "grp.PuttingTrashOut");
 		Assert.True(DataManager.Instance.PuttingTrashOut);
 		Assert.Equal(10217.07f, Find<ActorCamera>().CameraMinX, 1);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -125,18 +115,18 @@ public class BossTests : GameTest
 		Hit(boss, 5000);
 		Assert.Equal(0.5f, Bar.fillAmount);
 		Hit(boss, 5000);
-		Until(() => boss.Mortokv2.gameObject.activeSelf);
+		RunUntil(() => boss.Mortokv2.gameObject.activeSelf);
 		Assert.False(boss.Mortokv1.gameObject.activeSelf);
 		Assert.Equal(1f, Bar.fillAmount);
 		Hit(boss, 30000);
-		Until(() => Time.timeScale == 0f);
-		Until(() => LevelsLoaded.Contains("MainMenu"));
+		RunUntil(() => Time.timeScale == 0f);
+		RunUntil(() => LevelsLoaded.Contains("MainMenu"));
 		Assert.Equal("levelLoader", LevelsLoaded[0]);
 		Assert.Equal(100d, Social.Achievements["grp.SavedTheWorld"]);
 		Assert.True(DataManager.Instance.SavedTheWorld);
 		Assert.Equal(-1, DataManager.Instance.LastSubLevelPlayed);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -146,10 +136,10 @@ public class BossTests : GameTest
 		Fight(boss);
 		Player hero = Find<Player>();
 		float energy = hero.VariableEnergy;
-		Until(() => boss.ActorBA.IsPlaying("punch01"));
+		RunUntil(() => boss.ActorBA.IsPlaying("punch01"));
 		Assert.InRange(boss.transform.position.x - hero.transform.position.x, 0f, boss.AttackingXDistance + boss.AdditionalXDistance);
-		Until(() => hero.VariableEnergy < energy);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		RunUntil(() => hero.VariableEnergy < energy);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -160,19 +150,19 @@ public class BossTests : GameTest
 		minions.TotalNumEnemies = minions.SimultaneousEnemies = 2;
 		Fight(boss);
 		Func<Enemy[]> alive = () => Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Enemy)), o => (Enemy)o), e => e != boss && e.CurrentEnergy() > 0);
-		Until(() => alive().Length > 0, 60f);
+		RunUntil(() => alive().Length > 0, 60f);
 		float minX = Find<ActorCamera>().CameraMinX;
 		Hit(boss, 600);
-		Until(() => boss == null || !boss.gameObject.activeSelf);
+		RunUntil(() => boss == null || !boss.gameObject.activeSelf);
 		Assert.NotEmpty(alive());
 		Assert.Equal(minX, Find<ActorCamera>().CameraMinX);
-		Until(() =>
+		RunUntil(() =>
 		{
 			Array.ForEach(alive(), minion => Hit(minion, 100));
 			return Find<ActorCamera>().CameraMinX != minX;
 		});
 		Assert.Equal(10217.07f, Find<ActorCamera>().CameraMinX, 1);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -180,7 +170,7 @@ public class BossTests : GameTest
 	{
 		Mortok boss = Meet<Mortok>(Scenes.MortokFight, 10046f);
 		Fight(boss);
-		Until(() => mScene.DidDialog);
+		RunUntil(() => mScene.DidDialog);
 		Assert.True(Drones());
 		Hit(boss, 5000);
 		CheckpointManager.Instance.ReturnToLastCheckpoint();
@@ -197,15 +187,15 @@ public class BossTests : GameTest
 		Engine.Run(1f);
 		Assert.Null(Find<Mortok>());
 		hero.transform.position = mMark + new Vector3(0.5f, 0f, 0f);
-		Until(() => Find<Mortok>() != null);
+		RunUntil(() => Find<Mortok>() != null);
 		boss = Find<Mortok>();
-		Until(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
+		RunUntil(() => boss.mCurrentState == EnemyState.Walk || boss.mCurrentState == EnemyState.Attacking);
 		Assert.False(Dialog.gameObject.activeSelf);
 		Assert.True(boss.Mortokv1.gameObject.activeSelf);
 		Assert.True(Drones());
 		Assert.True(BarPlays("BossHealthShow"));
 		Assert.Equal(1f, Bar.fillAmount);
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 
 	static bool Drones() => Array.Exists(AudioController.GetPlayingAudioObjects(), a => a.mItem.Name == "Mortok Drone");
@@ -223,6 +213,6 @@ public class BossTests : GameTest
 			Assert.True(Math.Abs(0.9f - 0.1f * i - Bar.fillAmount) < 0.001f, messages[i]);
 			Engine.Run(0.5f);
 		}
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+		AssertNoErrors();
 	}
 }

@@ -56,7 +56,7 @@ public class CinematicTests : LevelTest
 			Hit(e, "MeleeHit", 1000);
 		}
 		RunUntil(() => Alive().Count == 2, 5f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>A cut-scene of type T that a checkpoint at x plays when the hero walks in.</summary>
@@ -107,7 +107,7 @@ public class CinematicTests : LevelTest
 		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Walk || e.mCurrentState == EnemyState.Attacking));
 		Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
 		RunUntil(() => Find<ActorCamera>().CameraMinX == 10004.2f, 10f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -132,7 +132,7 @@ public class CinematicTests : LevelTest
 		Assert.False(Hero.DontAnswerToInput);
 		Engine.Step(2);
 		Assert.Equal(EnemyState.Walk, Alive()[0].mCurrentState);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -161,7 +161,7 @@ public class CinematicTests : LevelTest
 		Assert.Equal(time, hud.LevelTime);
 		Assert.Contains(GameObject.FindGameObjectWithTag("TimerContainer").GetComponentsInChildren<UILabel>(true), l => l.text == "--:--");
 		Assert.False(Hero.DontAnswerToInput);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -175,7 +175,7 @@ public class CinematicTests : LevelTest
 		RunUntil(() => Hero.Position.x > 10000f, 3f);
 		Assert.Equal(10044.77f, Find<ActorCamera>().CameraMinX, 2);
 		RunUntil(() => !Hero.Unhittable && !Hero.DontAnswerToInput, 2f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>A room light as the scene holds it: off, with its flicker clip.</summary>
@@ -218,7 +218,7 @@ public class CinematicTests : LevelTest
 		Assert.False(scene.PinkLight.activeSelf || scene.BlueLight.activeSelf || scene.YellowLight.activeSelf || scene.Fade.activeSelf);
 		Engine.Run(46f);
 		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	MessageBox Pages(int pages)
@@ -259,7 +259,7 @@ public class CinematicTests : LevelTest
 		tutorial.MailBox.SendMessage("MeleeHit", new WeaponDamageInfo(tutorial.MailBox.transform.position, 100, WeaponName.Katana));
 		RunUntil(() => DataManager.Instance.PlayedTutorial, 2f);
 		Assert.True(tutorial.TutMessageBox3.gameObject.activeSelf);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -283,7 +283,7 @@ public class CinematicTests : LevelTest
 		Assert.InRange(Ems.DifficultyFactor, 1.15f, 1.25f);
 		Assert.True(Ems.EnemyChanceOfSpawnInRage > 0.1f);
 		RunUntil(() => Alive().Count == 3, 5f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>An orthographic camera at the origin looking down +Z.</summary>

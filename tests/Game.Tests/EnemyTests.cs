@@ -54,11 +54,6 @@ public abstract class LevelTest : GameTest
 		e.WeaponCollider.SendMessageUpwards(message, new WeaponDamageInfo(e.transform.position, damage, false, type, 1f, weapon));
 	}
 
-	protected void NoErrors()
-	{
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
-	}
-
 	/// <summary>A wave of the given kinds, set up on the system as the cut-scenes do (drops at the given chance, all valuable).</summary>
 	protected void Wave(int total, int simultaneous, Enemy kind, float drops = 0f)
 	{
@@ -109,7 +104,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => !cp.CurrentlyBeingEnforced, 10f);
 		Assert.Equal(3, DataManager.Instance.Kills);
 		Assert.Empty(Alive());
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -125,7 +120,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => Hero.VariableEnergy < energy, 20f);
 		Assert.True(Math.Abs(e.Position.x - Hero.Position.x) <= e.AttackingXDistance);
 		Assert.Equal(energy - e.BiteEnergy, Hero.VariableEnergy, 3);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -151,7 +146,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length > 0, 5f);
 		Assert.Equal("Cash(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -197,7 +192,7 @@ public class EnemyTests : LevelTest
 		Hit(e, "LightsaberHit", 10);
 		Engine.Run(4f);
 		Assert.True(e.CurrentEnergy() > 0 && e.gameObject.activeSelf);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -221,7 +216,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(2, DataManager.Instance.Kills);
 		Assert.True(skeleton.gameObject.activeSelf);
 		Assert.True(skeleton.ActorBA.IsPlaying("body plasma 2"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -247,7 +242,7 @@ public class EnemyTests : LevelTest
 		Assert.True(e.gameObject.activeSelf);
 		Assert.InRange(Math.Abs(e.Position.x - Hero.Position.x), 0f, 6f);
 		RunUntil(() => e.mCurrentState == EnemyState.Walk, 1f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 
@@ -263,7 +258,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(energy - kid.BiteEnergy, Hero.VariableEnergy, 3);
 		Assert.True(kid.ThrowLeft.activeSelf || kid.ThrowRight.activeSelf);
 		RunUntil(() => Hero.IsKO(), 1f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -276,7 +271,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => DataManager.Instance.NumberOfCoins < 1000, 20f);
 		Assert.Equal(950, DataManager.Instance.NumberOfCoins);
 		Assert.True(lawyer.ActorBA.IsPlaying("billing5"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -291,7 +286,7 @@ public class EnemyTests : LevelTest
 		Hit(brute, "MeleeHit", 1000);
 		RunUntil(() => !brute.gameObject.activeSelf, 5f);
 		Assert.Equal(1, DataManager.Instance.Kills);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -306,7 +301,7 @@ public class EnemyTests : LevelTest
 		GameObject cake = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(ThrowObjectDestroyer)), o => ((Component)o).gameObject), go => go.name.EndsWith("(Clone)"));
 		Assert.True(cake.GetComponent<SmoothMoves.BoneAnimation>().IsPlaying("impact"));
 		RunUntil(() => !cake.activeSelf, 4f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -322,7 +317,7 @@ public class EnemyTests : LevelTest
 		Engine.Run(2f);
 		Assert.InRange(walker.transform.position.x, x - 2.1f * agent.speed, x - 1.5f * agent.speed);
 		RunUntil(() => Vector3.Distance(walker.transform.position, Hero.Position) < 0.1f, 10f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -338,7 +333,7 @@ public class EnemyTests : LevelTest
 		float energy = Hero.VariableEnergy;
 		RunUntil(() => Hero.VariableEnergy < energy, 20f);
 		Assert.Equal(energy - 12f, Hero.VariableEnergy, 3);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -357,7 +352,7 @@ public class EnemyTests : LevelTest
 		Engine.Run(3f);
 		Assert.Empty(Alive());
 		Assert.Equal(1, DataManager.Instance.Kills);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -378,6 +373,6 @@ public class EnemyTests : LevelTest
 			RunUntil(() => !e.gameObject.activeSelf, 8f);
 			Assert.Equal(i + 1, DataManager.Instance.Kills);
 		}
-		NoErrors();
+		AssertNoErrors();
 	}
 }

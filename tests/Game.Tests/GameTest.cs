@@ -37,14 +37,20 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
-	/// <summary>Runs frames until the condition holds; fails after the given seconds of game time.</summary>
+	/// <summary>Runs frames until the condition holds; fails after the given seconds of game time, telling what the scripts threw.</summary>
 	protected static void RunUntil(Func<bool> condition, float seconds = 30f)
 	{
 		for (float t = 0; !condition(); t += Engine.FrameStep)
 		{
-			Assert.True(t < seconds, "timed out");
+			Assert.True(t < seconds, "timed out\n" + string.Join("\n", Engine.Errors));
 			Engine.Step();
 		}
+	}
+
+	/// <summary>Fails with what the scripts threw, if they threw anything.</summary>
+	protected static void AssertNoErrors()
+	{
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
 	/// <summary>The first active object of type T.</summary>
@@ -57,5 +63,18 @@ public abstract class GameTest : IDisposable
 	protected static void Click(GameObject button)
 	{
 		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>A tap as NGUI delivers it: only to an active object whose collider is on.</summary>
+	protected static void Tap(GameObject button)
+	{
+		Assert.True(button.activeInHierarchy && button.GetComponent<Collider>().enabled, button.name + " cannot be hit");
+		Click(button);
+	}
+
+	/// <summary>The text of the label a HUD container (a ResolutionObjectChooser, found by tag) shows for this resolution.</summary>
+	protected static string Label(string tag)
+	{
+		return GameObject.FindWithTag(tag).GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text;
 	}
 }

@@ -41,11 +41,6 @@ public class HeroTests : GameTest
 		Press("DirectionWheel", true);
 	}
 
-	protected static void AssertNoErrors()
-	{
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
-	}
-
 	[Fact]
 	public void WheelWalksBothWaysAndJumpButtonJumpsAndLands()
 	{
@@ -151,7 +146,7 @@ public class HeroTests : GameTest
 		Press("AttackButton", false);
 		Engine.Run(2f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
-		Assert.Equal((ammo - 1) + "/" + ammo, GameObject.FindGameObjectWithTag("AmmoPanel").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text);
+		Assert.Equal((ammo - 1) + "/" + ammo, Label("AmmoPanel"));
 		Assert.True(prop.Energy < 1000);
 		AssertNoErrors();
 	}
@@ -333,13 +328,12 @@ public class HeroTests : GameTest
 			manager.TotalEnemiesTarget = 2;
 			manager.EndOfNonBlockingLevelCinematicScene = end = Scenes.LevelEnd(root, 4f, "MainMenu", true);
 		});
-		UILabel label = GameObject.FindGameObjectWithTag("VampsContainer").GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>();
-		Assert.Equal("002", label.text);
+		Assert.Equal("002", Label("VampsContainer"));
 		manager.TotalEnemiesCurrentValue--;
-		Assert.Equal("001", label.text);
+		Assert.Equal("001", Label("VampsContainer"));
 		Assert.False(hero.DontAnswerToInput);
 		manager.TotalEnemiesCurrentValue--;
-		Assert.Equal("000", label.text);
+		Assert.Equal("000", Label("VampsContainer"));
 		Assert.True(hero.DontAnswerToInput);
 		Assert.Same(end, manager.CurrentCinematicScene);
 		RunUntil(() => hero.Position.x > 3.5f, 10f);

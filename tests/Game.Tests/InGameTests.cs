@@ -19,27 +19,9 @@ public class InGameTests : GameTest
 		return hud;
 	}
 
-	/// <summary>A click as NGUI delivers it: only to a button whose collider is on.</summary>
-	static void Press(GameObject button)
-	{
-		Assert.True(button.collider.enabled, button.name + " is off");
-		Click(button);
-	}
-
-	/// <summary>The text of the label a HUD container shows for this resolution.</summary>
-	static string Label(string tag)
-	{
-		return GameObject.FindWithTag(tag).GetComponent<ResolutionObjectChooser>().ChosenObject.GetComponentInChildren<UILabel>().text;
-	}
-
 	static float Bar(string tag)
 	{
 		return GameObject.FindWithTag(tag).GetComponent<UIFilledSprite>().fillAmount;
-	}
-
-	static void NoErrors()
-	{
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
@@ -62,7 +44,7 @@ public class InGameTests : GameTest
 		Assert.Equal("x2", GameObject.FindWithTag("MultiplierContainer").GetComponentInChildren<UILabel>().text);
 		Assert.Equal("1:04", Label("TimerContainer"));
 		Assert.Equal(((int)((40f - Find<Player>().Position.x) * 2.5f)).ToString("D4") + " yd.", Label("FlagContainer"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -83,7 +65,7 @@ public class InGameTests : GameTest
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(HUDText)), t => ((HUDText)t).list.Exists(e => e.text == "LEVEL UP!"));
 		hud.ShowBossHealth();
 		Assert.True(GameObject.FindWithTag("BossHealthBarContainer").animation.IsPlaying("BossHealthShow"));
-		NoErrors();
+		AssertNoErrors();
 	}
 	[Fact]
 	public void PauseButtonStopsTheGameAndResumeGoesOn()
@@ -95,21 +77,21 @@ public class InGameTests : GameTest
 		});
 		GameObject pauseButton = GameObject.FindWithTag("PauseButton");
 		PauseMenuViewController menu = hud.PauseMenu.GetComponent<PauseMenuViewController>();
-		Press(pauseButton);
+		Tap(pauseButton);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(hud.PauseMenu.activeSelf);
 		Assert.False(pauseButton.collider.enabled);
 		Engine.Step(90);
 		Assert.Equal(1f, menu.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
 		Assert.Equal("1:05", Label("TimerContainer"));
-		Press(menu.ResumeButton);
+		Tap(menu.ResumeButton);
 		Engine.Step(90);
 		Assert.False(hud.PauseMenu.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(pauseButton.collider.enabled);
 		Engine.Run(1f);
 		Assert.Equal("1:04", Label("TimerContainer"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -121,7 +103,7 @@ public class InGameTests : GameTest
 		Engine.SendToAll("OnApplicationPause", false);
 		Assert.True(hud.PauseMenu.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -137,7 +119,7 @@ public class InGameTests : GameTest
 		Click(GameObject.FindWithTag("PauseButton"));
 		Assert.False(hud.PauseMenu.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -153,9 +135,9 @@ public class InGameTests : GameTest
 		player.Hit2Event(30);
 		Engine.Run(2.1f);
 		Assert.Equal("1:03", Label("TimerContainer"));
-		Press(GameObject.FindWithTag("PauseButton"));
+		Tap(GameObject.FindWithTag("PauseButton"));
 		Engine.Step(60);
-		Press(hud.PauseMenu.GetComponent<PauseMenuViewController>().RestartButton);
+		Tap(hud.PauseMenu.GetComponent<PauseMenuViewController>().RestartButton);
 		Engine.Step(90);
 		Assert.False(hud.PauseMenu.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
@@ -163,7 +145,7 @@ public class InGameTests : GameTest
 		Assert.Equal("00000000", Label("ScoreContainer"));
 		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
 		Assert.Equal("1:05", Label("TimerContainer"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -183,14 +165,14 @@ public class InGameTests : GameTest
 		Assert.Equal(0f, player.Energy);
 		DeathMenuViewController menu = hud.DeathMenu.GetComponent<DeathMenuViewController>();
 		Engine.Run(2.5f);
-		Press(menu.ContinueButton);
+		Tap(menu.ContinueButton);
 		Engine.Run(0.5f);
 		Assert.Equal(full, player.Energy);
 		Assert.Equal("0:02", Label("TimerContainer"));
 		Engine.Run(2f);
 		Assert.False(hud.DeathMenu.activeSelf);
 		Assert.True(GameObject.FindWithTag("AttackButton").collider.enabled);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -202,12 +184,12 @@ public class InGameTests : GameTest
 		player.Hit2Event(1000);
 		RunUntil(() => hud.DeathMenu.activeSelf);
 		Engine.Run(2.5f);
-		Press(hud.DeathMenu.GetComponent<DeathMenuViewController>().RestartButton);
+		Tap(hud.DeathMenu.GetComponent<DeathMenuViewController>().RestartButton);
 		Engine.Run(3f);
 		Assert.False(hud.DeathMenu.activeSelf);
 		Assert.Equal(0, DataManager.Instance.Score);
 		Assert.Equal(DataManager.Instance.PlayerMaxEnergy, player.Energy);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Theory]
@@ -228,19 +210,19 @@ public class InGameTests : GameTest
 		}
 		else
 		{
-			Press(GameObject.FindWithTag("PauseButton"));
+			Tap(GameObject.FindWithTag("PauseButton"));
 		}
 		GameObject menu = GameObject.FindWithTag(menuTag);
 		Engine.Step(60);
-		Press(menu.transform.Find("Buttons/" + button).gameObject);
+		Tap(menu.transform.Find("Buttons/" + button).gameObject);
 		Assert.False(menu.transform.Find("Buttons/Quit").collider.enabled);
 		RunUntil(() => LevelsLoaded.Count > 0 || Engine.Errors.Count > 0, 5f);
-		NoErrors();
+		AssertNoErrors();
 		Assert.Equal("levelLoader", LevelsLoaded[0]);
 		Assert.Equal(level, data.LevelToLoad);
 		Assert.Equal(level, EncryptedPlayerPrefs.GetString("LTL"));
 		Assert.Equal(1f, Time.timeScale);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -253,7 +235,7 @@ public class InGameTests : GameTest
 		Assert.Equal(100f, menu.ContinueButton.transform.localPosition.y);
 		Assert.Equal(0f, menu.RestartButton.transform.localPosition.y);
 		Assert.Equal(-100f, menu.QuitButton.transform.localPosition.y);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -275,7 +257,7 @@ public class InGameTests : GameTest
 		Engine.Run(2.5f);
 		Assert.Equal("0004", menu.TimeCoinsLabel.text);
 		Assert.Equal(0, hud.LevelTime);
-		Press(menu.RestartButton);
+		Tap(menu.RestartButton);
 		Engine.Run(3f);
 		Assert.False(hud.DeathMenu.activeSelf);
 		Assert.Equal(coins + 5, data.NumberOfCoins);
@@ -285,7 +267,7 @@ public class InGameTests : GameTest
 		Assert.Equal("SCORE", menu.ScoreLabelLabel.text);
 		Assert.Equal("00005000", menu.HighscoreLabel.text);
 		Assert.True(menu.HighscoreContainer.activeSelf);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -305,7 +287,7 @@ public class InGameTests : GameTest
 		RunUntil(() => EnemyManagementSystem.Instance.EnemyMultiplier == 1, 10f);
 		Assert.False(label.enabled);
 		Assert.True(GameObject.FindWithTag("MultiplierContainer").animation.IsPlaying("Multiplier1DigitOut"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	static DialogBoxMessage Page(string text, string talker)

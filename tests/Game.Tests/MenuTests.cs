@@ -12,13 +12,6 @@ public abstract class MenuTest : GameTest
 		Engine.Step(2);
 	}
 
-	/// <summary>A tap as NGUI delivers it: only to an active object whose collider is on.</summary>
-	protected static void Tap(GameObject button)
-	{
-		Assert.True(button.activeInHierarchy && button.GetComponent<Collider>().enabled, button.name + " cannot be hit");
-		Click(button);
-	}
-
 	/// <summary>Taps, then runs the GUIManager's exchange (fade out, swap, fade in, controls on).</summary>
 	protected static void TapAndWait(GameObject button)
 	{
