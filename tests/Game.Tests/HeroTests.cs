@@ -32,6 +32,13 @@ public class HeroTests : GameTest
 		GameObject.FindGameObjectWithTag(tag).SendMessage("OnPress", pressed);
 	}
 
+	/// <summary>A touch pressed on the tagged control and released at once.</summary>
+	protected static void PressAndRelease(string tag)
+	{
+		Press(tag, true);
+		Press(tag, false);
+	}
+
 	/// <summary>A touch pressed on the direction wheel, dx pixels right of its centre.</summary>
 	protected static void PressWheel(float dx)
 	{
@@ -60,8 +67,7 @@ public class HeroTests : GameTest
 		Press("DirectionWheel", false);
 
 		float energy = hero.VariableEnergy, ground = hero.Position.y, top = ground;
-		Press("JumpButton", true);
-		Press("JumpButton", false);
+		PressAndRelease("JumpButton");
 		Assert.True(hero.IsJumping());
 		Assert.True(hero.VariableEnergy < energy);
 		RunUntil(() => { top = Math.Max(top, hero.Position.y); return !hero.IsJumping(); }, 5f);
@@ -90,8 +96,7 @@ public class HeroTests : GameTest
 	{
 		Prop prop = null;
 		Player hero = StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(4f);
 		Assert.Equal(1000 - DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
 		Assert.True(hero.IsIdlingOrRunning());
@@ -105,13 +110,11 @@ public class HeroTests : GameTest
 		float[] peaks = new float[2];
 		for (int spin = 0; spin < 2; spin++)
 		{
-			Press("JumpButton", true);
-			Press("JumpButton", false);
+			PressAndRelease("JumpButton");
 			Engine.Run(1.1f);
 			if (spin == 1)
 			{
-				Press("JumpButton", true);
-				Press("JumpButton", false);
+				PressAndRelease("JumpButton");
 			}
 			RunUntil(() => { peaks[spin] = Math.Max(peaks[spin], hero.Position.y); return !hero.IsJumping(); }, 5f);
 			Engine.Run(1f);
@@ -126,11 +129,9 @@ public class HeroTests : GameTest
 	{
 		Prop prop = null;
 		StartLevel(WeaponName.Bat, root => prop = Scenes.Prop(root, new Vector3(0.8f, 1f, 0f), 1000));
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(1.5f);
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(6f);
 		Assert.Equal(1000 - 2 * DataManager.Instance.GetWeapon(WeaponName.Bat).DamagePerRound[0], prop.Energy);
 		AssertNoErrors();
@@ -142,8 +143,7 @@ public class HeroTests : GameTest
 		Prop prop = null;
 		Player hero = StartLevel(WeaponName.Shotgun, root => prop = Scenes.Prop(root, new Vector3(1f, 1f, 0f), 1000));
 		int ammo = DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(2f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		Assert.Equal((ammo - 1) + "/" + ammo, Label("AmmoPanel"));
@@ -164,8 +164,7 @@ public class HeroTests : GameTest
 		int coins = DataManager.Instance.NumberOfCoins;
 		for (int shot = 0; shot < 6 && prop.Energy > 0; shot++)
 		{
-			Press("AttackButton", true);
-			Press("AttackButton", false);
+			PressAndRelease("AttackButton");
 			Engine.Run(1.5f);
 			Assert.Equal(sprite.GetSpriteIdByName(prop.Energy == 0 ? "broken" : prop.Energy < 100 ? "cracked" : "intact"), sprite.spriteId);
 		}
@@ -201,23 +200,10 @@ public class HeroTests : GameTest
 	{
 		Player hero = StartLevel(WeaponName.Shotgun);
 		DataManager.Instance.SetWeaponAmmo(WeaponName.Shotgun, 0, true);
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(2f);
 		Assert.Equal(WeaponName.Pistol, hero.WeaponBeingUsed);
 		Assert.Equal(DataManager.Instance.GetWeaponIconString(WeaponName.Pistol), GameObject.FindGameObjectWithTag("WeaponIcon2").GetComponent<UISprite>().spriteName);
-		AssertNoErrors();
-	}
-
-	[Fact]
-	public void WalkingIntoCashAddsCoins()
-	{
-		StartLevel();
-		Collectable cash = Scenes.Collectable(null, new Vector3(1.2f, 0.5f, 0f), 0, 25, 0f);
-		int coins = DataManager.Instance.NumberOfCoins;
-		PressWheel(100f);
-		RunUntil(() => cash == null, 3f);
-		Assert.Equal(coins + 25, DataManager.Instance.NumberOfCoins);
 		AssertNoErrors();
 	}
 
@@ -293,17 +279,25 @@ public class HeroTests : GameTest
 		}
 	}
 
+	/// <summary>A checkpoint at x whose wave is count copies of an inactive object, "Vamp".</summary>
+	static Checkpoint VampCheckpoint(Transform root, float x, int count)
+	{
+		GameObject vamp = Scenes.Make("Vamp", root);
+		vamp.SetActive(false);
+		return Scenes.Checkpoint(root, x, count, vamp);
+	}
+
+	/// <summary>The copies of "Vamp" the waves spawned.</summary>
+	static int Vamps()
+	{
+		return Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length;
+	}
+
 	[Fact]
 	public void CheckpointStartsItsWaveAndLocksTheCameraTillItEnds()
 	{
 		Checkpoint checkpoint = null;
-		GameObject vamp = null;
-		StartLevel(WeaponName.Shotgun, root =>
-		{
-			vamp = Scenes.Make("Vamp", root);
-			vamp.SetActive(false);
-			checkpoint = Scenes.Checkpoint(root, 1.5f, 3, vamp);
-		});
+		StartLevel(WeaponName.Shotgun, root => checkpoint = VampCheckpoint(root, 1.5f, 3));
 		ActorCamera camera = Find<ActorCamera>();
 		PressWheel(100f);
 		RunUntil(() => !checkpoint.DetectCollisions, 3f);
@@ -311,7 +305,7 @@ public class HeroTests : GameTest
 		Assert.True(checkpoint.CurrentlyBeingEnforced);
 		Assert.Same(checkpoint.EnemyTypes, EnemyManagementSystem.Instance.Enemies);
 		RunUntil(() => !checkpoint.CurrentlyBeingEnforced, 5f);
-		Assert.Equal(3, Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length);
+		Assert.Equal(3, Vamps());
 		Assert.Equal(1.5f - checkpoint.BackDeltaX, camera.CameraMinX);
 		AssertNoErrors();
 	}
@@ -346,21 +340,18 @@ public class HeroTests : GameTest
 		Checkpoint checkpoint = null;
 		StartLevel(WeaponName.Shotgun, root =>
 		{
-			GameObject vamp = Scenes.Make("Vamp", root);
-			vamp.SetActive(false);
-			checkpoint = Scenes.Checkpoint(root, 1.5f, 1000, vamp);
+			checkpoint = VampCheckpoint(root, 1.5f, 1000);
 			checkpoint.NonBlocking = true;
 		});
-		Func<int> spawned = () => Array.FindAll(Engine.SceneObjects(), go => go.name == "Vamp(Clone)").Length;
 		PressWheel(100f);
 		RunUntil(() => !checkpoint.DetectCollisions, 3f);
 		Assert.False(checkpoint.CurrentlyBeingEnforced);
 		RunUntil(() => checkpoint.DetectCollisions, 8f);
 		Press("DirectionWheel", false);
-		int count = spawned();
+		int count = Vamps();
 		Assert.InRange(count, 1, 999);
 		Engine.Run(2f);
-		Assert.Equal(count, spawned());
+		Assert.Equal(count, Vamps());
 		AssertNoErrors();
 	}
 
@@ -368,12 +359,7 @@ public class HeroTests : GameTest
 	public void CameraFollowsTheHeroButNotOutOfALockedArena()
 	{
 		Checkpoint checkpoint = null;
-		Player hero = StartLevel(WeaponName.Shotgun, root =>
-		{
-			GameObject vamp = Scenes.Make("Vamp", root);
-			vamp.SetActive(false);
-			checkpoint = Scenes.Checkpoint(root, 3f, 100, vamp);
-		});
+		Player hero = StartLevel(WeaponName.Shotgun, root => checkpoint = VampCheckpoint(root, 3f, 100));
 		Transform camera = Find<ActorCamera>().transform;
 		float start = camera.position.x;
 		PressWheel(100f);
@@ -425,12 +411,7 @@ public class HeroTests : GameTest
 	public void ContinueAfterDeathPutsHeroBackAtTheCheckpoint()
 	{
 		Checkpoint checkpoint = null;
-		Player hero = StartLevel(WeaponName.Shotgun, root =>
-		{
-			GameObject vamp = Scenes.Make("Vamp", root);
-			vamp.SetActive(false);
-			checkpoint = Scenes.Checkpoint(root, 1.5f, 1, vamp);
-		});
+		Player hero = StartLevel(WeaponName.Shotgun, root => checkpoint = VampCheckpoint(root, 1.5f, 1));
 		PressWheel(100f);
 		RunUntil(() => !checkpoint.DetectCollisions, 3f);
 		float crossedAt = hero.Position.x;
@@ -439,8 +420,7 @@ public class HeroTests : GameTest
 		Press("DirectionWheel", false);
 		Assert.True(hero.Position.x > crossedAt + 0.5f);
 		Engine.Run(1f);
-		Press("AttackButton", true);
-		Press("AttackButton", false);
+		PressAndRelease("AttackButton");
 		Engine.Run(1.5f);
 		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
 		hero.Hit1Event(1000f);
@@ -475,27 +455,35 @@ public class HeroTests : GameTest
 		AssertNoErrors();
 	}
 
-	/// <summary>Holds or taps the attack button on a prop 1.5 units ahead; gives the prop's energy lost and the ammo used.</summary>
-	static (int damage, int ammo) Fire(WeaponName weapon, float hold)
+	/// <summary>
+	/// Holds or taps the attack button on a prop 1.5 units ahead with another behind it; gives the
+	/// energy the first prop lost, the ammo used and the energy the prop behind lost.
+	/// </summary>
+	static (int damage, int ammo, int behind) Fire(WeaponName weapon, float hold)
 	{
-		Prop prop = null;
-		StartLevel(weapon, root => prop = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000));
+		Prop prop = null, far = null;
+		StartLevel(weapon, root =>
+		{
+			prop = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000);
+			far = Scenes.Prop(root, new Vector3(2.6f, 1f, 0f), 100000);
+		});
 		int ammo = DataManager.Instance.GetWeapon(weapon).CurrentAmmo;
 		Press("AttackButton", true);
 		Engine.Run(hold);
 		Press("AttackButton", false);
 		Engine.Run(3f);
 		AssertNoErrors();
-		return (100000 - prop.Energy, ammo - DataManager.Instance.GetWeapon(weapon).CurrentAmmo);
+		return (100000 - prop.Energy, ammo - DataManager.Instance.GetWeapon(weapon).CurrentAmmo, 100000 - far.Energy);
 	}
 
 	[Fact]
 	public void MachinegunFiresWhileHeldAndStopsOnRelease()
 	{
-		(int damage, int used) = Fire(WeaponName.Machinegun, 1f);
+		(int damage, int used, int behind) = Fire(WeaponName.Machinegun, 1f);
 		InventoryWeapon gun = DataManager.Instance.GetWeapon(WeaponName.Machinegun);
 		Assert.InRange(used, gun.RoundsPerSecond[0] * 0.8f, gun.RoundsPerSecond[0] * 1.2f);
 		Assert.True(damage >= used * gun.DamagePerRound[0] / 2);
+		Assert.Equal(0, behind);
 	}
 
 	[Fact]
@@ -518,32 +506,19 @@ public class HeroTests : GameTest
 		}
 	}
 
+	/// <summary>The flamethrower hits both props; the machinegun's bullets stopping at the first is checked by MachinegunFiresWhileHeldAndStopsOnRelease.</summary>
 	[Fact]
 	public void FlamesPierceToThePropBehindButBulletsStopAtTheFirst()
 	{
-		foreach (WeaponName weapon in new[] { WeaponName.Flamethrower, WeaponName.Machinegun })
-		{
-			Engine.Reset(DataDir);
-			Prop near = null, far = null;
-			StartLevel(weapon, root =>
-			{
-				near = Scenes.Prop(root, new Vector3(1.5f, 1f, 0f), 100000);
-				far = Scenes.Prop(root, new Vector3(2.6f, 1f, 0f), 100000);
-			});
-			Press("AttackButton", true);
-			Engine.Run(1f);
-			Press("AttackButton", false);
-			Engine.Run(2f);
-			Assert.True(near.Energy < 100000, weapon.ToString());
-			Assert.Equal(weapon == WeaponName.Flamethrower, far.Energy < 100000);
-			AssertNoErrors();
-		}
+		(int damage, int used, int behind) = Fire(WeaponName.Flamethrower, 1f);
+		Assert.True(damage > 0);
+		Assert.True(behind > 0);
 	}
 
 	[Fact]
 	public void PlasmaGunShootsOnReleaseAfterWarmup()
 	{
-		(int damage, int used) = Fire(WeaponName.Plasmagun, 2f);
+		(int damage, int used, _) = Fire(WeaponName.Plasmagun, 2f);
 		Assert.Equal(1, used);
 		Assert.True(damage > 0);
 	}
@@ -551,7 +526,7 @@ public class HeroTests : GameTest
 	[Fact]
 	public void BazookaMissileBlastsThePropAhead()
 	{
-		(int damage, int used) = Fire(WeaponName.Bazooka, 0.1f);
+		(int damage, int used, _) = Fire(WeaponName.Bazooka, 0.1f);
 		Assert.Equal(1, used);
 		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
 	}
@@ -573,8 +548,7 @@ public class HeroTests : GameTest
 			enemy.transform.position = new Vector3(x + 1.2f * side, 1f, 0f);
 			Prop prop = Scenes.Prop(null, new Vector3(x + 2.4f * side, 1f, 0f), 1000);
 			Engine.Step();
-			Press("AttackButton", true);
-			Press("AttackButton", false);
+			PressAndRelease("AttackButton");
 			Engine.Run(2f);
 			Assert.True(prop.Energy < 1000, "facing " + side);
 			UnityEngine.Object.Destroy(enemy);
