@@ -28,12 +28,7 @@ public abstract class LevelTest : GameTest
 	/// <summary>A checkpoint at x that the hero walks into: a wave of the given kinds.</summary>
 	protected Checkpoint Checkpoint(float x, int total, int simultaneous, params Enemy[] kinds)
 	{
-		Checkpoint cp = Scenes.Make("Checkpoint", Root.transform, "Checkpoint").AddComponent<Checkpoint>();
-		cp.transform.position = new Vector3(x, 0f, 0f);
-		BoxCollider trigger = cp.gameObject.AddComponent<BoxCollider>();
-		trigger.isTrigger = true;
-		trigger.size = new Vector3(0.2f, 10f, 10f);
-		cp.TotalNumEnemies = total;
+		Checkpoint cp = Scenes.Checkpoint(Root.transform, x, total, null);
 		cp.SimultaneousEnemies = simultaneous;
 		cp.EnemyTypes = Array.ConvertAll(kinds, Scenes.EnemyType);
 		cp.BackDeltaX = cp.FrontDeltaX = 3f;
