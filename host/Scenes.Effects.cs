@@ -13,8 +13,7 @@ public static partial class Scenes
 	{
 		if (sPrefabs == null)
 		{
-			sPrefabs = new GameObject("Prefabs");
-			sPrefabs.SetActive(false);
+			sPrefabs = Inactive("Prefabs", null, null);
 		}
 		return Make(name, sPrefabs.transform, null, components);
 	}
@@ -34,12 +33,10 @@ public static partial class Scenes
 	/// <summary>A particle system that waits to be told to emit.</summary>
 	static ParticleSystem Emitter(string name, Transform parent)
 	{
-		GameObject go = Make(name, parent);
-		go.SetActive(false);
-		ParticleSystem ps = go.AddComponent<ParticleSystem>();
+		ParticleSystem ps = Inactive(name, parent, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		ps.playOnAwake = false;
 		ps.startLifetime = 1f;
-		go.SetActive(true);
+		ps.gameObject.SetActive(true);
 		return ps;
 	}
 
@@ -70,9 +67,7 @@ public static partial class Scenes
 	{
 		EffectBones(GameObject.FindGameObjectWithTag("Player").transform);
 		Make("HUD", null, null, typeof(HUDRoot));
-		GameObject go = new GameObject("Game Particle Controller");
-		go.SetActive(false);
-		GameParticleController gpc = go.AddComponent<GameParticleController>();
+		GameParticleController gpc = Inactive("Game Particle Controller", null, null, typeof(GameParticleController)).GetComponent<GameParticleController>();
 		foreach (System.Reflection.FieldInfo f in typeof(GameParticleController).GetFields())
 		{
 			if (f.FieldType == typeof(GameObject) && (f.Name.Contains("Emitter") || f.Name.Contains("Container")))
@@ -104,7 +99,7 @@ public static partial class Scenes
 		Make("Text", gpc.ScreenTextPrefab.transform, null, typeof(HUDText));
 		gpc.ScreenTextLevelUpPrefab = Prefab("HUD text level up");
 		Make("Text", gpc.ScreenTextLevelUpPrefab.transform, null, typeof(HUDText));
-		go.SetActive(true);
+		gpc.gameObject.SetActive(true);
 		return gpc;
 	}
 
@@ -119,13 +114,11 @@ public static partial class Scenes
 		{
 			ac.AudioCategories.Add(new AudioCategory { Name = name });
 		}
-		GameObject go = new GameObject("SoundSwitch");
-		go.SetActive(false);
-		SoundSwitch s = go.AddComponent<SoundSwitch>();
+		SoundSwitch s = Inactive("SoundSwitch", null, null, typeof(SoundSwitch)).GetComponent<SoundSwitch>();
 		s.Music = music;
 		s.BackgroundMusic = new[] { SoundSet("Music", music, true) };
 		s.Sounds = Array.ConvertAll(sounds, sound => SoundSet(sound.Split('/')[0], sound.Split('/')[1], false));
-		go.SetActive(true);
+		s.gameObject.SetActive(true);
 		return s;
 	}
 
@@ -138,14 +131,12 @@ public static partial class Scenes
 	/// <summary>The AtlasSwitch with one atlas, font and material to switch; a tablet if forced so.</summary>
 	public static AtlasSwitch Atlases(bool forceIsTablet = false)
 	{
-		GameObject go = new GameObject("AtlasSwitch");
-		go.SetActive(false);
-		AtlasSwitch s = go.AddComponent<AtlasSwitch>();
+		AtlasSwitch s = Inactive("AtlasSwitch", null, null, typeof(AtlasSwitch)).GetComponent<AtlasSwitch>();
 		s.ForceIsTablet = forceIsTablet;
-		s.Atlases = new[] { new AtlasSet { dummyAtlas = Make("GUI", go.transform, null, typeof(UIAtlas)).GetComponent<UIAtlas>(), SDAtlas = "Atlases/GUI SD", HDAtlas = "Atlases/GUI HD", HDLowColorAtlas = "Atlases/GUI HDLC", UHDAtlas = "Atlases/GUI UHD" } };
-		s.Fonts = new[] { new FontSet { dummyFont = Make("Font", go.transform, null, typeof(UIFont)).GetComponent<UIFont>(), SDFont = "Fonts/Font SD", HDFont = "Fonts/Font HD", HDLowColorFont = "Fonts/Font HDLC", UHDFont = "Fonts/Font UHD" } };
+		s.Atlases = new[] { new AtlasSet { dummyAtlas = Make("GUI", s.transform, null, typeof(UIAtlas)).GetComponent<UIAtlas>(), SDAtlas = "Atlases/GUI SD", HDAtlas = "Atlases/GUI HD", HDLowColorAtlas = "Atlases/GUI HDLC", UHDAtlas = "Atlases/GUI UHD" } };
+		s.Fonts = new[] { new FontSet { dummyFont = Make("Font", s.transform, null, typeof(UIFont)).GetComponent<UIFont>(), SDFont = "Fonts/Font SD", HDFont = "Fonts/Font HD", HDLowColorFont = "Fonts/Font HDLC", UHDFont = "Fonts/Font UHD" } };
 		s.Materials = new[] { new MaterialSet { dummyMaterial = new Material((Shader)null) { name = "Hero" }, SDTexture = "Textures/Hero SD", HDTexture = "Textures/Hero HD", HDLowColorTexture = "Textures/Hero HDLC", UHDTexture = "Textures/Hero UHD" } };
-		go.SetActive(true);
+		s.gameObject.SetActive(true);
 		return s;
 	}
 
@@ -155,8 +146,7 @@ public static partial class Scenes
 	/// </summary>
 	public static GameObject LoadingScreen(Transform parent)
 	{
-		GameObject go = Make("Loading UI in", parent);
-		go.SetActive(false);
+		GameObject go = Inactive("Loading UI in", parent, null);
 		Make("Camera", go.transform, null, typeof(Camera));
 		FadeScreen fade = go.AddComponent<FadeScreen>();
 		fade.FadeInOnStart = true;

@@ -17,12 +17,8 @@ public static partial class Scenes
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = Inactive(name, null, null, typeof(NavMeshAgent), typeof(Rigidbody), typeof(PoolableObject));
 		go.layer = LayerMask.NameToLayer("Enemies");
-		go.AddComponent<NavMeshAgent>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<PoolableObject>();
 		T e = go.AddComponent<T>();
 		e.Energy = energy;
 		e.DistanceToSuicide = 10f;

@@ -94,18 +94,6 @@ public static partial class Scenes
 		return box;
 	}
 
-	/// <summary>An inactive object with the given components (its scripts wake when it is turned on).</summary>
-	static GameObject Inactive(string name, Transform parent, string tag, params Type[] components)
-	{
-		GameObject go = Make(name, parent, tag);
-		go.SetActive(false);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
-		return go;
-	}
-
 	/// <summary>A container with a label for each resolution (see Chooser).</summary>
 	static GameObject Chosen(GameObject go)
 	{

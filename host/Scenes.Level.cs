@@ -42,8 +42,7 @@ public static partial class Scenes
 		// The loader names the level in the save before loading it; a level started without it
 		// (as tests do) names itself.
 		DataManager.Instance.LevelToLoad = DataManager.Instance.LevelToLoad ?? level;
-		GameObject root = new GameObject(level);
-		root.SetActive(false);
+		GameObject root = Inactive(level, null, null);
 		Hero(root.transform);
 		InGameGUI(root.transform);
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));

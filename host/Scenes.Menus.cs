@@ -13,8 +13,7 @@ public static partial class Scenes
 	{
 		Common("Menu music");
 
-		GameObject root = new GameObject("UI Root");
-		root.SetActive(false);
+		GameObject root = Inactive("UI Root", null, null);
 		sFont = Make("Font", root.transform, null, typeof(UIFont)).GetComponent<UIFont>();
 		// First under the root, so its Awake turns the other screens off before they wake.
 		GUIManager manager = Make("GUIManager", root.transform, null, typeof(GUIManager)).GetComponent<GUIManager>();
@@ -111,11 +110,8 @@ public static partial class Scenes
 		NewWarehouseViewController view = warehouse.AddComponent<NewWarehouseViewController>();
 		view.BackButton = Button("Back", warehouse.transform);
 		view.GoButton = Button("Go", warehouse.transform);
-		view.LoadingUIIn = Make("Loading UI in", warehouse.transform);
-		view.LoadingUIIn.SetActive(false);
-		FadeScreen fade = view.LoadingUIIn.AddComponent<FadeScreen>();
-		fade.FadeSprite = Make("Fade sprite", view.LoadingUIIn.transform, null, typeof(tk2dSprite));
-		fade.FadePanel = Make("Fade panel", view.LoadingUIIn.transform, null, typeof(UIPanel));
+		view.LoadingUIIn = Inactive("Loading UI in", warehouse.transform, null);
+		Faded(view.LoadingUIIn);
 		MessageBox box = Make("Message box", warehouse.transform, null, typeof(UIPanel), typeof(BoxCollider)).AddComponent<MessageBox>();
 		box.MBLabel = Label("Text", box.transform).gameObject;
 		box.TapIconContainer = Make("Tap icon container", box.transform);

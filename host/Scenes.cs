@@ -44,14 +44,23 @@ public static partial class Scenes
 		return go;
 	}
 
+	/// <summary>An inactive object with the given components (its scripts wake when it is turned on).</summary>
+	public static GameObject Inactive(string name, Transform parent, string tag, params Type[] components)
+	{
+		GameObject go = Make(name, parent, tag);
+		go.SetActive(false);
+		foreach (Type t in components)
+		{
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
 	/// <summary>The first scene: the DataManager, and a camera with the splash screen.</summary>
 	public static void Intro()
 	{
 		Make("DataManager", null, null, typeof(DataManager));
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.SetActive(false);
-		camera.AddComponent<Camera>();
+		GameObject camera = Inactive("Main Camera", null, "MainCamera", typeof(Camera));
 		SplashScreen splash = camera.AddComponent<SplashScreen>();
 		splash.levelToLoad = "MainMenu";
 		splash.LoadingPanel = Make("Loading panel", null, null, typeof(UIPanel));
