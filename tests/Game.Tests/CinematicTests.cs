@@ -298,13 +298,8 @@ public class CinematicTests : LevelTest
 	/// <summary>An inactive object at x with the given components (set it up, then activate it).</summary>
 	static GameObject Part(string name, float x, params Type[] components)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = Scenes.Inactive(name, null, null, components);
 		go.transform.position = new Vector3(x, 0f, 0f);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
 		return go;
 	}
 

@@ -18,9 +18,7 @@ public class DeviceTests : GameTest
 	/// <summary>An object with the given components, woken only once the given fields are set.</summary>
 	static GameObject Made(string name, Action<GameObject> set, params Type[] components)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		Array.ForEach(components, t => go.AddComponent(t));
+		GameObject go = Scenes.Inactive(name, null, null, components);
 		set(go);
 		go.SetActive(true);
 		return go;
@@ -224,10 +222,9 @@ public class DeviceTests : GameTest
 	[Fact]
 	public void FrankPlaysTheBirdShowAndMovesByItsRootMotion()
 	{
-		GameObject frank = new GameObject("Frank");
-		frank.SetActive(false);
-		SmoothMoves.BoneAnimation ba = frank.AddComponent<SmoothMoves.BoneAnimation>();
-		Frank show = frank.AddComponent<Frank>();
+		GameObject frank = Scenes.Inactive("Frank", null, null, typeof(SmoothMoves.BoneAnimation), typeof(Frank));
+		SmoothMoves.BoneAnimation ba = frank.GetComponent<SmoothMoves.BoneAnimation>();
+		Frank show = frank.GetComponent<Frank>();
 		show.frankAnimation = ba;
 		show.Motion = Scenes.Child(frank.transform, "Root/Motion");
 		Scenes.Child(frank.transform, "Root/Shadow/Shadow_Sprite");

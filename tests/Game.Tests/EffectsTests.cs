@@ -232,8 +232,7 @@ public class EffectsTests : GameTest
 	public void PoolPreLoaderFinishesOnceEveryPooledObjectReportsLoaded()
 	{
 		Scenes.Common();
-		GameObject preloader = new GameObject("Pool");
-		preloader.SetActive(false);
+		GameObject preloader = Scenes.Inactive("Pool", null, null);
 		GameObject enemy = Scenes.Make("Enemy", preloader.transform, null, typeof(PoolableObject), typeof(ActorLoaderCheck));
 		Scenes.Make("Frank", enemy.transform, null, typeof(SmoothMoves.BoneAnimation));
 		GameObject hit = Scenes.Make("Hit", preloader.transform, null, typeof(PoolableObject), typeof(LoaderCheck), typeof(PSPoolableDeactivator));

@@ -233,9 +233,7 @@ public class SaveTests : GameTest
 		// The stand-in's sign-in never fails: a DataManager whose object is not active yet (no
 		// Awake) is one not signed in. Its first call signs in, its second shows the UI.
 		Engine.Reset(DataDir);
-		GameObject go = new GameObject("DataManager");
-		go.SetActive(false);
-		DataManager dm = go.AddComponent<DataManager>();
+		DataManager dm = Scenes.Inactive("DataManager", null, null, typeof(DataManager)).GetComponent<DataManager>();
 		dm.ShowLeaderboards();
 		Assert.True(Social.localUser.authenticated);
 		dm.ShowAchievements();
