@@ -3,6 +3,9 @@
 using System;
 using UnityEngine;
 
+/// <summary>
+/// The start: the first scene, frames until the main menu is up, each level load put in.
+/// </summary>
 static class Program
 {
 	static int Main()

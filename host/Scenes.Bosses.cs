@@ -49,9 +49,10 @@ public static partial class Scenes
 			Child(form.transform, "Root/motion/Body rotation/body/upperbody/torso");
 			Child(form.transform, "Root/motion/Body rotation/body/upperbody/head");
 		}
-		boss.EnemyCollider2 = BossCollider<CapsuleCollider>(boss, "Enemy collider 2", "Enemies");
-		boss.WeaponCollider2 = BossCollider<BoxCollider>(boss, "Weapon collider 2", "EnemyWeaponCollider");
-		boss.ShotgunCollider2 = BossCollider<BoxCollider>(boss, "Shotgun collider 2", "EnemyShotgunCollider");
+		// The second form's colliders, each on its own child in the layer the hero's weapons look for.
+		boss.EnemyCollider2 = Layered("Enemy collider 2", boss.transform, "Enemies").AddComponent<CapsuleCollider>();
+		boss.WeaponCollider2 = Layered("Weapon collider 2", boss.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
+		boss.ShotgunCollider2 = Layered("Shotgun collider 2", boss.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
 		boss.InGameGUI = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
 		boss.LoadingUIIn = root.GetComponentsInChildren<PauseMenuViewController>(true)[0].LoadingUIIn;
 		foreach (string loop in new[] { "Music/Mortok Music Loop", "Enemies/Mortok Drone" })
@@ -106,12 +107,6 @@ public static partial class Scenes
 		generator.EnemyTypes = minions;
 		typeof(T).GetField("EnemyGenerator").SetValue(boss, generator);
 		return boss;
-	}
-
-	/// <summary>A second-form collider of the boss on its own child, in the layer the hero's weapons look for.</summary>
-	static C BossCollider<C>(Enemy boss, string name, string layer) where C : Collider
-	{
-		return Layered(name, boss.transform, layer).AddComponent<C>();
 	}
 
 	/// <summary>

@@ -6,6 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	/// <summary>The inactive holder of the prefabs.</summary>
 	static GameObject sPrefabs;
 
 	/// <summary>A prefab: an object with the given components under the inactive "Prefabs" holder.</summary>
@@ -122,6 +123,7 @@ public static partial class Scenes
 		return s;
 	}
 
+	/// <summary>A sound SoundSwitch registers: its category, name and the low- and high-resolution files.</summary>
 	static SoundSet SoundSet(string category, string name, bool loop)
 	{
 		AudioFilename file = new AudioFilename { HRAudioFilename = "Sounds/" + name + " HR", LRAudioFilename = "Sounds/" + name + " LR" };

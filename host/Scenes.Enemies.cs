@@ -102,6 +102,7 @@ public static partial class Scenes
 		return l;
 	}
 
+	/// <summary>A child object on the named layer.</summary>
 	static GameObject Layered(string name, Transform parent, string layer)
 	{
 		GameObject go = Make(name, parent);
@@ -109,6 +110,7 @@ public static partial class Scenes
 		return go;
 	}
 
+	/// <summary>One death of a kind: its clip, no blood or particle effects, its sound.</summary>
 	static DeathAnimation[] Deaths(string clip)
 	{
 		return new[] { new DeathAnimation { AnimationNames = new[] { clip }, BloodEffects = new DeathBloodEffect[0], ParticleEffects = new DeathParticleEffect[0], DeathSound = true } };

@@ -52,12 +52,12 @@ public static partial class Scenes
 		UnityEngine.Object.DestroyImmediate(campaign.ReplayLevelButton);
 		UnityEngine.Object.DestroyImmediate(campaign);
 		menu.LoadingUIIn = loading;
-		menu.ScoreLabelContainer = Chosen(Make("Score title", death.transform));
-		menu.ScoreContainer = Chosen(Make("Score", death.transform));
-		menu.KillsContainer = Chosen(Make("Kills", death.transform));
-		menu.GoldContainer = Chosen(Make("Gold", death.transform));
-		menu.TimeCoinsContainer = Chosen(Make("Time coins", death.transform));
-		menu.HighscoreContainer = Chosen(Make("Highscore", death.transform));
+		menu.ScoreLabelContainer = Chooser(Make("Score title", death.transform));
+		menu.ScoreContainer = Chooser(Make("Score", death.transform));
+		menu.KillsContainer = Chooser(Make("Kills", death.transform));
+		menu.GoldContainer = Chooser(Make("Gold", death.transform));
+		menu.TimeCoinsContainer = Chooser(Make("Time coins", death.transform));
+		menu.HighscoreContainer = Chooser(Make("Highscore", death.transform));
 		menu.HighscoreLabelContainer = Make("Highscore title", death.transform, null, typeof(UILabel));
 		menu.YellowSparksPrefab = Prefab("Yellow sparks", typeof(ParticleSystem));
 		menu.BlueSparksPrefab = Prefab("Blue sparks", typeof(ParticleSystem));
@@ -92,12 +92,5 @@ public static partial class Scenes
 		box.Text = text;
 		go.SetActive(true);
 		return box;
-	}
-
-	/// <summary>A container with a label for each resolution (see Chooser).</summary>
-	static GameObject Chosen(GameObject go)
-	{
-		Chooser(go);
-		return go;
 	}
 }

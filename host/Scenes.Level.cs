@@ -111,6 +111,7 @@ public static partial class Scenes
 		return w;
 	}
 
+	/// <summary>A melee swing: pre-swing, strike (which collides one unit ahead half a second in) and stop clips.</summary>
 	static MeleeWeaponSwing Swing(string prefix)
 	{
 		MeleeWeaponSwing s = Serialized<MeleeWeaponSwing>(prefix);
@@ -323,8 +324,8 @@ public static partial class Scenes
 		return fade;
 	}
 
-	/// <summary>A ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
-	static void Chooser(GameObject go)
+	/// <summary>Makes the object a ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
+	static GameObject Chooser(GameObject go)
 	{
 		ResolutionObjectChooser chooser = go.AddComponent<ResolutionObjectChooser>();
 		chooser.SDObject = Make("SD", go.transform);
@@ -334,5 +335,6 @@ public static partial class Scenes
 		{
 			Make("Label", t, null, typeof(UILabel));
 		}
+		return go;
 	}
 }
