@@ -120,13 +120,9 @@ public static partial class Scenes
 		typeof(C).GetField("Pos").SetValue(scene, pos);
 		typeof(C).GetField("EnemyTypes").SetValue(scene, new[] { new ManagedEnemyType { EnemyPrefab = boss.gameObject } });
 		typeof(C).GetField("DialogBox1").SetValue(scene, DialogBox(root, new DialogBoxMessage { Text = boss.name + ": you again?" }, new DialogBoxMessage { Text = "Frank: me again." }));
-		Checkpoint checkpoint = Make("Boss checkpoint", root, "Checkpoint", typeof(BoxCollider)).AddComponent<Checkpoint>();
-		checkpoint.collider.isTrigger = true;
+		Checkpoint checkpoint = Checkpoint(root, pos.x - 1f, 0, null, scene);
 		((BoxCollider)checkpoint.collider).size = new Vector3(0.5f, 4f, 4f);
-		checkpoint.transform.position = pos - new Vector3(1f, 0f, 0f);
-		checkpoint.BackDeltaX = 2f;
 		checkpoint.FrontDeltaX = 6f;
-		checkpoint.mCinematicScene = scene;
 		checkpoint.EnemyTypes = new ManagedEnemyType[0];
 		root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowTimer = true;
 		foreach (Animation bar in root.GetComponentsInChildren<Animation>(true))
