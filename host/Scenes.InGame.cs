@@ -13,7 +13,7 @@ public static partial class Scenes
 	/// A survival level ("slevel...") gets the survival death menu and a timer that counts up. The
 	/// enemy system's list of enemy types is at least empty, as a scene's array field always is.
 	/// </summary>
-	public static GameObject InGame(GameObject root)
+	static GameObject InGame(GameObject root)
 	{
 		Transform gui = root.transform.Find("Ingame GUI");
 		GameObject loading = LoadingScreen(root.transform);

@@ -19,7 +19,7 @@ public static partial class Scenes
 	/// </summary>
 	public static void Level(string level)
 	{
-		Activate(InGame(LevelRoot(level)));
+		Activate(LevelRoot(level));
 	}
 
 	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>
@@ -35,7 +35,7 @@ public static partial class Scenes
 		trail.HitPropEffect = Effect("Plasma hit");
 	}
 
-	/// <summary>The level's objects under one inactive root.</summary>
+	/// <summary>The level's objects under one inactive root, its in-game GUI completed by InGame.</summary>
 	public static GameObject LevelRoot(string level)
 	{
 		Common();
@@ -66,7 +66,7 @@ public static partial class Scenes
 		BazookaMissile(root.transform);
 		EnemySystem(root.transform);
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
-		return root;
+		return InGame(root);
 	}
 
 	/// <summary>The hero as the level holds him: Frank's bones under a BoneAnimation, every weapon, a controller.</summary>

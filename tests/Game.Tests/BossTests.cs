@@ -22,7 +22,7 @@ public class BossTests : GameTest
 	B Meet<B>(Func<Transform, Vector3, ManagedEnemyType[], CinematicScene> fight, float x = 6f) where B : Enemy
 	{
 		mMark = new Vector3(x, 0f, 0f);
-		GameObject root = Scenes.InGame(Scenes.LevelRoot("level1.0"));
+		GameObject root = Scenes.LevelRoot("level1.0");
 		mScene = fight(root.transform, mMark, new[] { Scenes.EnemyType(Scenes.EnemyPrefab<Enemy>("Minion")) });
 		Scenes.Activate(root);
 		Engine.Step();

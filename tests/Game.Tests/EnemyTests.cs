@@ -13,7 +13,7 @@ public abstract class LevelTest : GameTest
 	/// <summary>A level's objects under their inactive root (add to it, then call Start).</summary>
 	protected void Level(string level = "level1.0")
 	{
-		Root = Scenes.InGame(Scenes.LevelRoot(level));
+		Root = Scenes.LevelRoot(level);
 	}
 
 	/// <summary>Wakes the level and lets the hero settle.</summary>

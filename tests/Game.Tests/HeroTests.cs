@@ -11,7 +11,7 @@ public class HeroTests : GameTest
 	/// <summary>Puts in the level with the saved weapon in hand and lets it start.</summary>
 	protected static Player StartLevel(WeaponName weapon = WeaponName.Shotgun, Action<Transform> extra = null, string level = "level1.0")
 	{
-		GameObject root = Scenes.InGame(Scenes.LevelRoot(level));
+		GameObject root = Scenes.LevelRoot(level);
 		if (Array.IndexOf(DataManager.Instance.EquippedWeapons, weapon) < 0)
 		{
 			// The level's start fills every equipped weapon's ammo.

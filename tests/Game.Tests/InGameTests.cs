@@ -8,7 +8,7 @@ public class InGameTests : GameTest
 	/// <summary>A level with its in-game GUI; setup sets the HUD's scene fields before the scene wakes.</summary>
 	static InGameGUIViewController StartLevel(string level = "level1.0", Action<InGameGUIViewController> setup = null)
 	{
-		GameObject root = Scenes.InGame(Scenes.LevelRoot(level));
+		GameObject root = Scenes.LevelRoot(level);
 		InGameGUIViewController hud = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
 		if (setup != null)
 		{
