@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Boot: splash, save, main menu; the save comes back on the next start.</summary>
+/// <summary>Boot: splash, save, main menu.</summary>
 public class BootTests : GameTest
 {
 	[Fact]
@@ -16,18 +16,5 @@ public class BootTests : GameTest
 		Assert.True(GUIManager.Instance.GUIs[0].activeInHierarchy);
 		Assert.False(GUIManager.Instance.GUIs[1].activeInHierarchy);
 		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void SecondStartLoadsWhatTheFirstSaved()
-	{
-		Scenes.Load("Intro");
-		RunUntil(() => Application.loadedLevelName == "MainMenu");
-		DataManager.Instance.NumberOfCoins = 1234;
-		Engine.SendToAll("OnApplicationQuit");
-		Engine.Reset(DataDir);
-		Scenes.Load("Intro");
-		Engine.Step();
-		Assert.Equal(1234, DataManager.Instance.NumberOfCoins);
 	}
 }

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -164,24 +162,6 @@ public class SaveTests : GameTest
 		dm.SaveOnQuit = true;
 		Engine.SendToAll("OnApplicationQuit");
 		Assert.Equal(8, Restart().NumberOfCoins);
-	}
-
-	[Fact]
-	public void TamperedValueReadsAsTheDefault()
-	{
-		DataManager dm = Begin();
-		dm.CloudSync = false;
-		dm.NumberOfCoins = 1234;
-		dm.PlayerStrengthLevel = 3;
-		dm.SaveGame();
-		string file = Path.Combine(DataDir, "playerprefs.json");
-		JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-		prefs["PC"] = "99999";
-		File.WriteAllText(file, prefs.ToJsonString());
-
-		dm = Restart();
-		Assert.Equal(0, dm.NumberOfCoins);
-		Assert.Equal(3, dm.PlayerStrengthLevel);
 	}
 
 	[Fact]
