@@ -418,31 +418,43 @@ public class CinematicTests : LevelTest
 		Assert.Single(Array.FindAll(b, go => go.activeSelf));
 	}
 
-	/// <summary>The main menu's campaign button as the tutorial uses it, with the loading screen it fades in.</summary>
+	/// <summary>The main menu's campaign button as the tutorial uses it (its submenu transition beside PlayTutorial), with the loading screen it fades in.</summary>
 	static GameObject TutorialButton()
 	{
 		Scenes.Common();
-		AtlasSwitch atlases = Part("AtlasSwitch", 0f, typeof(AtlasSwitch)).GetComponent<AtlasSwitch>();
-		atlases.Atlases = new AtlasSet[0];
-		atlases.Fonts = new FontSet[0];
-		atlases.Materials = new MaterialSet[0];
-		atlases.gameObject.SetActive(true);
-		GameObject loading = Part("Loading UI", 0f, typeof(FadeScreen));
-		loading.GetComponent<FadeScreen>().FadePanel = Scenes.Make("Fade panel", loading.transform);
-		GameObject button = Part("Campaign", 0f, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
-		button.GetComponent<PlayTutorial>().LoadingUIIn = loading;
+		GameObject button = Scenes.Inactive("Campaign", null, null, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
+		button.GetComponent<PlayTutorial>().LoadingUIIn = Scenes.LoadingScreen(null);
 		button.SetActive(true);
 		return button;
 	}
 
 	[Fact]
-	public void FirstCampaignClickPlaysTheTutorialLevel()
+	public void TutorialStartFadesTheSoundAndUnloadsBeforeTheLevelLoads()
 	{
 		GameObject button = TutorialButton();
+		GameObject loading = button.GetComponent<PlayTutorial>().LoadingUIIn;
 		Engine.Step();
+		// Not played yet: the click starts the tutorial, not the button's submenu.
 		Assert.Null(button.GetComponent<SubmenuTransition>());
+		AudioObject music = Assert.Single(AudioController.GetPlayingAudioObjects());
+		GameObject musicObject = music.gameObject;
+		AtlasSwitch atlases = AtlasSwitch.Instance;
 		Click(button);
-		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 5f);
+		Engine.Run(0.5f);
+		Assert.True(loading.activeSelf);
+		Assert.InRange(loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a, 0.3f, 0.7f);
+		Assert.InRange(AudioController.GetGlobalVolume(), 0.4f, 0.6f);
+		Engine.Run(0.6f);
+		Assert.True(AudioController.GetGlobalVolume() <= 0f);
+		Assert.Equal(1f, loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
+
+		RunUntil(() => AtlasSwitch.CurrentResolution == RunningResolution.UNLOAD, 1f);
+		Assert.Null(atlases.Materials[0].dummyMaterial.mainTexture);
+		Assert.Null(atlases.Fonts[0].dummyFont);
+		Assert.Empty(AudioController.GetCategory("Music").AudioItems);
+		Assert.Null(musicObject.GetComponent<AudioSource>().clip);
+		Assert.Null(musicObject.GetComponent<AudioObject>());
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 1f);
 		Assert.Equal("level30.0", DataManager.Instance.LevelToLoad);
 		Assert.Equal(30, DataManager.Instance.LastLevelPlayed);
 		Assert.Empty(Engine.Errors);

@@ -196,39 +196,6 @@ public class EffectsTests : GameTest
 	}
 
 	[Fact]
-	public void TutorialStartFadesTheSoundAndUnloadsBeforeTheLevelLoads()
-	{
-		Scenes.Common();
-		GameObject loading = Scenes.LoadingScreen(null);
-		GameObject button = Scenes.Button("Tutorial", null);
-		button.SetActive(false);
-		button.AddComponent<PlayTutorial>().LoadingUIIn = loading;
-		button.SetActive(true);
-		Engine.Step();
-		AudioObject music = Assert.Single(AudioController.GetPlayingAudioObjects());
-		GameObject musicObject = music.gameObject;
-		AtlasSwitch atlases = AtlasSwitch.Instance;
-		Click(button);
-		Engine.Run(0.5f);
-		Assert.True(loading.activeSelf);
-		Assert.InRange(loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a, 0.3f, 0.7f);
-		Assert.InRange(AudioController.GetGlobalVolume(), 0.4f, 0.6f);
-		Engine.Run(0.6f);
-		Assert.True(AudioController.GetGlobalVolume() <= 0f);
-		Assert.Equal(1f, loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
-
-		RunUntil(() => AtlasSwitch.CurrentResolution == RunningResolution.UNLOAD, 1f);
-		Assert.Null(atlases.Materials[0].dummyMaterial.mainTexture);
-		Assert.Null(atlases.Fonts[0].dummyFont);
-		Assert.Empty(AudioController.GetCategory("Music").AudioItems);
-		Assert.Null(musicObject.GetComponent<AudioSource>().clip);
-		Assert.Null(musicObject.GetComponent<AudioObject>());
-		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 1f);
-		Assert.Equal("level30.0", DataManager.Instance.LevelToLoad);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void PoolPreLoaderFinishesOnceEveryPooledObjectReportsLoaded()
 	{
 		Scenes.Common();
