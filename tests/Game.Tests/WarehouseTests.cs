@@ -7,12 +7,13 @@ public class WarehouseTests : MenuTest
 {
 	NewWarehouseViewController mWarehouse;
 
-	/// <summary>The main menu, through the map to the warehouse, with the given coins and XP points.</summary>
-	void OpenWarehouse(int coins, int xp)
+	/// <summary>The main menu, through the map to the warehouse, with the given coins and XP points (and the tutorial played or not).</summary>
+	void OpenWarehouse(int coins, int xp, bool playedTutorial = false)
 	{
 		LoadMainMenu();
 		DataManager.Instance.NumberOfCoins = coins;
 		DataManager.Instance.XPPointsAvailable = xp;
+		DataManager.Instance.PlayedTutorial = playedTutorial;
 		TapAndWait(Find<MainMenuViewController>().CampaignButton);
 		TapAndWait(Find<MapViewController>().ForwardButton);
 		mWarehouse = Find<NewWarehouseViewController>();
@@ -115,12 +116,8 @@ public class WarehouseTests : MenuTest
 	[Fact]
 	public void WarehouseDialogShowsOnceAfterTheTutorial()
 	{
-		LoadMainMenu();
-		DataManager.Instance.PlayedTutorial = true;
-		TapAndWait(Find<MainMenuViewController>().CampaignButton);
-		MapViewController map = Find<MapViewController>();
-		TapAndWait(map.ForwardButton);
-		mWarehouse = Find<NewWarehouseViewController>();
+		OpenWarehouse(0, 0, true);
+		MapViewController map = Gui("Map GUI").GetComponent<MapViewController>();
 		MessageBox box = mWarehouse.MessageBox.GetComponent<MessageBox>();
 		Assert.True(box.gameObject.activeSelf);
 		Assert.True(DataManager.Instance.ShowedWarehouseDialogBox);
