@@ -52,7 +52,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The hero's bones the effects sit on: the text point and the weapon points.</summary>
-	public static void EffectBones(Transform player)
+	static void EffectBones(Transform player)
 	{
 		Child(player, "Text");
 		Child(player, "Frank/Root/Motion/Everything/Weapon front");
@@ -108,7 +108,7 @@ public static partial class Scenes
 	/// The AudioController with the game's categories, and the SoundSwitch that registers the
 	/// music (category "Music") and the sounds (each "Category/Name") and starts the music.
 	/// </summary>
-	public static SoundSwitch Sound(string music, params string[] sounds)
+	static SoundSwitch Sound(string music, params string[] sounds)
 	{
 		AudioController ac = Make("AudioController", null, null, typeof(AudioController)).GetComponent<AudioController>();
 		foreach (string name in new[] { "Music", "GUI", "Weapons", "Player", "Enemies" })

@@ -127,7 +127,7 @@ public static partial class Scenes
 	/// where the hero stands), depth and drops (a food, a valuable and an ammo collectable), and
 	/// the skeleton that fire and plasma deaths leave.
 	/// </summary>
-	public static EnemyManagementSystem EnemySystem(Transform parent)
+	static EnemyManagementSystem EnemySystem(Transform parent)
 	{
 		EnemyManagementSystem ems = Make("EMS", parent).AddComponent<EnemyManagementSystem>();
 		ems.FloorHeight = 0f;

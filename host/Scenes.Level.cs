@@ -70,7 +70,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The hero as the level holds him: Frank's bones under a BoneAnimation, every weapon, a controller.</summary>
-	public static Player Hero(Transform parent)
+	static Player Hero(Transform parent)
 	{
 		GameObject go = Make("Player", parent, "Player", typeof(CharacterController));
 		go.layer = LayerMask.NameToLayer("Player");
@@ -99,7 +99,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A weapon's entry in Player.AllWeapons (Nada, the empty hand, as melee): its clips named after it, two melee swings that hit.</summary>
-	public static Weapon Weapon(WeaponName name)
+	static Weapon Weapon(WeaponName name)
 	{
 		Weapon w = Serialized<Weapon>(name + " ");
 		w.Name = name;
@@ -290,7 +290,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The pause menu the HUD finds by tag.</summary>
-	public static PauseMenuViewController PauseMenu(Transform parent)
+	static PauseMenuViewController PauseMenu(Transform parent)
 	{
 		PauseMenuViewController menu = Make("Pause menu", parent, "PauseMenu").AddComponent<PauseMenuViewController>();
 		Faded(menu.gameObject);
@@ -303,7 +303,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The death menu the HUD finds by tag.</summary>
-	public static DeathMenuViewController DeathMenu(Transform parent)
+	static DeathMenuViewController DeathMenu(Transform parent)
 	{
 		DeathMenuViewController menu = Make("Death menu", parent, "DeathMenu").AddComponent<DeathMenuViewController>();
 		Faded(menu.gameObject);
@@ -316,7 +316,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A FadeScreen with its panel and sprite, as the menus and loading screens fade in and out.</summary>
-	public static FadeScreen Faded(GameObject go)
+	static FadeScreen Faded(GameObject go)
 	{
 		FadeScreen fade = go.AddComponent<FadeScreen>();
 		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));

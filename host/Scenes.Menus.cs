@@ -80,7 +80,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The map screen: ten levels, each with its panel and its lock (a panel with the lock's animation).</summary>
-	public static GameObject MapGUI(Transform parent)
+	static GameObject MapGUI(Transform parent)
 	{
 		GameObject map = Make("Map GUI", parent);
 		MapViewController view = map.AddComponent<MapViewController>();
@@ -104,7 +104,7 @@ public static partial class Scenes
 	/// The warehouse screen: five equipped-weapon slots, and the store grid (the four stats, then a
 	/// store entry for each weapon and one for each firearm's ammo) seen through the draggable store camera.
 	/// </summary>
-	public static GameObject WarehouseGUI(Transform parent)
+	static GameObject WarehouseGUI(Transform parent)
 	{
 		GameObject warehouse = Make("Warehouse home GUI", parent);
 		NewWarehouseViewController view = warehouse.AddComponent<NewWarehouseViewController>();
