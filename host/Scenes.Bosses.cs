@@ -49,9 +49,10 @@ public static partial class Scenes
 			Child(form.transform, "Root/motion/Body rotation/body/upperbody/torso");
 			Child(form.transform, "Root/motion/Body rotation/body/upperbody/head");
 		}
-		boss.EnemyCollider2 = BossCollider<CapsuleCollider>(boss, "Enemy collider 2", "Enemies");
-		boss.WeaponCollider2 = BossCollider<BoxCollider>(boss, "Weapon collider 2", "EnemyWeaponCollider");
-		boss.ShotgunCollider2 = BossCollider<BoxCollider>(boss, "Shotgun collider 2", "EnemyShotgunCollider");
+		// The second form's colliders, each on its own child in the layer the hero's weapons look for.
+		boss.EnemyCollider2 = Layered("Enemy collider 2", boss.transform, "Enemies").AddComponent<CapsuleCollider>();
+		boss.WeaponCollider2 = Layered("Weapon collider 2", boss.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
+		boss.ShotgunCollider2 = Layered("Shotgun collider 2", boss.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
 		boss.InGameGUI = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
 		boss.LoadingUIIn = root.GetComponentsInChildren<PauseMenuViewController>(true)[0].LoadingUIIn;
 		foreach (string loop in new[] { "Music/Mortok Music Loop", "Enemies/Mortok Drone" })
@@ -108,12 +109,6 @@ public static partial class Scenes
 		return boss;
 	}
 
-	/// <summary>A second-form collider of the boss on its own child, in the layer the hero's weapons look for.</summary>
-	static C BossCollider<C>(Enemy boss, string name, string layer) where C : Collider
-	{
-		return Layered(name, boss.transform, layer).AddComponent<C>();
-	}
-
 	/// <summary>
 	/// A boss cut-scene in a level whose GUI InGame completed: the mark, the boss as enemy type 0,
 	/// its dialog, the checkpoint before the mark that starts it; the HUD shows the timer the
@@ -125,13 +120,9 @@ public static partial class Scenes
 		typeof(C).GetField("Pos").SetValue(scene, pos);
 		typeof(C).GetField("EnemyTypes").SetValue(scene, new[] { new ManagedEnemyType { EnemyPrefab = boss.gameObject } });
 		typeof(C).GetField("DialogBox1").SetValue(scene, DialogBox(root, new DialogBoxMessage { Text = boss.name + ": you again?" }, new DialogBoxMessage { Text = "Frank: me again." }));
-		Checkpoint checkpoint = Make("Boss checkpoint", root, "Checkpoint", typeof(BoxCollider)).AddComponent<Checkpoint>();
-		checkpoint.collider.isTrigger = true;
+		Checkpoint checkpoint = Checkpoint(root, pos.x - 1f, 0, null, scene);
 		((BoxCollider)checkpoint.collider).size = new Vector3(0.5f, 4f, 4f);
-		checkpoint.transform.position = pos - new Vector3(1f, 0f, 0f);
-		checkpoint.BackDeltaX = 2f;
 		checkpoint.FrontDeltaX = 6f;
-		checkpoint.mCinematicScene = scene;
 		checkpoint.EnemyTypes = new ManagedEnemyType[0];
 		root.GetComponentsInChildren<InGameGUIViewController>(true)[0].ShowTimer = true;
 		foreach (Animation bar in root.GetComponentsInChildren<Animation>(true))

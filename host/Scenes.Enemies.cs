@@ -17,12 +17,8 @@ public static partial class Scenes
 	/// </summary>
 	public static T EnemyPrefab<T>(string name, int energy = 50) where T : Enemy
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = Inactive(name, null, null, typeof(NavMeshAgent), typeof(Rigidbody), typeof(PoolableObject));
 		go.layer = LayerMask.NameToLayer("Enemies");
-		go.AddComponent<NavMeshAgent>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<PoolableObject>();
 		T e = go.AddComponent<T>();
 		e.Energy = energy;
 		e.DistanceToSuicide = 10f;
@@ -106,6 +102,7 @@ public static partial class Scenes
 		return l;
 	}
 
+	/// <summary>A child object on the named layer.</summary>
 	static GameObject Layered(string name, Transform parent, string layer)
 	{
 		GameObject go = Make(name, parent);
@@ -113,6 +110,7 @@ public static partial class Scenes
 		return go;
 	}
 
+	/// <summary>One death of a kind: its clip, no blood or particle effects, its sound.</summary>
 	static DeathAnimation[] Deaths(string clip)
 	{
 		return new[] { new DeathAnimation { AnimationNames = new[] { clip }, BloodEffects = new DeathBloodEffect[0], ParticleEffects = new DeathParticleEffect[0], DeathSound = true } };
@@ -129,7 +127,7 @@ public static partial class Scenes
 	/// where the hero stands), depth and drops (a food, a valuable and an ammo collectable), and
 	/// the skeleton that fire and plasma deaths leave.
 	/// </summary>
-	public static EnemyManagementSystem EnemySystem(Transform parent)
+	static EnemyManagementSystem EnemySystem(Transform parent)
 	{
 		EnemyManagementSystem ems = Make("EMS", parent).AddComponent<EnemyManagementSystem>();
 		ems.FloorHeight = 0f;

@@ -13,7 +13,7 @@ public static partial class Scenes
 	/// A survival level ("slevel...") gets the survival death menu and a timer that counts up. The
 	/// enemy system's list of enemy types is at least empty, as a scene's array field always is.
 	/// </summary>
-	public static GameObject InGame(GameObject root)
+	static GameObject InGame(GameObject root)
 	{
 		Transform gui = root.transform.Find("Ingame GUI");
 		GameObject loading = LoadingScreen(root.transform);
@@ -52,12 +52,12 @@ public static partial class Scenes
 		UnityEngine.Object.DestroyImmediate(campaign.ReplayLevelButton);
 		UnityEngine.Object.DestroyImmediate(campaign);
 		menu.LoadingUIIn = loading;
-		menu.ScoreLabelContainer = Chosen(Make("Score title", death.transform));
-		menu.ScoreContainer = Chosen(Make("Score", death.transform));
-		menu.KillsContainer = Chosen(Make("Kills", death.transform));
-		menu.GoldContainer = Chosen(Make("Gold", death.transform));
-		menu.TimeCoinsContainer = Chosen(Make("Time coins", death.transform));
-		menu.HighscoreContainer = Chosen(Make("Highscore", death.transform));
+		menu.ScoreLabelContainer = Chooser(Make("Score title", death.transform));
+		menu.ScoreContainer = Chooser(Make("Score", death.transform));
+		menu.KillsContainer = Chooser(Make("Kills", death.transform));
+		menu.GoldContainer = Chooser(Make("Gold", death.transform));
+		menu.TimeCoinsContainer = Chooser(Make("Time coins", death.transform));
+		menu.HighscoreContainer = Chooser(Make("Highscore", death.transform));
 		menu.HighscoreLabelContainer = Make("Highscore title", death.transform, null, typeof(UILabel));
 		menu.YellowSparksPrefab = Prefab("Yellow sparks", typeof(ParticleSystem));
 		menu.BlueSparksPrefab = Prefab("Blue sparks", typeof(ParticleSystem));
@@ -92,24 +92,5 @@ public static partial class Scenes
 		box.Text = text;
 		go.SetActive(true);
 		return box;
-	}
-
-	/// <summary>An inactive object with the given components (its scripts wake when it is turned on).</summary>
-	static GameObject Inactive(string name, Transform parent, string tag, params Type[] components)
-	{
-		GameObject go = Make(name, parent, tag);
-		go.SetActive(false);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
-		return go;
-	}
-
-	/// <summary>A container with a label for each resolution (see Chooser).</summary>
-	static GameObject Chosen(GameObject go)
-	{
-		Chooser(go);
-		return go;
 	}
 }

@@ -19,7 +19,7 @@ public static partial class Scenes
 	/// </summary>
 	public static void Level(string level)
 	{
-		Activate(InGame(LevelRoot(level)));
+		Activate(LevelRoot(level));
 	}
 
 	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>
@@ -35,15 +35,14 @@ public static partial class Scenes
 		trail.HitPropEffect = Effect("Plasma hit");
 	}
 
-	/// <summary>The level's objects under one inactive root.</summary>
+	/// <summary>The level's objects under one inactive root, its in-game GUI completed by InGame.</summary>
 	public static GameObject LevelRoot(string level)
 	{
 		Common();
 		// The loader names the level in the save before loading it; a level started without it
 		// (as tests do) names itself.
 		DataManager.Instance.LevelToLoad = DataManager.Instance.LevelToLoad ?? level;
-		GameObject root = new GameObject(level);
-		root.SetActive(false);
+		GameObject root = Inactive(level, null, null);
 		Hero(root.transform);
 		InGameGUI(root.transform);
 		GameObject camera = Make("Actor Camera", root.transform, "Actor Camera", typeof(Camera), typeof(ActorCamera));
@@ -67,11 +66,11 @@ public static partial class Scenes
 		BazookaMissile(root.transform);
 		EnemySystem(root.transform);
 		Make("Checkpoint Manager", root.transform, null, typeof(CheckpointManager));
-		return root;
+		return InGame(root);
 	}
 
 	/// <summary>The hero as the level holds him: Frank's bones under a BoneAnimation, every weapon, a controller.</summary>
-	public static Player Hero(Transform parent)
+	static Player Hero(Transform parent)
 	{
 		GameObject go = Make("Player", parent, "Player", typeof(CharacterController));
 		go.layer = LayerMask.NameToLayer("Player");
@@ -100,7 +99,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A weapon's entry in Player.AllWeapons (Nada, the empty hand, as melee): its clips named after it, two melee swings that hit.</summary>
-	public static Weapon Weapon(WeaponName name)
+	static Weapon Weapon(WeaponName name)
 	{
 		Weapon w = Serialized<Weapon>(name + " ");
 		w.Name = name;
@@ -112,6 +111,7 @@ public static partial class Scenes
 		return w;
 	}
 
+	/// <summary>A melee swing: pre-swing, strike (which collides one unit ahead half a second in) and stop clips.</summary>
 	static MeleeWeaponSwing Swing(string prefix)
 	{
 		MeleeWeaponSwing s = Serialized<MeleeWeaponSwing>(prefix);
@@ -290,7 +290,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The pause menu the HUD finds by tag.</summary>
-	public static PauseMenuViewController PauseMenu(Transform parent)
+	static PauseMenuViewController PauseMenu(Transform parent)
 	{
 		PauseMenuViewController menu = Make("Pause menu", parent, "PauseMenu").AddComponent<PauseMenuViewController>();
 		Faded(menu.gameObject);
@@ -303,7 +303,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The death menu the HUD finds by tag.</summary>
-	public static DeathMenuViewController DeathMenu(Transform parent)
+	static DeathMenuViewController DeathMenu(Transform parent)
 	{
 		DeathMenuViewController menu = Make("Death menu", parent, "DeathMenu").AddComponent<DeathMenuViewController>();
 		Faded(menu.gameObject);
@@ -316,7 +316,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A FadeScreen with its panel and sprite, as the menus and loading screens fade in and out.</summary>
-	public static FadeScreen Faded(GameObject go)
+	static FadeScreen Faded(GameObject go)
 	{
 		FadeScreen fade = go.AddComponent<FadeScreen>();
 		fade.FadePanel = Make("Fade panel", go.transform, null, typeof(UIPanel));
@@ -324,8 +324,8 @@ public static partial class Scenes
 		return fade;
 	}
 
-	/// <summary>A ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
-	static void Chooser(GameObject go)
+	/// <summary>Makes the object a ResolutionObjectChooser with an SD, HD and UHD version, each holding a label.</summary>
+	static GameObject Chooser(GameObject go)
 	{
 		ResolutionObjectChooser chooser = go.AddComponent<ResolutionObjectChooser>();
 		chooser.SDObject = Make("SD", go.transform);
@@ -335,5 +335,6 @@ public static partial class Scenes
 		{
 			Make("Label", t, null, typeof(UILabel));
 		}
+		return go;
 	}
 }

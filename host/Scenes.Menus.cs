@@ -13,8 +13,7 @@ public static partial class Scenes
 	{
 		Common("Menu music");
 
-		GameObject root = new GameObject("UI Root");
-		root.SetActive(false);
+		GameObject root = Inactive("UI Root", null, null);
 		sFont = Make("Font", root.transform, null, typeof(UIFont)).GetComponent<UIFont>();
 		// First under the root, so its Awake turns the other screens off before they wake.
 		GUIManager manager = Make("GUIManager", root.transform, null, typeof(GUIManager)).GetComponent<GUIManager>();
@@ -81,7 +80,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The map screen: ten levels, each with its panel and its lock (a panel with the lock's animation).</summary>
-	public static GameObject MapGUI(Transform parent)
+	static GameObject MapGUI(Transform parent)
 	{
 		GameObject map = Make("Map GUI", parent);
 		MapViewController view = map.AddComponent<MapViewController>();
@@ -105,17 +104,14 @@ public static partial class Scenes
 	/// The warehouse screen: five equipped-weapon slots, and the store grid (the four stats, then a
 	/// store entry for each weapon and one for each firearm's ammo) seen through the draggable store camera.
 	/// </summary>
-	public static GameObject WarehouseGUI(Transform parent)
+	static GameObject WarehouseGUI(Transform parent)
 	{
 		GameObject warehouse = Make("Warehouse home GUI", parent);
 		NewWarehouseViewController view = warehouse.AddComponent<NewWarehouseViewController>();
 		view.BackButton = Button("Back", warehouse.transform);
 		view.GoButton = Button("Go", warehouse.transform);
-		view.LoadingUIIn = Make("Loading UI in", warehouse.transform);
-		view.LoadingUIIn.SetActive(false);
-		FadeScreen fade = view.LoadingUIIn.AddComponent<FadeScreen>();
-		fade.FadeSprite = Make("Fade sprite", view.LoadingUIIn.transform, null, typeof(tk2dSprite));
-		fade.FadePanel = Make("Fade panel", view.LoadingUIIn.transform, null, typeof(UIPanel));
+		view.LoadingUIIn = Inactive("Loading UI in", warehouse.transform, null);
+		Faded(view.LoadingUIIn);
 		MessageBox box = Make("Message box", warehouse.transform, null, typeof(UIPanel), typeof(BoxCollider)).AddComponent<MessageBox>();
 		box.MBLabel = Label("Text", box.transform).gameObject;
 		box.TapIconContainer = Make("Tap icon container", box.transform);

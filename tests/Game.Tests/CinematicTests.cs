@@ -56,7 +56,7 @@ public class CinematicTests : LevelTest
 			Hit(e, "MeleeHit", 1000);
 		}
 		RunUntil(() => Alive().Count == 2, 5f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>A cut-scene of type T that a checkpoint at x plays when the hero walks in.</summary>
@@ -107,7 +107,7 @@ public class CinematicTests : LevelTest
 		Assert.True(Alive().TrueForAll(e => e.mCurrentState == EnemyState.Walk || e.mCurrentState == EnemyState.Attacking));
 		Alive().ForEach(e => Hit(e, "MeleeHit", 1000));
 		RunUntil(() => Find<ActorCamera>().CameraMinX == 10004.2f, 10f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -132,7 +132,7 @@ public class CinematicTests : LevelTest
 		Assert.False(Hero.DontAnswerToInput);
 		Engine.Step(2);
 		Assert.Equal(EnemyState.Walk, Alive()[0].mCurrentState);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -161,7 +161,7 @@ public class CinematicTests : LevelTest
 		Assert.Equal(time, hud.LevelTime);
 		Assert.Contains(GameObject.FindGameObjectWithTag("TimerContainer").GetComponentsInChildren<UILabel>(true), l => l.text == "--:--");
 		Assert.False(Hero.DontAnswerToInput);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -175,7 +175,7 @@ public class CinematicTests : LevelTest
 		RunUntil(() => Hero.Position.x > 10000f, 3f);
 		Assert.Equal(10044.77f, Find<ActorCamera>().CameraMinX, 2);
 		RunUntil(() => !Hero.Unhittable && !Hero.DontAnswerToInput, 2f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>A room light as the scene holds it: off, with its flicker clip.</summary>
@@ -218,7 +218,7 @@ public class CinematicTests : LevelTest
 		Assert.False(scene.PinkLight.activeSelf || scene.BlueLight.activeSelf || scene.YellowLight.activeSelf || scene.Fade.activeSelf);
 		Engine.Run(46f);
 		Assert.Equal(3, Ems.GetMaxEnemiesOnScreen());
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	MessageBox Pages(int pages)
@@ -259,7 +259,7 @@ public class CinematicTests : LevelTest
 		tutorial.MailBox.SendMessage("MeleeHit", new WeaponDamageInfo(tutorial.MailBox.transform.position, 100, WeaponName.Katana));
 		RunUntil(() => DataManager.Instance.PlayedTutorial, 2f);
 		Assert.True(tutorial.TutMessageBox3.gameObject.activeSelf);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -283,7 +283,7 @@ public class CinematicTests : LevelTest
 		Assert.InRange(Ems.DifficultyFactor, 1.15f, 1.25f);
 		Assert.True(Ems.EnemyChanceOfSpawnInRage > 0.1f);
 		RunUntil(() => Alive().Count == 3, 5f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	/// <summary>An orthographic camera at the origin looking down +Z.</summary>
@@ -298,13 +298,8 @@ public class CinematicTests : LevelTest
 	/// <summary>An inactive object at x with the given components (set it up, then activate it).</summary>
 	static GameObject Part(string name, float x, params Type[] components)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = Scenes.Inactive(name, null, null, components);
 		go.transform.position = new Vector3(x, 0f, 0f);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
 		return go;
 	}
 
@@ -423,31 +418,43 @@ public class CinematicTests : LevelTest
 		Assert.Single(Array.FindAll(b, go => go.activeSelf));
 	}
 
-	/// <summary>The main menu's campaign button as the tutorial uses it, with the loading screen it fades in.</summary>
+	/// <summary>The main menu's campaign button as the tutorial uses it (its submenu transition beside PlayTutorial), with the loading screen it fades in.</summary>
 	static GameObject TutorialButton()
 	{
 		Scenes.Common();
-		AtlasSwitch atlases = Part("AtlasSwitch", 0f, typeof(AtlasSwitch)).GetComponent<AtlasSwitch>();
-		atlases.Atlases = new AtlasSet[0];
-		atlases.Fonts = new FontSet[0];
-		atlases.Materials = new MaterialSet[0];
-		atlases.gameObject.SetActive(true);
-		GameObject loading = Part("Loading UI", 0f, typeof(FadeScreen));
-		loading.GetComponent<FadeScreen>().FadePanel = Scenes.Make("Fade panel", loading.transform);
-		GameObject button = Part("Campaign", 0f, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
-		button.GetComponent<PlayTutorial>().LoadingUIIn = loading;
+		GameObject button = Scenes.Inactive("Campaign", null, null, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
+		button.GetComponent<PlayTutorial>().LoadingUIIn = Scenes.LoadingScreen(null);
 		button.SetActive(true);
 		return button;
 	}
 
 	[Fact]
-	public void FirstCampaignClickPlaysTheTutorialLevel()
+	public void TutorialStartFadesTheSoundAndUnloadsBeforeTheLevelLoads()
 	{
 		GameObject button = TutorialButton();
+		GameObject loading = button.GetComponent<PlayTutorial>().LoadingUIIn;
 		Engine.Step();
+		// Not played yet: the click starts the tutorial, not the button's submenu.
 		Assert.Null(button.GetComponent<SubmenuTransition>());
+		AudioObject music = Assert.Single(AudioController.GetPlayingAudioObjects());
+		GameObject musicObject = music.gameObject;
+		AtlasSwitch atlases = AtlasSwitch.Instance;
 		Click(button);
-		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 5f);
+		Engine.Run(0.5f);
+		Assert.True(loading.activeSelf);
+		Assert.InRange(loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a, 0.3f, 0.7f);
+		Assert.InRange(AudioController.GetGlobalVolume(), 0.4f, 0.6f);
+		Engine.Run(0.6f);
+		Assert.True(AudioController.GetGlobalVolume() <= 0f);
+		Assert.Equal(1f, loading.GetComponent<FadeScreen>().FadeSprite.GetComponent<tk2dSprite>().color.a);
+
+		RunUntil(() => AtlasSwitch.CurrentResolution == RunningResolution.UNLOAD, 1f);
+		Assert.Null(atlases.Materials[0].dummyMaterial.mainTexture);
+		Assert.Null(atlases.Fonts[0].dummyFont);
+		Assert.Empty(AudioController.GetCategory("Music").AudioItems);
+		Assert.Null(musicObject.GetComponent<AudioSource>().clip);
+		Assert.Null(musicObject.GetComponent<AudioObject>());
+		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 1f);
 		Assert.Equal("level30.0", DataManager.Instance.LevelToLoad);
 		Assert.Equal(30, DataManager.Instance.LastLevelPlayed);
 		Assert.Empty(Engine.Errors);

@@ -13,7 +13,7 @@ public abstract class LevelTest : GameTest
 	/// <summary>A level's objects under their inactive root (add to it, then call Start).</summary>
 	protected void Level(string level = "level1.0")
 	{
-		Root = Scenes.InGame(Scenes.LevelRoot(level));
+		Root = Scenes.LevelRoot(level);
 	}
 
 	/// <summary>Wakes the level and lets the hero settle.</summary>
@@ -28,12 +28,7 @@ public abstract class LevelTest : GameTest
 	/// <summary>A checkpoint at x that the hero walks into: a wave of the given kinds.</summary>
 	protected Checkpoint Checkpoint(float x, int total, int simultaneous, params Enemy[] kinds)
 	{
-		Checkpoint cp = Scenes.Make("Checkpoint", Root.transform, "Checkpoint").AddComponent<Checkpoint>();
-		cp.transform.position = new Vector3(x, 0f, 0f);
-		BoxCollider trigger = cp.gameObject.AddComponent<BoxCollider>();
-		trigger.isTrigger = true;
-		trigger.size = new Vector3(0.2f, 10f, 10f);
-		cp.TotalNumEnemies = total;
+		Checkpoint cp = Scenes.Checkpoint(Root.transform, x, total, null);
 		cp.SimultaneousEnemies = simultaneous;
 		cp.EnemyTypes = Array.ConvertAll(kinds, Scenes.EnemyType);
 		cp.BackDeltaX = cp.FrontDeltaX = 3f;
@@ -52,11 +47,6 @@ public abstract class LevelTest : GameTest
 	protected static void Hit(Enemy e, string message, int damage, WeaponName weapon = WeaponName.Katana, MeleeHitType type = MeleeHitType.Leftward)
 	{
 		e.WeaponCollider.SendMessageUpwards(message, new WeaponDamageInfo(e.transform.position, damage, false, type, 1f, weapon));
-	}
-
-	protected void NoErrors()
-	{
-		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
 	/// <summary>A wave of the given kinds, set up on the system as the cut-scenes do (drops at the given chance, all valuable).</summary>
@@ -109,7 +99,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => !cp.CurrentlyBeingEnforced, 10f);
 		Assert.Equal(3, DataManager.Instance.Kills);
 		Assert.Empty(Alive());
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -125,7 +115,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => Hero.VariableEnergy < energy, 20f);
 		Assert.True(Math.Abs(e.Position.x - Hero.Position.x) <= e.AttackingXDistance);
 		Assert.Equal(energy - e.BiteEnergy, Hero.VariableEnergy, 3);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -151,7 +141,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => GameObject.FindGameObjectsWithTag("Collectable").Length > 0, 5f);
 		Assert.Equal("Cash(Clone)", GameObject.FindGameObjectsWithTag("Collectable")[0].name);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Length == 0, 3f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -197,7 +187,7 @@ public class EnemyTests : LevelTest
 		Hit(e, "LightsaberHit", 10);
 		Engine.Run(4f);
 		Assert.True(e.CurrentEnergy() > 0 && e.gameObject.activeSelf);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -221,7 +211,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(2, DataManager.Instance.Kills);
 		Assert.True(skeleton.gameObject.activeSelf);
 		Assert.True(skeleton.ActorBA.IsPlaying("body plasma 2"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -247,7 +237,7 @@ public class EnemyTests : LevelTest
 		Assert.True(e.gameObject.activeSelf);
 		Assert.InRange(Math.Abs(e.Position.x - Hero.Position.x), 0f, 6f);
 		RunUntil(() => e.mCurrentState == EnemyState.Walk, 1f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 
@@ -263,7 +253,7 @@ public class EnemyTests : LevelTest
 		Assert.Equal(energy - kid.BiteEnergy, Hero.VariableEnergy, 3);
 		Assert.True(kid.ThrowLeft.activeSelf || kid.ThrowRight.activeSelf);
 		RunUntil(() => Hero.IsKO(), 1f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -276,7 +266,7 @@ public class EnemyTests : LevelTest
 		RunUntil(() => DataManager.Instance.NumberOfCoins < 1000, 20f);
 		Assert.Equal(950, DataManager.Instance.NumberOfCoins);
 		Assert.True(lawyer.ActorBA.IsPlaying("billing5"));
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -291,7 +281,7 @@ public class EnemyTests : LevelTest
 		Hit(brute, "MeleeHit", 1000);
 		RunUntil(() => !brute.gameObject.activeSelf, 5f);
 		Assert.Equal(1, DataManager.Instance.Kills);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -306,7 +296,7 @@ public class EnemyTests : LevelTest
 		GameObject cake = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(ThrowObjectDestroyer)), o => ((Component)o).gameObject), go => go.name.EndsWith("(Clone)"));
 		Assert.True(cake.GetComponent<SmoothMoves.BoneAnimation>().IsPlaying("impact"));
 		RunUntil(() => !cake.activeSelf, 4f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -322,7 +312,7 @@ public class EnemyTests : LevelTest
 		Engine.Run(2f);
 		Assert.InRange(walker.transform.position.x, x - 2.1f * agent.speed, x - 1.5f * agent.speed);
 		RunUntil(() => Vector3.Distance(walker.transform.position, Hero.Position) < 0.1f, 10f);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -338,7 +328,7 @@ public class EnemyTests : LevelTest
 		float energy = Hero.VariableEnergy;
 		RunUntil(() => Hero.VariableEnergy < energy, 20f);
 		Assert.Equal(energy - 12f, Hero.VariableEnergy, 3);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -357,7 +347,7 @@ public class EnemyTests : LevelTest
 		Engine.Run(3f);
 		Assert.Empty(Alive());
 		Assert.Equal(1, DataManager.Instance.Kills);
-		NoErrors();
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -378,6 +368,6 @@ public class EnemyTests : LevelTest
 			RunUntil(() => !e.gameObject.activeSelf, 8f);
 			Assert.Equal(i + 1, DataManager.Instance.Kills);
 		}
-		NoErrors();
+		AssertNoErrors();
 	}
 }

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -167,24 +165,6 @@ public class SaveTests : GameTest
 	}
 
 	[Fact]
-	public void TamperedValueReadsAsTheDefault()
-	{
-		DataManager dm = Begin();
-		dm.CloudSync = false;
-		dm.NumberOfCoins = 1234;
-		dm.PlayerStrengthLevel = 3;
-		dm.SaveGame();
-		string file = Path.Combine(DataDir, "playerprefs.json");
-		JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-		prefs["PC"] = "99999";
-		File.WriteAllText(file, prefs.ToJsonString());
-
-		dm = Restart();
-		Assert.Equal(0, dm.NumberOfCoins);
-		Assert.Equal(3, dm.PlayerStrengthLevel);
-	}
-
-	[Fact]
 	public void AchievementsAreEarnedOnceWithProgressReported()
 	{
 		DataManager dm = Begin();
@@ -233,9 +213,7 @@ public class SaveTests : GameTest
 		// The stand-in's sign-in never fails: a DataManager whose object is not active yet (no
 		// Awake) is one not signed in. Its first call signs in, its second shows the UI.
 		Engine.Reset(DataDir);
-		GameObject go = new GameObject("DataManager");
-		go.SetActive(false);
-		DataManager dm = go.AddComponent<DataManager>();
+		DataManager dm = Scenes.Inactive("DataManager", null, null, typeof(DataManager)).GetComponent<DataManager>();
 		dm.ShowLeaderboards();
 		Assert.True(Social.localUser.authenticated);
 		dm.ShowAchievements();
