@@ -26,6 +26,13 @@ public static partial class Scenes
 		menu.CampaignButton = MenuButton("Campaign", main.transform, panel);
 		menu.OptionsButton = MenuButton("Options", main.transform, panel);
 		menu.SurvivalButton = MenuButton("Survival", main.transform, panel);
+		// Play brings in the campaign and survival buttons, or starts the tutorial while it is unplayed.
+		GameObject play = MenuButton("Play", main.transform, panel);
+		SubmenuTransition submenu = play.AddComponent<SubmenuTransition>();
+		submenu.DelayBetweenEachButton = 0.1f;
+		submenu.ButtonsToFlyAway = new[] { play };
+		submenu.ButtonsToFlyIn = new[] { menu.CampaignButton, menu.SurvivalButton };
+		play.AddComponent<PlayTutorial>().LoadingUIIn = LoadingScreen(root.transform);
 		MainMenuLightningControl lightning = Make("Lightning", main.transform).AddComponent<MainMenuLightningControl>();
 		lightning.LightningSprite = Make("Lightning sprite", lightning.transform, null, typeof(UISprite)).GetComponent<UISprite>();
 		lightning.LightningScreen = Make("Lightning screen", lightning.transform, null, typeof(UISprite));
@@ -63,6 +70,7 @@ public static partial class Scenes
 	static GameObject MenuButton(string name, Transform parent, UIStaticPanelControl panel)
 	{
 		GameObject button = Button(name, parent);
+		button.AddComponent<Animation>();
 		UIFadeButton fade = button.AddComponent<UIFadeButton>();
 		fade.tweenTarget = Make(name + " glow", parent, null, typeof(UISprite));
 		fade.tweenTarget.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);

@@ -418,14 +418,11 @@ public class CinematicTests : LevelTest
 		Assert.Single(Array.FindAll(b, go => go.activeSelf));
 	}
 
-	/// <summary>The main menu's campaign button as the tutorial uses it (its submenu transition beside PlayTutorial), with the loading screen it fades in.</summary>
+	/// <summary>The main menu put in, and its Play button, which holds PlayTutorial.</summary>
 	static GameObject TutorialButton()
 	{
-		Scenes.Common();
-		GameObject button = Scenes.Inactive("Campaign", null, null, typeof(BoxCollider), typeof(SubmenuTransition), typeof(PlayTutorial));
-		button.GetComponent<PlayTutorial>().LoadingUIIn = Scenes.LoadingScreen(null);
-		button.SetActive(true);
-		return button;
+		Scenes.Load("MainMenu");
+		return Find<PlayTutorial>().gameObject;
 	}
 
 	[Fact]
@@ -471,9 +468,18 @@ public class CinematicTests : LevelTest
 		GameObject button = TutorialButton();
 		Engine.Step();
 		Assert.True(DataManager.Instance.PlayedTutorial);
+		// Played: Play flies itself away and brings the campaign button in, backwards.
+		GameObject campaign = Find<MainMenuViewController>().CampaignButton;
 		Assert.NotNull(button.GetComponent<SubmenuTransition>());
 		Click(button);
-		Engine.Run(2f);
+		Assert.False(button.GetComponent<Collider>().enabled);
+		Assert.True(button.animation.IsPlaying("Button Fly Away"));
+		Assert.Equal(1f, button.animation["Button Fly Away"].speed);
+		Engine.Run(0.3f);
+		Assert.True(campaign.animation.IsPlaying("Button Fly Away"));
+		Assert.Equal(-1f, campaign.animation["Button Fly Away"].speed);
+		Engine.Run(1.7f);
+		Assert.True(campaign.GetComponent<Collider>().enabled);
 		Assert.Empty(LevelsLoaded);
 	}
 }

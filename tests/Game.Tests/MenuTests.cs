@@ -205,28 +205,6 @@ public class MenuTests : MenuTest
 	}
 
 	[Fact]
-	public void SubmenuTransitionFliesButtonsAwayThenBackIn()
-	{
-		GameObject root = Scenes.Make("Menu");
-		GameObject away = Scenes.Make("Away", root.transform, null, typeof(Animation), typeof(BoxCollider));
-		GameObject comeIn = Scenes.Make("In", root.transform, null, typeof(Animation), typeof(BoxCollider));
-		SubmenuTransition transition = Scenes.Button("Options", root.transform).AddComponent<SubmenuTransition>();
-		transition.DelayBetweenEachButton = 0.1f;
-		transition.ButtonsToFlyAway = new[] { away };
-		transition.ButtonsToFlyIn = new[] { comeIn };
-		Engine.Step();
-		Tap(transition.gameObject);
-		Assert.False(away.GetComponent<Collider>().enabled);
-		Assert.True(away.animation.IsPlaying("Button Fly Away"));
-		Assert.Equal(1f, away.animation["Button Fly Away"].speed);
-		Engine.Run(0.3f);
-		Assert.True(comeIn.animation.IsPlaying("Button Fly Away"));
-		Assert.Equal(-1f, comeIn.animation["Button Fly Away"].speed);
-		Assert.True(comeIn.GetComponent<Collider>().enabled);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void GoLoadsTheChosenLevelThroughTheLoadingScreen()
 	{
 		LoadMainMenu();
