@@ -32,7 +32,7 @@ namespace UnityEngine
 			mShots.Clear();
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip != null)
 			{

@@ -30,7 +30,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (Camera c in Engine.AllObjects<Camera>())
-					if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"))
+					if (c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera")
 						return c;
 				return null;
 			}

@@ -45,11 +45,6 @@ namespace UnityEngine
 		{
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return mGameObject.tag == tag;
-		}
-
 		public Component GetComponent(Type type)
 		{
 			return mGameObject.GetComponent(type);
@@ -60,34 +55,14 @@ namespace UnityEngine
 			return mGameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(string type)
-		{
-			return mGameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return mGameObject.GetComponents<T>();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return mGameObject.GetComponentInChildren<T>();
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return mGameObject.GetComponentInChildren(type);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return mGameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return mGameObject.GetComponentInParent<T>();
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -98,16 +73,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			mGameObject.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			mGameObject.SendMessageUpwards(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			mGameObject.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 

@@ -46,10 +46,5 @@ namespace UnityEngine
 		{
 			get { return mDone; }
 		}
-
-		public float progress
-		{
-			get { return mDone ? 1f : 0f; }
-		}
 	}
 }

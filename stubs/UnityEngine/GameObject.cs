@@ -101,11 +101,6 @@ namespace UnityEngine
 			SetActive(state);
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
@@ -147,28 +142,11 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents)
-			{
-				if (!c.mDestroyed && c.GetType().Name == type)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
 			Collect(found, false, true);
 			return found.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return mComponents.FindAll(c => !c.mDestroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -259,11 +237,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
 		/// <summary>Calls the method on this object and on all its descendants.</summary>
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -272,11 +245,6 @@ namespace UnityEngine
 			{
 				child.gameObject.BroadcastMessage(methodName, parameter, options);
 			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		/// <summary>The active object with this name, or path of names ("a/b").</summary>

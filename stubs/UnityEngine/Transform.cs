@@ -68,16 +68,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.forward; }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
 		/// <summary>Setting the parent keeps the world position, as Unity does.</summary>
 		public Transform parent
 		{
@@ -172,30 +162,6 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z)
 		{
 			Translate(new Vector3(x, y, z));
-		}
-
-		public void Rotate(Vector3 eulers)
-		{
-			mLocalRotation = mLocalRotation * Quaternion.Euler(eulers);
-		}
-
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z));
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero)
-			{
-				rotation = Quaternion.LookRotation(d);
-			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
 		}
 
 		public IEnumerator GetEnumerator()
