@@ -98,8 +98,8 @@ namespace UnityEngine
 				float from = s.time, len = s.length;
 				s.time += Time.deltaTime * s.speed;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-				bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
-				bool ends = (mode == WrapMode.Once || mode == WrapMode.Default) && (s.time >= len || s.time <= 0f && s.speed < 0f);
+				bool loops = mode == WrapMode.Loop;
+				bool ends = mode == WrapMode.Default && (s.time >= len || s.time <= 0f && s.speed < 0f);
 				if (ends)
 				{
 					s.time = s.speed < 0f ? 0f : len;
@@ -176,9 +176,7 @@ namespace UnityEngine
 	public enum WrapMode
 	{
 		Default = 0,
-		Once = 1,
 		Loop = 2,
-		PingPong = 4,
 		ClampForever = 8
 	}
 

@@ -10,31 +10,16 @@ namespace UnityEngine
 	/// </summary>
 	public class Camera : Behaviour
 	{
-		float mAspect = -1f;
-
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
 		/// <summary>The viewport rect, in fractions of the screen.</summary>
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-
-		/// <summary>The enabled camera on an active GameObject tagged "MainCamera", or null.</summary>
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in Engine.AllObjects<Camera>())
-					if (c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera")
-						return c;
-				return null;
-			}
-		}
 
 		/// <summary>The enabled cameras on active GameObjects.</summary>
 		public static Camera[] allCameras
@@ -53,12 +38,8 @@ namespace UnityEngine
 		public int pixelWidth => (int)pixelRect.width;
 		public int pixelHeight => (int)pixelRect.height;
 
-		/// <summary>Width over height: of the pixel rect unless set.</summary>
-		public float aspect
-		{
-			get { return mAspect > 0f ? mAspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; }
-			set { mAspect = value; }
-		}
+		/// <summary>Width over height of the pixel rect.</summary>
+		public float aspect => pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f;
 
 		/// <summary>Half the view's height at distance z.</summary>
 		float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);

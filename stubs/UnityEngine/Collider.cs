@@ -129,7 +129,6 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return transform.position; }
-			set { transform.position = value; }
 		}
 
 		public void MovePosition(Vector3 position)

@@ -66,11 +66,6 @@ namespace UnityEngine
 			get { return GetComponent<Animation>(); }
 		}
 
-		public AudioSource audio
-		{
-			get { return GetComponent<AudioSource>(); }
-		}
-
 		public Light light
 		{
 			get { return GetComponent<Light>(); }

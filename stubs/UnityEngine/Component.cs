@@ -31,7 +31,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return mGameObject.tag; }
-			set { mGameObject.tag = value; }
 		}
 
 		/// <summary>Whether the engine runs this component's messages (Behaviour: when enabled).</summary>

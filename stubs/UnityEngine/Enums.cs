@@ -5,10 +5,6 @@ namespace UnityEngine
 	/// <summary>Where the game runs; the values are Unity's.</summary>
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13

@@ -20,9 +20,7 @@ namespace UnityEngine
 	/// <summary>How DrawTexture fits an image into its rect.</summary>
 	public enum ScaleMode
 	{
-		StretchToFill,
-		ScaleAndCrop,
-		ScaleToFit
+		ScaleToFit = 2
 	}
 
 	/// <summary>A text element on screen.</summary>
@@ -42,9 +40,7 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
-		CancelOnInput,
-		Hidden
+		CancelOnInput = 2,
+		Hidden = 3
 	}
 }

@@ -142,13 +142,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			Collect(found, false, true);
-			return found.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
@@ -170,24 +163,11 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
-			Collect(found, true, includeInactive);
+			Collect(found, includeInactive);
 			return found.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null && t.gameObject.activeInHierarchy)
-				{
-					return c;
-				}
-			}
-			return default(T);
-		}
-
-		void Collect<T>(List<T> found, bool children, bool includeInactive)
+		void Collect<T>(List<T> found, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy)
 			{
@@ -200,12 +180,9 @@ namespace UnityEngine
 					found.Add((T)(object)c);
 				}
 			}
-			if (children)
+			foreach (Transform child in mTransform.mChildren)
 			{
-				foreach (Transform child in mTransform.mChildren)
-				{
-					child.gameObject.Collect(found, true, includeInactive);
-				}
+				child.gameObject.Collect(found, includeInactive);
 			}
 		}
 
@@ -245,33 +222,6 @@ namespace UnityEngine
 			{
 				child.gameObject.BroadcastMessage(methodName, parameter, options);
 			}
-		}
-
-		/// <summary>The active object with this name, or path of names ("a/b").</summary>
-		public static GameObject Find(string name)
-		{
-			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (go.activeInHierarchy && go.name == path[path.Length - 1] && go.MatchesPath(path))
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		bool MatchesPath(string[] path)
-		{
-			Transform t = mTransform;
-			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
-			{
-				if (t == null || t.name != path[i])
-				{
-					return false;
-				}
-			}
-			return true;
 		}
 
 		public static GameObject FindWithTag(string tag)

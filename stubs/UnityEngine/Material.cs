@@ -28,7 +28,6 @@ namespace UnityEngine
 		public Color color
 		{
 			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
 		}
 
 		/// <summary>"_MainTex".</summary>

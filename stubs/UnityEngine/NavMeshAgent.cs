@@ -65,10 +65,8 @@ namespace UnityEngine
 
 	public enum ObstacleAvoidanceType
 	{
-		NoObstacleAvoidance,
-		LowQualityObstacleAvoidance,
-		MedQualityObstacleAvoidance,
-		GoodQualityObstacleAvoidance,
-		HighQualityObstacleAvoidance
+		NoObstacleAvoidance = 0,
+		LowQualityObstacleAvoidance = 1,
+		HighQualityObstacleAvoidance = 4
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, JsonElement> mValues;
+		static Dictionary<string, string> mValues;
 		static bool mDirty;
 
 		static PlayerPrefs()
@@ -24,57 +24,30 @@ namespace UnityEngine
 			get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
 		}
 
-		static Dictionary<string, JsonElement> Values
+		static Dictionary<string, string> Values
 		{
 			get
 			{
 				if (mValues == null)
 				{
 					mValues = File.Exists(FilePath)
-						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-						: new Dictionary<string, JsonElement>();
+						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, string>();
 				}
 				return mValues;
 			}
 		}
 
-		static void Set(string key, object value)
-		{
-			Values[key] = JsonSerializer.SerializeToElement(value);
-			mDirty = true;
-		}
-
-		public static void SetInt(string key, int value)
-		{
-			Set(key, value);
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, value);
-		}
-
 		public static void SetString(string key, string value)
 		{
-			Set(key, value);
-		}
-
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
+			Values[key] = value;
+			mDirty = true;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
 		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+			string value;
+			return Values.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
 		public static bool HasKey(string key)

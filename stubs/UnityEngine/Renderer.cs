@@ -32,7 +32,6 @@ namespace UnityEngine
 				}
 				return mMaterial;
 			}
-			set { sharedMaterial = value; }
 		}
 
 		public Bounds bounds
