@@ -41,7 +41,7 @@ namespace UnityEngine
 			mStates.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default });
 		}
 
-		public bool Play(PlayMode mode = PlayMode.StopSameLayer) => clip != null && Play(clip.name, mode);
+		public bool Play() => clip != null && Play(clip.name);
 
 		/// <summary>Starts the state from its current time (a stopped state is at 0) and stops the others of its layer, or all.</summary>
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)

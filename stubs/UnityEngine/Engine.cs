@@ -29,7 +29,8 @@ namespace UnityEngine
 
 		static readonly List<GameObject> sObjects = new List<GameObject>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
+		/// <summary>What Destroy was given this frame.</summary>
+		internal static readonly List<Object> sDestroyQueue = new List<Object>();
 		static readonly Dictionary<(Type, string, Type), MethodInfo> sMethods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static string sPendingLevel;
 		static AsyncOperation sPendingOperation;
@@ -134,15 +135,12 @@ namespace UnityEngine
 			ForRunning(running, c => c.EngineFrame());
 			ForRunning(running, c => Call(c, "LateUpdate"));
 			StepCoroutines(true);
+			// An OnDestroy may Destroy more: those go in the same frame.
 			for (int i = 0; i < sDestroyQueue.Count; i++)
 			{
-				if (sDestroyQueue[i].Value <= Time.mTime + 1e-9)
-				{
-					Object obj = sDestroyQueue[i].Key;
-					sDestroyQueue.RemoveAt(i--);
-					DestroyNow(obj);
-				}
+				DestroyNow(sDestroyQueue[i]);
 			}
+			sDestroyQueue.Clear();
 			PlayerPrefs.SaveIfChanged();
 			if (sPendingLevel != null)
 			{
@@ -321,10 +319,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the named method and gives back what it returned.</summary>
-		internal static object Invoke(Component c, string name, object arg)
+		internal static object Invoke(Component c, string name)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name, arg);
-			return m == null ? null : InvokeMethod(c, m, arg);
+			MethodInfo m = FindMethod(c.GetType(), name, null);
+			return m == null ? null : InvokeMethod(c, m, null);
 		}
 
 		static object InvokeMethod(Component c, MethodInfo m, object arg)
@@ -470,11 +468,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void QueueDestroy(Object obj, float t)
-		{
-			sDestroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.mTime + t));
-		}
-
 		internal static void DestroyNow(Object obj)
 		{
 			if (obj.mDestroyed)
@@ -546,17 +539,9 @@ namespace UnityEngine
 			operation.mDone = true;
 		}
 
-		/// <summary>Instantiate: a copy of a GameObject's hierarchy (references inside it point at the copy) or of an asset.</summary>
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		/// <summary>Instantiate: a copy of a GameObject's hierarchy (references inside it point at the copy).</summary>
+		internal static GameObject Clone(GameObject source, Vector3? position, Quaternion? rotation)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-				copy.mID = ++Object.sNextID;
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneStructure(source, null, map);
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
@@ -577,7 +562,7 @@ namespace UnityEngine
 			{
 				ActivationChanged(root, true);
 			}
-			return (Object)map[original];
+			return root;
 		}
 
 		static GameObject CloneStructure(GameObject source, Transform parent, Dictionary<object, object> map)

@@ -15,9 +15,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Starts the named method as a coroutine; StopCoroutine(name) can end it.</summary>
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			return Engine.StartCoroutine(this, Engine.Invoke(this, methodName, value) as IEnumerator, methodName);
+			return Engine.StartCoroutine(this, Engine.Invoke(this, methodName) as IEnumerator, methodName);
 		}
 
 		public void StopCoroutine(string methodName)

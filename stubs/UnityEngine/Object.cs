@@ -9,8 +9,6 @@ namespace UnityEngine
 	/// </summary>
 	public class Object
 	{
-		internal static int sNextID;
-		internal int mID = ++sNextID;
 		string mName = "";
 		internal bool mDestroyed;
 
@@ -46,9 +44,10 @@ namespace UnityEngine
 			return other is Object ? this == (Object)other : (other == null && mDestroyed);
 		}
 
+		/// <summary>By identity, as Equals is.</summary>
 		public override int GetHashCode()
 		{
-			return mID;
+			return base.GetHashCode();
 		}
 
 		public override string ToString()
@@ -56,22 +55,23 @@ namespace UnityEngine
 			return name + " (" + GetType().Name + ")";
 		}
 
+		/// <summary>A copy of the GameObject (the only kind the game copies) and all below it.</summary>
 		public static Object Instantiate(Object original)
 		{
-			return Engine.Clone(original, null, null);
+			return Engine.Clone((GameObject)original, null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Engine.Clone(original, position, rotation);
+			return Engine.Clone((GameObject)original, position, rotation);
 		}
 
-		/// <summary>Destroys the object at the end of the frame (or after t seconds).</summary>
-		public static void Destroy(Object obj, float t = 0f)
+		/// <summary>Destroys the object at the end of the frame.</summary>
+		public static void Destroy(Object obj)
 		{
 			if (obj != null)
 			{
-				Engine.QueueDestroy(obj, t);
+				Engine.sDestroyQueue.Add(obj);
 			}
 		}
 

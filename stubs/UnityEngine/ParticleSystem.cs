@@ -74,16 +74,13 @@ namespace UnityEngine
 			mParticles.Add(particle);
 		}
 
-		/// <summary>Runs the system t seconds at once, then leaves it paused there.</summary>
-		public void Simulate(float t, bool withChildren = true, bool restart = true)
+		/// <summary>Runs the system and those below it t seconds from the start at once, then leaves them paused there.</summary>
+		public void Simulate(float t)
 		{
-			foreach (ParticleSystem s in Systems(withChildren))
+			foreach (ParticleSystem s in Systems(true))
 			{
-				if (restart)
-				{
-					s.mParticles.Clear();
-					s.time = s.mOwed = 0f;
-				}
+				s.mParticles.Clear();
+				s.time = s.mOwed = 0f;
 				s.mPlaying = true;
 				s.Advance(t);
 				s.mPlaying = false;

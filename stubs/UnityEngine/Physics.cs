@@ -10,7 +10,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
 		static int[] sIgnored = new int[32];
 		static HashSet<(Collider, Collider)> sTouching = new HashSet<(Collider, Collider)>();
 
@@ -23,25 +22,25 @@ namespace UnityEngine
 			};
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
 			return Cast(origin, direction, distance, layerMask).Count > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = Cast(origin, direction, distance, layerMask);
 			hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
 			return hits.Count > 0;
 		}
 
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
 			return Cast(origin, direction, distance, layerMask).ToArray();
 		}
 
 		/// <summary>Colliders whose bounds reach into the sphere.</summary>
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Live(layerMask))

@@ -44,10 +44,11 @@ namespace UnityEngine
 			mDirty = true;
 		}
 
-		public static string GetString(string key, string defaultValue = "")
+		/// <summary>The saved string, or "" when there is none.</summary>
+		public static string GetString(string key)
 		{
 			string value;
-			return Values.TryGetValue(key, out value) ? value : defaultValue;
+			return Values.TryGetValue(key, out value) ? value : "";
 		}
 
 		public static bool HasKey(string key)
