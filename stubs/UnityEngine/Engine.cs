@@ -596,11 +596,12 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Copies what Unity would serialize: a script's public and [SerializeField] fields; for the
-		/// stand-ins' own types every field. Lists, arrays and serializable classes are copied deep.
+		/// stand-ins' own types (a Behaviour's enabled among them) every field. Lists, arrays and
+		/// serializable classes are copied deep, and so are the stand-ins' own tables.
 		/// </summary>
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
 		{
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			for (Type t = type; t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			{
 				bool stub = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -667,9 +668,21 @@ namespace UnityEngine
 				copy = list;
 				return true;
 			}
+			if (value is IDictionary && stub)
+			{
+				IDictionary table = (IDictionary)Activator.CreateInstance(type);
+				foreach (DictionaryEntry entry in (IDictionary)value)
+				{
+					object element;
+					TryCopyValue(entry.Value, stub, map, out element);
+					table[entry.Key] = element;
+				}
+				copy = table;
+				return true;
+			}
 			if (type.Namespace != null && type.Namespace.StartsWith("System"))
 			{
-				return stub;
+				return false;
 			}
 			if (type.IsSerializable || type.Assembly == typeof(Engine).Assembly)
 			{
