@@ -28,8 +28,12 @@ namespace UnityEngine
 			{
 				List<Camera> all = new List<Camera>();
 				foreach (Camera c in Engine.AllObjects<Camera>())
+				{
 					if (c.enabled && c.gameObject.activeInHierarchy)
+					{
 						all.Add(c);
+					}
+				}
 				return all.ToArray();
 			}
 		}

@@ -60,7 +60,9 @@ namespace UnityEngine
 		public static Shader Find(string name)
 		{
 			if (!sShaders.TryGetValue(name, out Shader s))
+			{
 				sShaders[name] = s = new Shader { name = name };
+			}
 			return s;
 		}
 	}

@@ -38,7 +38,9 @@ namespace UnityEngine
 			{
 				Vector3 v;
 				do
+				{
 					v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+				}
 				while (v.sqrMagnitude > 1f);
 				return v;
 			}

@@ -52,7 +52,9 @@ namespace UnityEngine
 			foreach (Camera c in Camera.allCameras)
 			{
 				if ((c.cullingMask & 1 << gameObject.layer) == 0)
+				{
 					continue;
+				}
 				Vector3 lo = b.min, hi = b.max;
 				if (!c.orthographic)
 				{
@@ -65,7 +67,9 @@ namespace UnityEngine
 				Vector3 p = c.WorldToViewportPoint(lo), q = c.WorldToViewportPoint(hi);
 				if (Math.Min(p.x, q.x) <= 1f && Math.Max(p.x, q.x) >= 0f && Math.Min(p.y, q.y) <= 1f && Math.Max(p.y, q.y) >= 0f
 					&& Math.Max(p.z, q.z) >= c.nearClipPlane && Math.Min(p.z, q.z) <= c.farClipPlane)
+				{
 					return true;
+				}
 			}
 			return false;
 		}
@@ -84,7 +88,9 @@ namespace UnityEngine
 			bool was = mVisible;
 			mVisible = false;
 			if (was && gameObject.activeInHierarchy)
+			{
 				gameObject.SendMessage("OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 

@@ -39,8 +39,12 @@ namespace UnityEngine
 		{
 			List<IAchievement> list = new List<IAchievement>();
 			if (sUser.mAuthenticated)
+			{
 				foreach (KeyValuePair<string, double> a in Achievements)
+				{
 					list.Add(new Achievement { id = a.Key, percentCompleted = a.Value });
+				}
+			}
 			callback(list.ToArray());
 		}
 
@@ -49,7 +53,9 @@ namespace UnityEngine
 		{
 			bool ok = sUser.mAuthenticated;
 			if (ok && (!Scores.TryGetValue(board, out long best) || score > best))
+			{
 				Scores[board] = score;
+			}
 			callback(ok);
 		}
 
@@ -57,7 +63,9 @@ namespace UnityEngine
 		{
 			bool ok = sUser.mAuthenticated;
 			if (ok && (!Achievements.TryGetValue(id, out double p) || percent > p))
+			{
 				Achievements[id] = percent;
+			}
 			return ok;
 		}
 

@@ -50,7 +50,9 @@ namespace UnityEngine
 				{
 					HttpResponseMessage r;
 					if (form == null)
+					{
 						r = await client.GetAsync(url);
+					}
 					else
 					{
 						ByteArrayContent body = new ByteArrayContent(form.data);
@@ -59,7 +61,9 @@ namespace UnityEngine
 					}
 					mBytes = await r.Content.ReadAsByteArrayAsync();
 					if (!r.IsSuccessStatusCode)
+					{
 						mError = (int)r.StatusCode + " " + r.ReasonPhrase;
+					}
 				}
 			}
 			catch (HttpRequestException e) when (e.HttpRequestError == HttpRequestError.NameResolutionError)
