@@ -19,11 +19,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Holds a coroutine until the end of the current frame.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	/// <summary>A running coroutine; yielding it holds the yielder until it ends.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{

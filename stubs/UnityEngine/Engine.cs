@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Runs frames in Unity's order: Start, physics, Update, coroutines, stand-in components,
-	/// LateUpdate, end-of-frame coroutines, destroys, level load.
+	/// LateUpdate, destroys, level load.
 	/// </summary>
 	public static partial class Engine
 	{
@@ -131,10 +131,9 @@ namespace UnityEngine
 			}
 			PhysicsStep();
 			ForRunning(running, c => Call(c, "Update"));
-			StepCoroutines(false);
+			StepCoroutines();
 			ForRunning(running, c => c.EngineFrame());
 			ForRunning(running, c => Call(c, "LateUpdate"));
-			StepCoroutines(true);
 			// An OnDestroy may Destroy more: those go in the same frame.
 			for (int i = 0; i < sDestroyQueue.Count; i++)
 			{
@@ -385,11 +384,11 @@ namespace UnityEngine
 			}
 		}
 
-		static void StepCoroutines(bool endOfFrame)
+		static void StepCoroutines()
 		{
 			foreach (Coroutine co in sCoroutines.ToArray())
 			{
-				if (!co.mDone && IsReady(co, endOfFrame))
+				if (!co.mDone && IsReady(co))
 				{
 					Resume(co);
 				}
@@ -397,14 +396,11 @@ namespace UnityEngine
 			sCoroutines.RemoveAll(co => co.mDone);
 		}
 
-		static bool IsReady(Coroutine co, bool endOfFrame)
+		/// <summary>Whether what the coroutine yielded lets it go on: once a frame at most.</summary>
+		static bool IsReady(Coroutine co)
 		{
 			object wait = co.mWait;
-			if (wait is WaitForEndOfFrame)
-			{
-				return endOfFrame;
-			}
-			if (endOfFrame || co.mLastStepFrame == Time.mFrameCount)
+			if (co.mLastStepFrame == Time.mFrameCount)
 			{
 				return false;
 			}
@@ -453,10 +449,6 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.mRoutine.Current;
-			if (wait is IEnumerator)
-			{
-				wait = StartCoroutine(co.mOwner, (IEnumerator)wait, null);
-			}
 			co.mWait = wait;
 			if (wait is WaitForSeconds)
 			{
