@@ -48,7 +48,6 @@ namespace UnityEngine
 		public Vector3 extents
 		{
 			get { return size * 0.5f; }
-			set { size = value * 2f; }
 		}
 
 		internal override Vector3 LocalCenter => center;

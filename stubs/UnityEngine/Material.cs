@@ -40,7 +40,6 @@ namespace UnityEngine
 		/// <summary>Whether a value of that name has been set.</summary>
 		public bool HasProperty(string propertyName) => mValues.ContainsKey(propertyName);
 
-		public void SetColor(string propertyName, Color value) { mValues[propertyName] = value; }
 		public void SetVector(string propertyName, Vector4 value) { mValues[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture value) { mValues[propertyName] = value; }
 
