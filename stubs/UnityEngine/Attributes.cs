@@ -3,20 +3,15 @@ using System;
 
 namespace UnityEngine
 {
-	/// <summary>AddComponent adds the named components first when they are missing.</summary>
+	/// <summary>AddComponent adds the named component first when it is missing.</summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type[] mTypes;
+		internal Type mType;
 
 		public RequireComponent(Type requiredComponent)
 		{
-			mTypes = new[] { requiredComponent };
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			mTypes = new[] { requiredComponent, requiredComponent2 };
+			mType = requiredComponent;
 		}
 	}
 
@@ -33,12 +28,6 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName)
 		{
 		}
-	}
-
-	/// <summary>Keeps a private field through Instantiate, as a public one is.</summary>
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
 	}
 
 	public enum SendMessageOptions

@@ -587,7 +587,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies what Unity would serialize: a script's public and [SerializeField] fields; for the
+		/// Copies what Unity would serialize: a script's public fields; for the
 		/// stand-ins' own types (a Behaviour's enabled among them) every field. Lists, arrays and
 		/// serializable classes are copied deep, and so are the stand-ins' own tables.
 		/// </summary>
@@ -598,7 +598,7 @@ namespace UnityEngine
 				bool stub = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!stub && !(f.IsPublic && !f.IsNotSerialized) && !f.IsDefined(typeof(SerializeField)))
+					if (!stub && !f.IsPublic)
 					{
 						continue;
 					}

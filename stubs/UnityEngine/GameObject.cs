@@ -105,12 +105,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in req.mTypes)
+				if (GetComponent(req.mType) == null)
 				{
-					if (GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
+					AddComponent(req.mType);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
