@@ -16,18 +16,9 @@ namespace UnityEngine
 				GameObject holder = new GameObject(name, true);
 				return holder.AddComponent(systemTypeInstance);
 			}
-			if (systemTypeInstance == typeof(GameObject))
-			{
-				return new GameObject(name, true);
-			}
 			Object asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
 			asset.name = name;
 			return asset;
-		}
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
