@@ -147,14 +147,7 @@ namespace UnityEngine
 
 		public Component GetComponentInChildren(Type type)
 		{
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					return c;
-				}
-			}
-			return null;
+			return Array.Find(GetComponentsInChildren<Component>(false), type.IsInstanceOfType);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -75,7 +75,8 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent, bool worldPositionStays = true)
+		/// <summary>The parent setter, and the engine's own moves (which keep the local values).</summary>
+		internal void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 pos = position;
 			Quaternion rot = rotation;
