@@ -61,6 +61,7 @@ namespace UnityEngine
 			Time.mFrameCount = 0;
 			Time.timeScale = 1f;
 			Application.platform = RuntimePlatform.LinuxPlayer;
+			Application.targetFrameRate = -1;
 			Application.mLoadedLevelName = "";
 			DataPath = dataPath ?? DefaultDataPath();
 		}
