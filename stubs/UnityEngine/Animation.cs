@@ -173,6 +173,7 @@ namespace UnityEngine
 		public float time;
 	}
 
+	/// <summary>What a state does at its clip's end: Default stops, Loop starts again, ClampForever plays on past it.</summary>
 	public enum WrapMode
 	{
 		Default = 0,
@@ -180,6 +181,7 @@ namespace UnityEngine
 		ClampForever = 8
 	}
 
+	/// <summary>Which other states Play stops.</summary>
 	public enum PlayMode
 	{
 		StopSameLayer = 0,

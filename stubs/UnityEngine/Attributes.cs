@@ -30,6 +30,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Whether a message no script takes is logged as an error.</summary>
 	public enum SendMessageOptions
 	{
 		RequireReceiver,

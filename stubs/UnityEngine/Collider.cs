@@ -39,6 +39,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A box of size around center.</summary>
 	public class BoxCollider : Collider
 	{
 		public Vector3 center;
@@ -54,6 +55,7 @@ namespace UnityEngine
 		internal override Vector3 LocalSize => size;
 	}
 
+	/// <summary>A sphere, taken as its bounding box.</summary>
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;

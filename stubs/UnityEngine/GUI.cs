@@ -38,6 +38,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>How a movie can be controlled while it plays.</summary>
 	public enum FullScreenMovieControlMode
 	{
 		CancelOnInput = 2,

@@ -63,6 +63,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>How hard an agent steers around others (not simulated here).</summary>
 	public enum ObstacleAvoidanceType
 	{
 		NoObstacleAvoidance = 0,

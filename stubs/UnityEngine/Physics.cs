@@ -170,6 +170,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The engine's physics step: the trigger messages, before Update.</summary>
 	public static partial class Engine
 	{
 		static partial void PhysicsStep()
