@@ -43,13 +43,7 @@ namespace UnityEngine
 		internal override void EngineFrame()
 		{
 			float dt = Time.deltaTime;
-			for (int i = mShots.Count - 1; i >= 0; i--)
-			{
-				if ((mShots[i] -= dt) <= 0f)
-				{
-					mShots.RemoveAt(i);
-				}
-			}
+			Engine.CountDown(mShots, dt);
 			if (mPlaying && clip != null)
 			{
 				time += dt;

@@ -171,6 +171,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Takes dt off each time left and drops those that ran out (one-shot sounds, legacy particles).</summary>
+		internal static void CountDown(List<float> left, float dt)
+		{
+			for (int i = left.Count - 1; i >= 0; i--)
+			{
+				if ((left[i] -= dt) <= 0f)
+				{
+					left.RemoveAt(i);
+				}
+			}
+		}
+
 		internal static void Register(GameObject go)
 		{
 			sObjects.Add(go);

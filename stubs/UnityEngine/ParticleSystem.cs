@@ -176,13 +176,7 @@ namespace UnityEngine
 		internal override void EngineFrame()
 		{
 			float dt = Time.deltaTime;
-			for (int i = mEnergies.Count - 1; i >= 0; i--)
-			{
-				if ((mEnergies[i] -= dt) <= 0f)
-				{
-					mEnergies.RemoveAt(i);
-				}
-			}
+			Engine.CountDown(mEnergies, dt);
 			if (emit)
 			{
 				mOwed += Random.Range(minEmission, maxEmission) * dt;
