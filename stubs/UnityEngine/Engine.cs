@@ -557,11 +557,8 @@ namespace UnityEngine
 				}
 			}
 			root.name = source.name + "(Clone)";
-			if (position.HasValue)
-			{
-				root.transform.position = position.Value;
-				root.transform.rotation = rotation.Value;
-			}
+			root.transform.position = position ?? source.transform.position;
+			root.transform.rotation = rotation ?? source.transform.rotation;
 			root.mActiveSelf = source.mActiveSelf;
 			if (root.activeInHierarchy)
 			{
