@@ -9,7 +9,7 @@ namespace UnityEngine
 		/// <summary>This desktop unless a test sets another.</summary>
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate = -1;
-		internal static string mLoadedLevelName = "";
+		internal static string sLoadedLevelName = "";
 
 		/// <summary>GAME_DATA_DIR, else a folder under the user's home (set by Engine.Reset).</summary>
 		public static string persistentDataPath
@@ -19,7 +19,7 @@ namespace UnityEngine
 
 		public static string loadedLevelName
 		{
-			get { return mLoadedLevelName; }
+			get { return sLoadedLevelName; }
 		}
 
 		/// <summary>Ends the current scene at the end of the frame and puts in the named one.</summary>

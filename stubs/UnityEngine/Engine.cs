@@ -57,12 +57,12 @@ namespace UnityEngine
 			sDestroyQueue.Clear();
 			sPendingLevel = null;
 			Errors.Clear();
-			Time.mTime = Time.mRealTime = 0;
-			Time.mFrameCount = 0;
+			Time.sTime = Time.sRealTime = 0;
+			Time.sFrameCount = 0;
 			Time.timeScale = 1f;
 			Application.platform = RuntimePlatform.LinuxPlayer;
 			Application.targetFrameRate = -1;
-			Application.mLoadedLevelName = "";
+			Application.sLoadedLevelName = "";
 			DataPath = dataPath ?? DefaultDataPath();
 		}
 
@@ -93,8 +93,8 @@ namespace UnityEngine
 		/// <summary>Runs frames until the given seconds of scaled time have passed.</summary>
 		public static void Run(float seconds)
 		{
-			double end = Time.mTime + seconds - 1e-6;
-			for (int i = 0; Time.mTime < end && i < 1000000; i++)
+			double end = Time.sTime + seconds - 1e-6;
+			for (int i = 0; Time.sTime < end && i < 1000000; i++)
 			{
 				Frame();
 			}
@@ -111,9 +111,9 @@ namespace UnityEngine
 
 		static void Frame()
 		{
-			Time.mFrameCount++;
-			Time.mTime += Time.deltaTime;
-			Time.mRealTime += FrameStep;
+			Time.sFrameCount++;
+			Time.sTime += Time.deltaTime;
+			Time.sRealTime += FrameStep;
 			List<Component> running = new List<Component>();
 			foreach (GameObject go in SceneObjects())
 			{
@@ -413,13 +413,13 @@ namespace UnityEngine
 		static bool IsReady(Coroutine co)
 		{
 			object wait = co.mWait;
-			if (co.mLastStepFrame == Time.mFrameCount)
+			if (co.mLastStepFrame == Time.sFrameCount)
 			{
 				return false;
 			}
 			if (wait is WaitForSeconds)
 			{
-				return Time.mTime >= co.mWaitUntil - 1e-6;
+				return Time.sTime >= co.mWaitUntil - 1e-6;
 			}
 			if (wait is Coroutine)
 			{
@@ -436,7 +436,7 @@ namespace UnityEngine
 				co.mDone = true;
 				return;
 			}
-			co.mLastStepFrame = Time.mFrameCount;
+			co.mLastStepFrame = Time.sFrameCount;
 			bool more;
 			try
 			{
@@ -465,7 +465,7 @@ namespace UnityEngine
 			co.mWait = wait;
 			if (wait is WaitForSeconds)
 			{
-				co.mWaitUntil = Time.mTime + ((WaitForSeconds)wait).mSeconds;
+				co.mWaitUntil = Time.sTime + ((WaitForSeconds)wait).mSeconds;
 			}
 			else if (wait is Coroutine)
 			{
@@ -538,7 +538,7 @@ namespace UnityEngine
 					DestroyNow(go);
 				}
 			}
-			Application.mLoadedLevelName = name;
+			Application.sLoadedLevelName = name;
 			SceneLoader?.Invoke(name);
 			SendToAll("OnLevelWasLoaded", 0);
 			operation.mDone = true;

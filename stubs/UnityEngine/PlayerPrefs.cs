@@ -11,12 +11,12 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, string> mValues;
-		static bool mDirty;
+		static Dictionary<string, string> sValues;
+		static bool sDirty;
 
 		static PlayerPrefs()
 		{
-			Engine.Resetting += () => mValues = null;
+			Engine.Resetting += () => sValues = null;
 		}
 
 		static string FilePath
@@ -28,20 +28,20 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (mValues == null)
+				if (sValues == null)
 				{
-					mValues = File.Exists(FilePath)
+					sValues = File.Exists(FilePath)
 						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
 						: new Dictionary<string, string>();
 				}
-				return mValues;
+				return sValues;
 			}
 		}
 
 		public static void SetString(string key, string value)
 		{
 			Values[key] = value;
-			mDirty = true;
+			sDirty = true;
 		}
 
 		/// <summary>The saved string, or "" when there is none.</summary>
@@ -59,22 +59,22 @@ namespace UnityEngine
 		public static void DeleteAll()
 		{
 			Values.Clear();
-			mDirty = true;
+			sDirty = true;
 		}
 
 		public static void Save()
 		{
-			if (mValues != null)
+			if (sValues != null)
 			{
 				Directory.CreateDirectory(Application.persistentDataPath);
-				File.WriteAllText(FilePath, JsonSerializer.Serialize(mValues));
+				File.WriteAllText(FilePath, JsonSerializer.Serialize(sValues));
 			}
-			mDirty = false;
+			sDirty = false;
 		}
 
 		internal static void SaveIfChanged()
 		{
-			if (mDirty)
+			if (sDirty)
 			{
 				Save();
 			}

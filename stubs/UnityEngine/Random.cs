@@ -6,8 +6,8 @@ namespace UnityEngine
 	/// <summary>Seedable random numbers; the seed goes back to 0 on each Engine.Reset, so runs repeat.</summary>
 	public static class Random
 	{
-		static System.Random mRandom = new System.Random(0);
-		static int mSeed;
+		static System.Random sRandom = new System.Random(0);
+		static int sSeed;
 
 		static Random()
 		{
@@ -16,15 +16,15 @@ namespace UnityEngine
 
 		public static int seed
 		{
-			get { return mSeed; }
-			set { mSeed = value; mRandom = new System.Random(value); }
+			get { return sSeed; }
+			set { sSeed = value; sRandom = new System.Random(value); }
 		}
 
 		/// <summary>In [0, 1].</summary>
-		public static float value => (float)mRandom.Next(0x1000001) / 0x1000000;
+		public static float value => (float)sRandom.Next(0x1000001) / 0x1000000;
 
 		/// <summary>min inclusive, max exclusive (min when max &lt;= min).</summary>
-		public static int Range(int min, int max) => max <= min ? min : mRandom.Next(min, max);
+		public static int Range(int min, int max) => max <= min ? min : sRandom.Next(min, max);
 
 		/// <summary>Both ends inclusive.</summary>
 		public static float Range(float min, float max) => min + (max - min) * value;

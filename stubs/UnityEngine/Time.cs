@@ -6,15 +6,15 @@ namespace UnityEngine
 	/// </summary>
 	public static class Time
 	{
-		internal static double mTime;
-		internal static double mRealTime;
-		internal static int mFrameCount;
+		internal static double sTime;
+		internal static double sRealTime;
+		internal static int sFrameCount;
 
 		public static float timeScale = 1f;
 
 		public static float time
 		{
-			get { return (float)mTime; }
+			get { return (float)sTime; }
 		}
 
 		public static float deltaTime
@@ -24,7 +24,7 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup
 		{
-			get { return (float)mRealTime; }
+			get { return (float)sRealTime; }
 		}
 	}
 }
