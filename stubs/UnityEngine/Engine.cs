@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Runs frames in Unity's order: Start, physics, Update, coroutines, stand-in components,
-	/// LateUpdate, destroys, level load.
+	/// LateUpdate, destroys, changed preferences saved, level load.
 	/// </summary>
 	public static partial class Engine
 	{
