@@ -26,9 +26,13 @@ namespace UnityEngine
 		internal IEnumerator mRoutine;
 		internal string mMethodName;
 		internal bool mDone;
+		/// <summary>What it yielded last.</summary>
 		internal object mWait;
+		/// <summary>When the WaitForSeconds it yielded ends, in scaled time.</summary>
 		internal double mWaitUntil;
+		/// <summary>The frame it last ran in: it runs once a frame at most.</summary>
 		internal int mLastStepFrame;
+		/// <summary>The coroutine that yielded this one; it goes on as soon as this one ends.</summary>
 		internal Coroutine mParent;
 	}
 
