@@ -41,7 +41,7 @@ namespace UnityEngine
 			mStates.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default });
 		}
 
-		public bool Play(PlayMode mode = PlayMode.StopSameLayer) => clip != null && Play(clip.name, mode);
+		public bool Play() => clip != null && Play(clip.name);
 
 		/// <summary>Starts the state from its current time (a stopped state is at 0) and stops the others of its layer, or all.</summary>
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
@@ -98,8 +98,8 @@ namespace UnityEngine
 				float from = s.time, len = s.length;
 				s.time += Time.deltaTime * s.speed;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-				bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
-				bool ends = (mode == WrapMode.Once || mode == WrapMode.Default) && (s.time >= len || s.time <= 0f && s.speed < 0f);
+				bool loops = mode == WrapMode.Loop;
+				bool ends = mode == WrapMode.Default && (s.time >= len || s.time <= 0f && s.speed < 0f);
 				if (ends)
 				{
 					s.time = s.speed < 0f ? 0f : len;
@@ -173,15 +173,15 @@ namespace UnityEngine
 		public float time;
 	}
 
+	/// <summary>What a state does at its clip's end: Default stops, Loop starts again, ClampForever plays on past it.</summary>
 	public enum WrapMode
 	{
 		Default = 0,
-		Once = 1,
 		Loop = 2,
-		PingPong = 4,
 		ClampForever = 8
 	}
 
+	/// <summary>Which other states Play stops.</summary>
 	public enum PlayMode
 	{
 		StopSameLayer = 0,

@@ -3,20 +3,15 @@ using System;
 
 namespace UnityEngine
 {
-	/// <summary>AddComponent adds the named components first when they are missing.</summary>
+	/// <summary>AddComponent adds the named component first when it is missing.</summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type[] mTypes;
+		internal Type mType;
 
 		public RequireComponent(Type requiredComponent)
 		{
-			mTypes = new[] { requiredComponent };
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			mTypes = new[] { requiredComponent, requiredComponent2 };
+			mType = requiredComponent;
 		}
 	}
 
@@ -35,12 +30,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Keeps a private field through Instantiate, as a public one is.</summary>
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
+	/// <summary>Whether a message no script takes is logged as an error.</summary>
 	public enum SendMessageOptions
 	{
 		RequireReceiver,

@@ -39,6 +39,7 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A box of size around center.</summary>
 	public class BoxCollider : Collider
 	{
 		public Vector3 center;
@@ -48,13 +49,13 @@ namespace UnityEngine
 		public Vector3 extents
 		{
 			get { return size * 0.5f; }
-			set { size = value * 2f; }
 		}
 
 		internal override Vector3 LocalCenter => center;
 		internal override Vector3 LocalSize => size;
 	}
 
+	/// <summary>A sphere, taken as its bounding box.</summary>
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;
@@ -129,7 +130,6 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return transform.position; }
-			set { transform.position = value; }
 		}
 
 		public void MovePosition(Vector3 position)

@@ -19,11 +19,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Holds a coroutine until the end of the current frame.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	/// <summary>A running coroutine; yielding it holds the yielder until it ends.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -31,9 +26,13 @@ namespace UnityEngine
 		internal IEnumerator mRoutine;
 		internal string mMethodName;
 		internal bool mDone;
+		/// <summary>What it yielded last.</summary>
 		internal object mWait;
+		/// <summary>When the WaitForSeconds it yielded ends, in scaled time.</summary>
 		internal double mWaitUntil;
+		/// <summary>The frame it last ran in: it runs once a frame at most.</summary>
 		internal int mLastStepFrame;
+		/// <summary>The coroutine that yielded this one; it goes on as soon as this one ends.</summary>
 		internal Coroutine mParent;
 	}
 
@@ -45,11 +44,6 @@ namespace UnityEngine
 		public bool isDone
 		{
 			get { return mDone; }
-		}
-
-		public float progress
-		{
-			get { return mDone ? 1f : 0f; }
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Runs frames in Unity's order: Start, physics, Update, coroutines, stand-in components,
-	/// LateUpdate, end-of-frame coroutines, destroys, level load.
+	/// LateUpdate, destroys, changed preferences saved, level load.
 	/// </summary>
 	public static partial class Engine
 	{
@@ -29,7 +29,8 @@ namespace UnityEngine
 
 		static readonly List<GameObject> sObjects = new List<GameObject>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
+		/// <summary>What Destroy was given this frame.</summary>
+		internal static readonly List<Object> sDestroyQueue = new List<Object>();
 		static readonly Dictionary<(Type, string, Type), MethodInfo> sMethods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static string sPendingLevel;
 		static AsyncOperation sPendingOperation;
@@ -56,11 +57,12 @@ namespace UnityEngine
 			sDestroyQueue.Clear();
 			sPendingLevel = null;
 			Errors.Clear();
-			Time.mTime = Time.mRealTime = 0;
-			Time.mFrameCount = 0;
+			Time.sTime = Time.sRealTime = 0;
+			Time.sFrameCount = 0;
 			Time.timeScale = 1f;
 			Application.platform = RuntimePlatform.LinuxPlayer;
-			Application.mLoadedLevelName = "";
+			Application.targetFrameRate = -1;
+			Application.sLoadedLevelName = "";
 			DataPath = dataPath ?? DefaultDataPath();
 		}
 
@@ -91,8 +93,8 @@ namespace UnityEngine
 		/// <summary>Runs frames until the given seconds of scaled time have passed.</summary>
 		public static void Run(float seconds)
 		{
-			double end = Time.mTime + seconds - 1e-6;
-			for (int i = 0; Time.mTime < end && i < 1000000; i++)
+			double end = Time.sTime + seconds - 1e-6;
+			for (int i = 0; Time.sTime < end && i < 1000000; i++)
 			{
 				Frame();
 			}
@@ -109,9 +111,9 @@ namespace UnityEngine
 
 		static void Frame()
 		{
-			Time.mFrameCount++;
-			Time.mTime += Time.deltaTime;
-			Time.mRealTime += FrameStep;
+			Time.sFrameCount++;
+			Time.sTime += Time.deltaTime;
+			Time.sRealTime += FrameStep;
 			List<Component> running = new List<Component>();
 			foreach (GameObject go in SceneObjects())
 			{
@@ -130,19 +132,15 @@ namespace UnityEngine
 			}
 			PhysicsStep();
 			ForRunning(running, c => Call(c, "Update"));
-			StepCoroutines(false);
+			StepCoroutines();
 			ForRunning(running, c => c.EngineFrame());
 			ForRunning(running, c => Call(c, "LateUpdate"));
-			StepCoroutines(true);
+			// An OnDestroy may Destroy more: those go in the same frame.
 			for (int i = 0; i < sDestroyQueue.Count; i++)
 			{
-				if (sDestroyQueue[i].Value <= Time.mTime + 1e-9)
-				{
-					Object obj = sDestroyQueue[i].Key;
-					sDestroyQueue.RemoveAt(i--);
-					DestroyNow(obj);
-				}
+				DestroyNow(sDestroyQueue[i]);
 			}
+			sDestroyQueue.Clear();
 			PlayerPrefs.SaveIfChanged();
 			if (sPendingLevel != null)
 			{
@@ -169,6 +167,18 @@ namespace UnityEngine
 					{
 						LogException(e);
 					}
+				}
+			}
+		}
+
+		/// <summary>Takes dt off each time left and drops those that ran out (one-shot sounds, legacy particles).</summary>
+		internal static void CountDown(List<float> left, float dt)
+		{
+			for (int i = left.Count - 1; i >= 0; i--)
+			{
+				if ((left[i] -= dt) <= 0f)
+				{
+					left.RemoveAt(i);
 				}
 			}
 		}
@@ -321,10 +331,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the named method and gives back what it returned.</summary>
-		internal static object Invoke(Component c, string name, object arg)
+		internal static object Invoke(Component c, string name)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name, arg);
-			return m == null ? null : InvokeMethod(c, m, arg);
+			MethodInfo m = FindMethod(c.GetType(), name, null);
+			return m == null ? null : InvokeMethod(c, m, null);
 		}
 
 		static object InvokeMethod(Component c, MethodInfo m, object arg)
@@ -387,11 +397,11 @@ namespace UnityEngine
 			}
 		}
 
-		static void StepCoroutines(bool endOfFrame)
+		static void StepCoroutines()
 		{
 			foreach (Coroutine co in sCoroutines.ToArray())
 			{
-				if (!co.mDone && IsReady(co, endOfFrame))
+				if (!co.mDone && IsReady(co))
 				{
 					Resume(co);
 				}
@@ -399,20 +409,17 @@ namespace UnityEngine
 			sCoroutines.RemoveAll(co => co.mDone);
 		}
 
-		static bool IsReady(Coroutine co, bool endOfFrame)
+		/// <summary>Whether what the coroutine yielded lets it go on: once a frame at most.</summary>
+		static bool IsReady(Coroutine co)
 		{
 			object wait = co.mWait;
-			if (wait is WaitForEndOfFrame)
-			{
-				return endOfFrame;
-			}
-			if (endOfFrame || co.mLastStepFrame == Time.mFrameCount)
+			if (co.mLastStepFrame == Time.sFrameCount)
 			{
 				return false;
 			}
 			if (wait is WaitForSeconds)
 			{
-				return Time.mTime >= co.mWaitUntil - 1e-6;
+				return Time.sTime >= co.mWaitUntil - 1e-6;
 			}
 			if (wait is Coroutine)
 			{
@@ -429,7 +436,7 @@ namespace UnityEngine
 				co.mDone = true;
 				return;
 			}
-			co.mLastStepFrame = Time.mFrameCount;
+			co.mLastStepFrame = Time.sFrameCount;
 			bool more;
 			try
 			{
@@ -455,24 +462,15 @@ namespace UnityEngine
 				return;
 			}
 			object wait = co.mRoutine.Current;
-			if (wait is IEnumerator)
-			{
-				wait = StartCoroutine(co.mOwner, (IEnumerator)wait, null);
-			}
 			co.mWait = wait;
 			if (wait is WaitForSeconds)
 			{
-				co.mWaitUntil = Time.mTime + ((WaitForSeconds)wait).mSeconds;
+				co.mWaitUntil = Time.sTime + ((WaitForSeconds)wait).mSeconds;
 			}
 			else if (wait is Coroutine)
 			{
 				((Coroutine)wait).mParent = co;
 			}
-		}
-
-		internal static void QueueDestroy(Object obj, float t)
-		{
-			sDestroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.mTime + t));
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -540,23 +538,15 @@ namespace UnityEngine
 					DestroyNow(go);
 				}
 			}
-			Application.mLoadedLevelName = name;
+			Application.sLoadedLevelName = name;
 			SceneLoader?.Invoke(name);
 			SendToAll("OnLevelWasLoaded", 0);
 			operation.mDone = true;
 		}
 
-		/// <summary>Instantiate: a copy of a GameObject's hierarchy (references inside it point at the copy) or of an asset.</summary>
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		/// <summary>Instantiate: a copy of a GameObject's hierarchy (references inside it point at the copy).</summary>
+		internal static GameObject Clone(GameObject source, Vector3? position, Quaternion? rotation)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-				copy.mID = ++Object.sNextID;
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneStructure(source, null, map);
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
@@ -567,17 +557,14 @@ namespace UnityEngine
 				}
 			}
 			root.name = source.name + "(Clone)";
-			if (position.HasValue)
-			{
-				root.transform.position = position.Value;
-				root.transform.rotation = rotation.Value;
-			}
+			root.transform.position = position ?? source.transform.position;
+			root.transform.rotation = rotation ?? source.transform.rotation;
 			root.mActiveSelf = source.mActiveSelf;
 			if (root.activeInHierarchy)
 			{
 				ActivationChanged(root, true);
 			}
-			return (Object)map[original];
+			return root;
 		}
 
 		static GameObject CloneStructure(GameObject source, Transform parent, Dictionary<object, object> map)
@@ -610,17 +597,18 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies what Unity would serialize: a script's public and [SerializeField] fields; for the
-		/// stand-ins' own types every field. Lists, arrays and serializable classes are copied deep.
+		/// Copies what Unity would serialize: a script's public fields; for the
+		/// stand-ins' own types (a Behaviour's enabled among them) every field. Lists, arrays and
+		/// serializable classes are copied deep, and so are the stand-ins' own tables.
 		/// </summary>
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
 		{
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			for (Type t = type; t != typeof(Component) && t != typeof(object); t = t.BaseType)
 			{
 				bool stub = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!stub && !(f.IsPublic && !f.IsNotSerialized) && !f.IsDefined(typeof(SerializeField)))
+					if (!stub && !f.IsPublic)
 					{
 						continue;
 					}
@@ -682,9 +670,21 @@ namespace UnityEngine
 				copy = list;
 				return true;
 			}
+			if (value is IDictionary && stub)
+			{
+				IDictionary table = (IDictionary)Activator.CreateInstance(type);
+				foreach (DictionaryEntry entry in (IDictionary)value)
+				{
+					object element;
+					TryCopyValue(entry.Value, stub, map, out element);
+					table[entry.Key] = element;
+				}
+				copy = table;
+				return true;
+			}
 			if (type.Namespace != null && type.Namespace.StartsWith("System"))
 			{
-				return stub;
+				return false;
 			}
 			if (type.IsSerializable || type.Assembly == typeof(Engine).Assembly)
 			{

@@ -20,9 +20,7 @@ namespace UnityEngine
 	/// <summary>How DrawTexture fits an image into its rect.</summary>
 	public enum ScaleMode
 	{
-		StretchToFill,
-		ScaleAndCrop,
-		ScaleToFit
+		ScaleToFit = 2
 	}
 
 	/// <summary>A text element on screen.</summary>
@@ -40,11 +38,10 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>How a movie can be controlled while it plays.</summary>
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
-		CancelOnInput,
-		Hidden
+		CancelOnInput = 2,
+		Hidden = 3
 	}
 }

@@ -101,21 +101,13 @@ namespace UnityEngine
 			SetActive(state);
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in req.mTypes)
+				if (GetComponent(req.mType) == null)
 				{
-					if (GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
+					AddComponent(req.mType);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -147,30 +139,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents)
-			{
-				if (!c.mDestroyed && c.GetType().Name == type)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			Collect(found, false, true);
-			return found.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return mComponents.FindAll(c => !c.mDestroyed && type.IsInstanceOfType(c)).ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
@@ -179,37 +147,17 @@ namespace UnityEngine
 
 		public Component GetComponentInChildren(Type type)
 		{
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					return c;
-				}
-			}
-			return null;
+			return Array.Find(GetComponentsInChildren<Component>(false), type.IsInstanceOfType);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
-			Collect(found, true, includeInactive);
+			Collect(found, includeInactive);
 			return found.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null && t.gameObject.activeInHierarchy)
-				{
-					return c;
-				}
-			}
-			return default(T);
-		}
-
-		void Collect<T>(List<T> found, bool children, bool includeInactive)
+		void Collect<T>(List<T> found, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy)
 			{
@@ -222,12 +170,9 @@ namespace UnityEngine
 					found.Add((T)(object)c);
 				}
 			}
-			if (children)
+			foreach (Transform child in mTransform.mChildren)
 			{
-				foreach (Transform child in mTransform.mChildren)
-				{
-					child.gameObject.Collect(found, true, includeInactive);
-				}
+				child.gameObject.Collect(found, includeInactive);
 			}
 		}
 
@@ -259,11 +204,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
 		/// <summary>Calls the method on this object and on all its descendants.</summary>
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -272,38 +212,6 @@ namespace UnityEngine
 			{
 				child.gameObject.BroadcastMessage(methodName, parameter, options);
 			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		/// <summary>The active object with this name, or path of names ("a/b").</summary>
-		public static GameObject Find(string name)
-		{
-			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (go.activeInHierarchy && go.name == path[path.Length - 1] && go.MatchesPath(path))
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		bool MatchesPath(string[] path)
-		{
-			Transform t = mTransform;
-			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
-			{
-				if (t == null || t.name != path[i])
-				{
-					return false;
-				}
-			}
-			return true;
 		}
 
 		public static GameObject FindWithTag(string tag)

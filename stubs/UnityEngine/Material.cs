@@ -28,7 +28,6 @@ namespace UnityEngine
 		public Color color
 		{
 			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
 		}
 
 		/// <summary>"_MainTex".</summary>
@@ -41,7 +40,6 @@ namespace UnityEngine
 		/// <summary>Whether a value of that name has been set.</summary>
 		public bool HasProperty(string propertyName) => mValues.ContainsKey(propertyName);
 
-		public void SetColor(string propertyName, Color value) { mValues[propertyName] = value; }
 		public void SetVector(string propertyName, Vector4 value) { mValues[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture value) { mValues[propertyName] = value; }
 
@@ -61,7 +59,9 @@ namespace UnityEngine
 		public static Shader Find(string name)
 		{
 			if (!sShaders.TryGetValue(name, out Shader s))
+			{
 				sShaders[name] = s = new Shader { name = name };
+			}
 			return s;
 		}
 	}

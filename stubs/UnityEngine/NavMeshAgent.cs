@@ -63,12 +63,11 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>How hard an agent steers around others (not simulated here).</summary>
 	public enum ObstacleAvoidanceType
 	{
-		NoObstacleAvoidance,
-		LowQualityObstacleAvoidance,
-		MedQualityObstacleAvoidance,
-		GoodQualityObstacleAvoidance,
-		HighQualityObstacleAvoidance
+		NoObstacleAvoidance = 0,
+		LowQualityObstacleAvoidance = 1,
+		HighQualityObstacleAvoidance = 4
 	}
 }

@@ -74,16 +74,13 @@ namespace UnityEngine
 			mParticles.Add(particle);
 		}
 
-		/// <summary>Runs the system t seconds at once, then leaves it paused there.</summary>
-		public void Simulate(float t, bool withChildren = true, bool restart = true)
+		/// <summary>Runs the system and those below it t seconds from the start at once, then leaves them paused there.</summary>
+		public void Simulate(float t)
 		{
-			foreach (ParticleSystem s in Systems(withChildren))
+			foreach (ParticleSystem s in Systems(true))
 			{
-				if (restart)
-				{
-					s.mParticles.Clear();
-					s.time = s.mOwed = 0f;
-				}
+				s.mParticles.Clear();
+				s.time = s.mOwed = 0f;
 				s.mPlaying = true;
 				s.Advance(t);
 				s.mPlaying = false;
@@ -179,13 +176,7 @@ namespace UnityEngine
 		internal override void EngineFrame()
 		{
 			float dt = Time.deltaTime;
-			for (int i = mEnergies.Count - 1; i >= 0; i--)
-			{
-				if ((mEnergies[i] -= dt) <= 0f)
-				{
-					mEnergies.RemoveAt(i);
-				}
-			}
+			Engine.CountDown(mEnergies, dt);
 			if (emit)
 			{
 				mOwed += Random.Range(minEmission, maxEmission) * dt;

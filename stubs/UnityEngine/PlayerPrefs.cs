@@ -11,12 +11,12 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, JsonElement> mValues;
-		static bool mDirty;
+		static Dictionary<string, string> sValues;
+		static bool sDirty;
 
 		static PlayerPrefs()
 		{
-			Engine.Resetting += () => mValues = null;
+			Engine.Resetting += () => sValues = null;
 		}
 
 		static string FilePath
@@ -24,57 +24,31 @@ namespace UnityEngine
 			get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
 		}
 
-		static Dictionary<string, JsonElement> Values
+		static Dictionary<string, string> Values
 		{
 			get
 			{
-				if (mValues == null)
+				if (sValues == null)
 				{
-					mValues = File.Exists(FilePath)
-						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-						: new Dictionary<string, JsonElement>();
+					sValues = File.Exists(FilePath)
+						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, string>();
 				}
-				return mValues;
+				return sValues;
 			}
-		}
-
-		static void Set(string key, object value)
-		{
-			Values[key] = JsonSerializer.SerializeToElement(value);
-			mDirty = true;
-		}
-
-		public static void SetInt(string key, int value)
-		{
-			Set(key, value);
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, value);
 		}
 
 		public static void SetString(string key, string value)
 		{
-			Set(key, value);
+			Values[key] = value;
+			sDirty = true;
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
+		/// <summary>The saved string, or "" when there is none.</summary>
+		public static string GetString(string key)
 		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-		}
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+			string value;
+			return Values.TryGetValue(key, out value) ? value : "";
 		}
 
 		public static bool HasKey(string key)
@@ -85,22 +59,22 @@ namespace UnityEngine
 		public static void DeleteAll()
 		{
 			Values.Clear();
-			mDirty = true;
+			sDirty = true;
 		}
 
 		public static void Save()
 		{
-			if (mValues != null)
+			if (sValues != null)
 			{
 				Directory.CreateDirectory(Application.persistentDataPath);
-				File.WriteAllText(FilePath, JsonSerializer.Serialize(mValues));
+				File.WriteAllText(FilePath, JsonSerializer.Serialize(sValues));
 			}
-			mDirty = false;
+			sDirty = false;
 		}
 
 		internal static void SaveIfChanged()
 		{
-			if (mDirty)
+			if (sDirty)
 			{
 				Save();
 			}
