@@ -47,9 +47,6 @@ namespace SmoothMoves
 			List<Transform> bones = new List<Transform>(GetComponentsInChildren<Transform>(true));
 			bones.Remove(transform);
 			mBoneTransforms = bones.ToArray();
-			// Fresh tables: a clone must not share its original's.
-			mBoneColors = new Dictionary<string, Color>(mBoneColors);
-			mPendingBoneColors = new Dictionary<string, Color>(mPendingBoneColors);
 			HasInitialized = true;
 		}
 

@@ -93,8 +93,10 @@ namespace UnityEngine
 		/// <summary>Runs frames until the given seconds of scaled time have passed.</summary>
 		public static void Run(float seconds)
 		{
+			// With time stopped (timeScale 0) the seconds are counted in unscaled time.
 			double end = Time.sTime + seconds - 1e-6;
-			for (int i = 0; Time.sTime < end && i < 1000000; i++)
+			double realEnd = Time.sRealTime + seconds - 1e-6;
+			while (Time.timeScale > 0f ? Time.sTime < end : Time.sRealTime < realEnd)
 			{
 				Frame();
 			}
@@ -299,14 +301,17 @@ namespace UnityEngine
 						continue;
 					}
 					ParameterInfo[] ps = m.GetParameters();
-					if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)))
+					bool takesArg = ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType || ps[0].IsOptional : ps[0].ParameterType.IsInstanceOfType(arg));
+					if (ps.Length != 0 && !takesArg)
+					{
+						continue;
+					}
+					// The form that fits what was sent wins; the other is kept in case there is none.
+					found = found ?? m;
+					if ((ps.Length == 1) == (arg != null))
 					{
 						found = m;
 						break;
-					}
-					if (ps.Length == 0 || ps[0].IsOptional)
-					{
-						found = found ?? m;
 					}
 				}
 			}
@@ -598,7 +603,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Copies what Unity would serialize: a script's public fields; for the
-		/// stand-ins' own types (a Behaviour's enabled among them) every field. Lists, arrays and
+		/// stand-ins' own types (a Behaviour's enabled among them) every field but a [NonSerialized] one. Lists, arrays and
 		/// serializable classes are copied deep, and so are the stand-ins' own tables.
 		/// </summary>
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
@@ -608,7 +613,7 @@ namespace UnityEngine
 				bool stub = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!stub && !f.IsPublic)
+					if (!stub && !f.IsPublic || f.IsNotSerialized)
 					{
 						continue;
 					}

@@ -11,6 +11,8 @@ namespace UnityEngine
 	public class Renderer : Behaviour
 	{
 		Material mMaterial;
+		/// <summary>Not copied by Instantiate: a copy makes its own material from the one it shares.</summary>
+		[NonSerialized]
 		bool mOwnMaterial;
 		bool mVisible;
 

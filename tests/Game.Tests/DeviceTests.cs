@@ -11,7 +11,6 @@ public class DeviceTests : GameTest
 		// The game keeps these in statics: each test starts on a phone again.
 		AtlasSwitch.IsTablet = false;
 		AtlasSwitch.ScreenSize = 0f;
-		Application.targetFrameRate = -1;
 		base.Dispose();
 	}
 
