@@ -602,8 +602,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies what Unity would serialize: a script's public fields; for the
-		/// stand-ins' own types (a Behaviour's enabled among them) every field but a [NonSerialized] one. Lists, arrays and
+		/// Copies what Unity would serialize: a script's public fields; for the stand-ins' own types
+		/// (a Behaviour's enabled among them) every field but a [NonSerialized] one. Lists, arrays and
 		/// serializable classes are copied deep, and so are the stand-ins' own tables.
 		/// </summary>
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
