@@ -3,5 +3,5 @@
 /// </summary>
 public enum WeaponType
 {
-	Melee, FirearmSingleShot, FirearmContinuousShot, FirearmPressAndRelease, Bladed, Mechanical
+	Melee, FirearmSingleShot, FirearmContinuousShot, FirearmPressAndRelease, Bladed
 }
