@@ -119,6 +119,40 @@ public class EnemyTests : LevelTest
 	}
 
 	[Fact]
+	public void HerosShotAndSwingTakeAnEnemysEnergy()
+	{
+		Level();
+		Start();
+		Assert.Contains(WeaponName.Bat, Hero.EquippedWeapons);
+		Enemy e = One(Scenes.EnemyPrefab<Enemy>("Vampire", 1000));
+		RunUntil(() => Math.Abs(e.Position.x - Hero.Position.x) <= e.AttackingXDistance, 20f);
+		int ammo = DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo;
+		int energy = e.CurrentEnergy();
+		Attack();
+		RunUntil(() => e.CurrentEnergy() < energy, 3f);
+		Assert.Equal(ammo - 1, DataManager.Instance.GetWeapon(WeaponName.Shotgun).CurrentAmmo);
+
+		// The bat comes in while the enemy gets over the shot.
+		Hero.SwitchWeapon(WeaponName.Bat);
+		RunUntil(() => e.mCurrentState != EnemyState.Hit, 5f);
+		Engine.Run(1f);
+		Assert.Equal(WeaponName.Bat, Hero.WeaponBeingUsed);
+		energy = e.CurrentEnergy();
+		Attack();
+		RunUntil(() => e.CurrentEnergy() < energy, 3f);
+		AssertNoErrors();
+	}
+
+	/// <summary>A touch pressed on the attack button and released, as NGUI delivers it.</summary>
+	static void Attack()
+	{
+		UICamera.currentTouchID = 0;
+		GameObject button = GameObject.FindGameObjectWithTag("AttackButton");
+		button.SendMessage("OnPress", true);
+		button.SendMessage("OnPress", false);
+	}
+
+	[Fact]
 	public void KillsPayScoreXPAndACombo()
 	{
 		Level();
