@@ -146,7 +146,7 @@ public static partial class Scenes
 			{
 				f.SetValue(value, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 			}
-			else if (f.FieldType.IsClass && f.FieldType.IsSerializable)
+			else if (f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute)))
 			{
 				f.SetValue(value, typeof(Scenes).GetMethod("Serialized", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(f.FieldType).Invoke(null, new object[] { prefix }));
 			}

@@ -613,7 +613,7 @@ namespace UnityEngine
 				bool stub = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!stub && !f.IsPublic || f.IsNotSerialized)
+					if (!stub && !f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute)))
 					{
 						continue;
 					}
@@ -691,7 +691,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			if (type.IsSerializable || type.Assembly == typeof(Engine).Assembly)
+			if (type.IsDefined(typeof(SerializableAttribute)) || type.Assembly == typeof(Engine).Assembly)
 			{
 				copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
 					? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
