@@ -1,7 +1,5 @@
 // Stand-in for the iCloud key-value plugin (JCloud's JCloudData), written from this game's calls; not the plugin's code.
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
@@ -10,30 +8,11 @@ using UnityEngine;
 /// </summary>
 public static class JCloudData
 {
-	static Dictionary<string, string> mValues;
-
-	static JCloudData()
-	{
-		Engine.Resetting += () => mValues = null;
-	}
-
-	static string FilePath
-	{
-		get { return Path.Combine(Application.persistentDataPath, "jcloud.json"); }
-	}
+	static readonly FileStore mStore = new FileStore("jcloud.json");
 
 	static Dictionary<string, string> Values
 	{
-		get
-		{
-			if (mValues == null)
-			{
-				mValues = File.Exists(FilePath)
-					? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
-					: new Dictionary<string, string>();
-			}
-			return mValues;
-		}
+		get { return mStore.Values; }
 	}
 
 	public static void SetString(string key, string value)
@@ -63,8 +42,7 @@ public static class JCloudData
 	/// <summary>Commits the values to the store's file.</summary>
 	public static void Save()
 	{
-		Directory.CreateDirectory(Application.persistentDataPath);
-		File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+		mStore.Save();
 	}
 }
 

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine's PlayerPrefs, written from this game's calls; not Unity's code.
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -11,31 +9,12 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, string> sValues;
+		static readonly FileStore sStore = new FileStore("playerprefs.json");
 		static bool sDirty;
-
-		static PlayerPrefs()
-		{
-			Engine.Resetting += () => sValues = null;
-		}
-
-		static string FilePath
-		{
-			get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
-		}
 
 		static Dictionary<string, string> Values
 		{
-			get
-			{
-				if (sValues == null)
-				{
-					sValues = File.Exists(FilePath)
-						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
-						: new Dictionary<string, string>();
-				}
-				return sValues;
-			}
+			get { return sStore.Values; }
 		}
 
 		public static void SetString(string key, string value)
@@ -64,11 +43,7 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			if (sValues != null)
-			{
-				Directory.CreateDirectory(Application.persistentDataPath);
-				File.WriteAllText(FilePath, JsonSerializer.Serialize(sValues));
-			}
+			sStore.Save();
 			sDirty = false;
 		}
 
