@@ -381,6 +381,8 @@ public class Enemy : Actor
 		{
 			ActorBA.GetComponent<SmoothMoves.BoneAnimation>().enabled = true;
 			mRenderer.enabled = true;
+			// The pool hands the enemy out with the agent GoneToHeaven turned off.
+			mNavMeshAgent.enabled = true;
 			mNavMeshAgent.Resume();
 			WeaponCollider.enabled = true;
 			EnemyCollider.enabled = true;
@@ -446,6 +448,7 @@ public class Enemy : Actor
 	{
 		ActorBA.GetComponent<SmoothMoves.BoneAnimation>().enabled = true;
 		mRenderer.enabled = true;
+		mNavMeshAgent.enabled = true;
 		mNavMeshAgent.Resume();
 		WeaponCollider.enabled = true;
 		EnemyCollider.enabled = true;

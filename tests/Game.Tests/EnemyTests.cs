@@ -119,6 +119,23 @@ public class EnemyTests : LevelTest
 	}
 
 	[Fact]
+	public void EnemiesThePoolHandsOutAgainWalkToTheHeroAndBite()
+	{
+		Level();
+		Start();
+		Wave(4, 2, Vampire());
+		RunUntil(() => Alive().Count == 2, 5f);
+		List<Enemy> first = Alive();
+		first.ForEach(e => Hit(e, "MeleeHit", 1000));
+		// The first two go back to the pool and come out again as the rest of the wave.
+		Enemy again = null;
+		RunUntil(() => (again = Alive().Find(first.Contains)) != null, 10f);
+		RunUntil(() => again.mCurrentState == EnemyState.Attacking, 20f);
+		Assert.True(Math.Abs(again.Position.x - Hero.Position.x) <= again.AttackingXDistance);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void HerosShotAndSwingTakeAnEnemysEnergy()
 	{
 		Level();
