@@ -1,6 +1,8 @@
 // The start: plays the Unity player's part for the game's scripts. It puts in the first scene
-// ("Intro"), runs frames, puts in each level the scripts load, and ends once the main menu is up.
+// ("Intro"), runs frames at the player's pace, puts in each level the scripts load, and ends once
+// the main menu is up and settled.
 using System;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -21,11 +23,15 @@ static class Program
 		Console.WriteLine("Level loaded: Intro");
 		for (int frame = 0; frame < 30 * 60; frame++)
 		{
-			Engine.Step();
+			Frame();
 			MainMenuViewController menu = UnityEngine.Object.FindObjectOfType<MainMenuViewController>();
 			if (menu != null && Application.loadedLevelName == "MainMenu" && GUIManager.Instance.GUIs[0].activeInHierarchy)
 			{
-				Engine.Run(1f);
+				// A second more, for what the menu starts in real time (the device registration).
+				for (float settle = 0f; settle < 1f; settle += Engine.FrameStep)
+				{
+					Frame();
+				}
 				Console.WriteLine("Main menu is up.");
 				Engine.SendToAll("OnApplicationQuit");
 				PlayerPrefs.Save();
@@ -34,5 +40,12 @@ static class Program
 		}
 		Console.WriteLine("The main menu did not come up.");
 		return 1;
+	}
+
+	/// <summary>One frame, taking the real time a frame takes in the player.</summary>
+	static void Frame()
+	{
+		Engine.Step();
+		Thread.Sleep(TimeSpan.FromSeconds(Engine.FrameStep));
 	}
 }
