@@ -55,11 +55,8 @@ public static partial class Scenes
 		boss.ShotgunCollider2 = Layered("Shotgun collider 2", boss.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
 		boss.InGameGUI = root.GetComponentsInChildren<InGameGUIViewController>(true)[0];
 		boss.LoadingUIIn = root.GetComponentsInChildren<PauseMenuViewController>(true)[0].LoadingUIIn;
-		foreach (string loop in new[] { "Music/Mortok Music Loop", "Enemies/Mortok Drone" })
-		{
-			AudioSubItem clip = new AudioSubItem { Clip = (AudioClip)Resources.Load("Sounds/" + loop + " LR", typeof(AudioClip)) };
-			AudioController.AddToCategory(AudioController.GetCategory(loop.Split('/')[0]), new AudioItem { Name = loop.Split('/')[1], Loop = true, subItems = new[] { clip } });
-		}
+		AddSound("Music/Mortok Music Loop", true);
+		AddSound("Enemies/Mortok Drone", true);
 		return BossCinematic<CinematicMortok>(root, pos, boss);
 	}
 

@@ -62,12 +62,11 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The level's GameParticleController: its weapon emitters, the pooled effect prefabs and the
-	/// HUD texts (with the HUD root). The scene's hero (tag "Player") must be in already.
+	/// HUD texts. The scene's hero (tag "Player") and HUD root must be in already.
 	/// </summary>
 	public static GameParticleController ParticleController()
 	{
 		EffectBones(GameObject.FindGameObjectWithTag("Player").transform);
-		Make("HUD", null, null, typeof(HUDRoot));
 		GameParticleController gpc = Inactive("Game Particle Controller", null, null, typeof(GameParticleController)).GetComponent<GameParticleController>();
 		foreach (System.Reflection.FieldInfo f in typeof(GameParticleController).GetFields())
 		{
@@ -121,6 +120,13 @@ public static partial class Scenes
 		s.Sounds = Array.ConvertAll(sounds, sound => SoundSet(sound.Split('/')[0], sound.Split('/')[1], false));
 		s.gameObject.SetActive(true);
 		return s;
+	}
+
+	/// <summary>A sound ("Category/Name") the level's AudioController holds beside SoundSwitch's own.</summary>
+	static void AddSound(string sound, bool loop)
+	{
+		AudioSubItem clip = new AudioSubItem { Clip = (AudioClip)Resources.Load("Sounds/" + sound + " LR", typeof(AudioClip)) };
+		AudioController.AddToCategory(AudioController.GetCategory(sound.Split('/')[0]), new AudioItem { Name = sound.Split('/')[1], Loop = loop, subItems = new[] { clip } });
 	}
 
 	/// <summary>A sound SoundSwitch registers: its category, name and the low- and high-resolution files.</summary>

@@ -26,6 +26,8 @@ public static partial class Scenes
 		e.WeaponCollider = Layered("Weapon collider", go.transform, "EnemyWeaponCollider").AddComponent<BoxCollider>();
 		e.ShotgunCollider = Layered("Shotgun collider", go.transform, "EnemyShotgunCollider").AddComponent<BoxCollider>();
 		e.WeaponCollider.size = e.ShotgunCollider.size = new Vector3(0.6f, 1.6f, 0.4f);
+		// The body stands on the floor, where the hero's weapons reach.
+		e.WeaponCollider.center = e.ShotgunCollider.center = new Vector3(0f, 0.8f, 0f);
 		e.ActorBA = Make(name + " bone animation", go.transform, null, typeof(SkinnedMeshRenderer), typeof(EnemyVisibilityMessages)).AddComponent<BoneAnimation>();
 		Transform motion = Make("motion", Make("Root", e.ActorBA.transform).transform).transform;
 		Make("shadow", motion);

@@ -40,7 +40,7 @@ public static partial class Scenes
 		return root;
 	}
 
-	/// <summary>Turns the campaign death menu into the survival one: Restart and Quit, the score, kills, gold, time coins and highscore.</summary>
+	/// <summary>Turns the campaign death menu into the survival one: Restart and Quit, the score, kills, gold, time coins (and their sound) and highscore.</summary>
 	static void SurvivalDeathMenu(GameObject death, GameObject loading)
 	{
 		DeathMenuViewController campaign = death.GetComponent<DeathMenuViewController>();
@@ -61,6 +61,7 @@ public static partial class Scenes
 		menu.HighscoreLabelContainer = Make("Highscore title", death.transform, null, typeof(UILabel));
 		menu.YellowSparksPrefab = Prefab("Yellow sparks", typeof(ParticleSystem));
 		menu.BlueSparksPrefab = Prefab("Blue sparks", typeof(ParticleSystem));
+		AddSound("GUI/TimeCoin", false);
 	}
 
 	/// <summary>
@@ -91,6 +92,14 @@ public static partial class Scenes
 		box.TapIcon = Make("Tap icon", box.TapIconContainer.transform, null, typeof(UIPanel), typeof(UISprite));
 		box.Text = text;
 		go.SetActive(true);
+		return box;
+	}
+
+	/// <summary>A message box that a cut-scene shows when its time comes: awake, then put away.</summary>
+	public static MessageBox HiddenMessageBox(Transform parent, params string[] text)
+	{
+		MessageBox box = MessageBox(parent, text);
+		box.gameObject.SetActive(false);
 		return box;
 	}
 }

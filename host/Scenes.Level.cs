@@ -13,13 +13,58 @@ public static partial class Scenes
 	/// <summary>
 	/// A level: the shared objects, the in-game GUI (completed by InGame), the actor and background
 	/// cameras, the hero, his bullet planes, the effects, the enemy system and the checkpoint
-	/// manager. The level's own checkpoints, props, enemies and cut-scenes go under
-	/// <see cref="LevelRoot"/> (made inactive: the caller activates it with <see cref="Activate"/>,
-	/// so every Awake finds the whole scene).
+	/// manager (all made by <see cref="LevelRoot"/>, under an inactive root that
+	/// <see cref="Activate"/> wakes, so every Awake finds the whole scene); then the level's own
+	/// content, a vampire its enemy kind: the tutorial ("level30.0"), the survival waves
+	/// ("slevel..."), or else a prop, a pick-up, a checkpoint with a wave, and the level's end, which
+	/// goes back to the map.
 	/// </summary>
 	public static void Level(string level)
 	{
-		Activate(LevelRoot(level));
+		GameObject root = LevelRoot(level);
+		Transform t = root.transform;
+		CheckpointManager manager = root.GetComponentsInChildren<CheckpointManager>(true)[0];
+		ManagedEnemyType[] vampire = { EnemyType(EnemyPrefab<Enemy>("Vampire")) };
+		if (level == "level30.0")
+		{
+			manager.VirtualCheckpointCinematicScene = Tutorial(t, vampire);
+		}
+		else if (level.StartsWith("s"))
+		{
+			CinematicSurvival survival = Make("Survival", t).AddComponent<CinematicSurvival>();
+			survival.EnemyTypes = vampire;
+			manager.VirtualCheckpointCinematicScene = survival;
+		}
+		else
+		{
+			Prop(t, new Vector3(2.5f, 1f, 0f), 100);
+			Collectable(t, new Vector3(4f, 0f, 0f), 0, 10, 0f);
+			Checkpoint(t, 6f, 2, null).EnemyTypes = vampire;
+			Checkpoint(t, 9f, 0, null, LevelEnd(t, 11f, "MainMenu", true));
+		}
+		Activate(root);
+	}
+
+	/// <summary>
+	/// The tutorial: CinematicTutorial with a message box page for each tap it waits for, its enemy
+	/// kind and the mailbox. It keeps the camera between x 10015 and 10019.11: the hero starts
+	/// there, the level's camera reaches that far, and the mailbox stands at the far end.
+	/// </summary>
+	static CinematicTutorial Tutorial(Transform root, ManagedEnemyType[] enemies)
+	{
+		root.GetComponentsInChildren<Player>(true)[0].transform.position = new Vector3(10015.5f, 0f, 0f);
+		root.GetComponentsInChildren<ActorCamera>(true)[0].CameraMaxX = 10019.11f;
+		CinematicTutorial tutorial = Make("Tutorial", root).AddComponent<CinematicTutorial>();
+		tutorial.EnemyTypes = enemies;
+		tutorial.TutMessageBox = HiddenMessageBox(root, "Welcome, Frank.", "Drag the wheel to walk.", "Flick the weapon slider to change weapon.",
+			"Tap the attack button to hit, hold it to fire.", "Tap the jump button to jump,", "and tap it again in the air to spin.",
+			"Finish the level before the timer runs out.", "Here comes a vampire!");
+		tutorial.TutMessageBoxVamp = HiddenMessageBox(root, "Hit the vampire with the attack button.");
+		tutorial.TutMessageBox2 = HiddenMessageBox(root, "Well fought!", "Kills raise your score.", "Now smash the mailbox.");
+		tutorial.TutMessageBoxMailbox = HiddenMessageBox(root, "Walk to the mailbox and hit it.");
+		tutorial.TutMessageBox3 = HiddenMessageBox(root, "You are ready.");
+		tutorial.MailBox = Prop(root, new Vector3(10019f, 1f, 0f), 10);
+		return tutorial;
 	}
 
 	/// <summary>Wakes the level's objects (all at once, as a scene load does), then puts in the effects on the hero.</summary>
@@ -39,6 +84,8 @@ public static partial class Scenes
 	public static GameObject LevelRoot(string level)
 	{
 		Common();
+		// Collectables wake only once the HUD root is there.
+		Make("HUD", null, null, typeof(HUDRoot));
 		// The loader names the level in the save before loading it; a level started without it
 		// (as tests do) names itself.
 		DataManager.Instance.LevelToLoad = DataManager.Instance.LevelToLoad ?? level;
@@ -159,7 +206,6 @@ public static partial class Scenes
 	{
 		GameObject go = Make("Prop", parent, "Prop", typeof(BoxCollider));
 		go.layer = LayerMask.NameToLayer("Props");
-		go.transform.position = position;
 		Prop prop = go.AddComponent<Prop>();
 		prop.Energy = energy;
 		prop.Hittable = prop.PlayHitAnimation = true;
@@ -170,6 +216,8 @@ public static partial class Scenes
 		prop.PiecesFlying.SetActive(false);
 		prop.DestructionSmoke.SetActive(false);
 		prop.DestructionStages = new[] { new DestructionStage { Energy = energy / 2, Image = "cracked" }, new DestructionStage { Image = "broken" } };
+		// Placed once its parts are made, so that they stand where it stands.
+		go.transform.position = position;
 		return prop;
 	}
 

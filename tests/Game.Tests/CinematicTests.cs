@@ -221,32 +221,11 @@ public class CinematicTests : LevelTest
 		AssertNoErrors();
 	}
 
-	MessageBox Pages(int pages)
-	{
-		string[] text = new string[pages];
-		for (int i = 0; i < pages; i++)
-		{
-			text[i] = "Page " + i;
-		}
-		MessageBox box = Scenes.MessageBox(Root.transform, text);
-		box.gameObject.SetActive(false);
-		return box;
-	}
-
 	[Fact]
 	public void TutorialTeachesFightsAndMarksItselfPlayed()
 	{
-		Level("level30.0");
-		CinematicTutorial tutorial = Scenes.Make("Tutorial", Root.transform).AddComponent<CinematicTutorial>();
-		tutorial.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
-		tutorial.TutMessageBox = Pages(10);
-		tutorial.TutMessageBox2 = Pages(4);
-		tutorial.TutMessageBox3 = Pages(1);
-		tutorial.TutMessageBoxVamp = Pages(1);
-		tutorial.TutMessageBoxMailbox = Pages(1);
-		tutorial.MailBox = Scenes.Prop(Root.transform, new Vector3(3f, 0f, 0f), 10);
-		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = tutorial;
-		Start();
+		Load("level30.0");
+		CinematicTutorial tutorial = Find<CinematicTutorial>();
 		Transform wheel = GameObject.FindGameObjectWithTag("DirectionWheel").transform;
 		TapThrough(tutorial.TutMessageBox.gameObject, () => wheel.localScale.x > 1.05f);
 		TapThrough(tutorial.TutMessageBox.gameObject, () => Alive().Count == 1);
@@ -265,11 +244,7 @@ public class CinematicTests : LevelTest
 	[Fact]
 	public void SurvivalKeepsSpawningHarderAndMoreEnemies()
 	{
-		Level("slevel1.0");
-		CinematicSurvival survival = Scenes.Make("Survival", Root.transform).AddComponent<CinematicSurvival>();
-		survival.EnemyTypes = new[] { Scenes.EnemyType(Vampire()) };
-		Root.GetComponentsInChildren<CheckpointManager>(true)[0].VirtualCheckpointCinematicScene = survival;
-		Start();
+		Load("slevel1.0");
 		Hero.MakePlayerUnhittable();
 		RunUntil(() => Alive().Count == 2, 3f);
 		for (int wave = 0; wave < 3; wave++)

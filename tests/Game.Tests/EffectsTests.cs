@@ -10,6 +10,7 @@ public class EffectsTests : GameTest
 	{
 		Scenes.Common();
 		Scenes.Make("Frank", null, "Player");
+		Scenes.Make("HUD", null, null, typeof(HUDRoot));
 		GameParticleController gpc = Scenes.ParticleController();
 		Engine.Step();
 		return gpc;

@@ -20,6 +20,18 @@ public abstract class LevelTest : GameTest
 	protected void Start()
 	{
 		Scenes.Activate(Root);
+		Settle();
+	}
+
+	/// <summary>The level as the start puts it in, with its own content; the hero settled.</summary>
+	protected void Load(string level)
+	{
+		Scenes.Level(level);
+		Settle();
+	}
+
+	void Settle()
+	{
 		Engine.Step(30);
 		Hero = Find<Player>();
 		Ems = EnemyManagementSystem.Instance;

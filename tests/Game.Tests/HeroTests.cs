@@ -157,7 +157,7 @@ public class HeroTests : GameTest
 		Prop prop = null;
 		StartLevel(WeaponName.Shotgun, root =>
 		{
-			prop = Scenes.Prop(root, new Vector3(1.2f, 1f, 0f), 200);
+			prop = Scenes.Prop(root, new Vector3(2.5f, 1f, 0f), 200);
 			prop.ChanceOfCollectable = prop.ChanceOfValuableCollectable = 1f;
 		});
 		tk2dSprite sprite = prop.Sprite.GetComponent<tk2dSprite>();
@@ -171,6 +171,7 @@ public class HeroTests : GameTest
 		Assert.Equal(0, prop.Energy);
 		Assert.True(prop.PiecesFlying.activeSelf && prop.DestructionSmoke.activeSelf);
 		// The cash drops at the prop and the hero walks over it.
+		Assert.Equal(2.5f, Find<Collectable>().transform.position.x, 1);
 		PressWheel(100f);
 		RunUntil(() => DataManager.Instance.NumberOfCoins > coins, 5f);
 		Assert.Equal(coins + 10, DataManager.Instance.NumberOfCoins);
@@ -441,17 +442,32 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
-	public void LevelEndUnlocksNextLevelSavesAndLoadsIt()
+	public void CampaignLevelIsWalkedThroughItsPickUpAndWaveToTheMapWithTheNextLevelUnlocked()
 	{
-		StartLevel(WeaponName.Shotgun, root => Scenes.Checkpoint(root, 1.5f, 0, null, Scenes.LevelEnd(root, 4f, "MainMenu", true)));
+		Application.LoadLevel("level0.0");
+		Engine.Run(2f);
+		Checkpoint wave = (Checkpoint)Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(Checkpoint)), c => ((Checkpoint)c).TotalNumEnemies > 0);
+		PressWheel(100f);
+		RunUntil(() => wave.CurrentlyBeingEnforced, 10f);
+		Press("DirectionWheel", false);
+		Assert.Equal(10, DataManager.Instance.NumberOfCoins);
+		while (wave.CurrentlyBeingEnforced)
+		{
+			Enemy e = null;
+			RunUntil(() => (e = Find<Enemy>()) != null || !wave.CurrentlyBeingEnforced, 10f);
+			e?.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(e.transform.position, 1000, false, MeleeHitType.Leftward, 1f, WeaponName.Katana));
+			Engine.Run(3f);
+		}
+		Assert.Equal(2, DataManager.Instance.Kills);
 		DataManager.Instance.Score = 1234;
 		PressWheel(100f);
-		RunUntil(() => LevelsLoaded.Contains("levelLoader"), 20f);
-		Engine.Step();
+		RunUntil(() => LevelsLoaded.Contains("MainMenu"), 30f);
 		Assert.Equal(1, DataManager.Instance.MaxLevelUnlocked);
-		Assert.Equal("MainMenu", DataManager.Instance.LevelToLoad);
-		Assert.True(DataManager.Instance.StartMainMenuInMap);
 		Assert.Equal(1234, DataManager.Instance.CumulativeCampaignHighscore);
+		Engine.Run(3f);
+		MapViewController map = Find<MapViewController>();
+		Assert.Equal(0f, map.LevelLocks[1].GetComponent<UIPanel>().alpha);
+		Assert.Equal(1f, map.LevelLocks[2].GetComponent<UIPanel>().alpha);
 		AssertNoErrors();
 	}
 
