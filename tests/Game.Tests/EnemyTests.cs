@@ -56,7 +56,7 @@ public abstract class LevelTest : GameTest
 	}
 
 	/// <summary>A hit as the hero's swing delivers it: to the enemy's weapon collider, upwards.</summary>
-	protected static void Hit(Enemy e, string message, int damage, WeaponName weapon = WeaponName.Katana, MeleeHitType type = MeleeHitType.Leftward)
+	internal static void Hit(Enemy e, string message, int damage, WeaponName weapon = WeaponName.Katana, MeleeHitType type = MeleeHitType.Leftward)
 	{
 		e.WeaponCollider.SendMessageUpwards(message, new WeaponDamageInfo(e.transform.position, damage, false, type, 1f, weapon));
 	}

@@ -455,7 +455,10 @@ public class HeroTests : GameTest
 		{
 			Enemy e = null;
 			RunUntil(() => (e = Find<Enemy>()) != null || !wave.CurrentlyBeingEnforced, 10f);
-			e?.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(e.transform.position, 1000, false, MeleeHitType.Leftward, 1f, WeaponName.Katana));
+			if (e != null)
+			{
+				LevelTest.Hit(e, "MeleeHit", 1000);
+			}
 			Engine.Run(3f);
 		}
 		Assert.Equal(2, DataManager.Instance.Kills);
