@@ -533,6 +533,7 @@ public class ActorCamera : Entity
 	public void PlayerChanged(GameObject player)
 	{
 		mPlayer = player.transform;
+		mPlayerObject = player.GetComponent<Player>();
 	}
 
 	/// <summary>
