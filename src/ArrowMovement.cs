@@ -8,8 +8,9 @@ public class ArrowMovement : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        // The event is added to the shared clip at runtime, so each instance started adds another
-        // event.
+        // The event is added to the shared clip at runtime, only once for all instances.
+        foreach (AnimationEvent existing in animation["ArrowMovement"].clip.events)
+            if (existing.functionName == "Sound") return;
         AnimationEvent ev = new AnimationEvent();
         ev.functionName = "Sound";
         ev.time = 0;
