@@ -70,9 +70,13 @@ public class AtlasSwitch : MonoBehaviour
       else
         ScreenSize = ForcedScreenSize;
     }
+    else
+      IsTablet = IsTabletDevice();
 
     if( ForceIs43 )
       Is43 = true;
+    else
+      Is43 = Is43AspectRatio();
 
     if( ForceIsPowerful )
       IsPowerful = true;

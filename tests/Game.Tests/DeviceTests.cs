@@ -78,7 +78,9 @@ public class DeviceTests : GameTest
 		Assert.Equal("Hero HDLC", hero.mainTexture.name);
 		Assert.Equal("Hero HDLC mask", hero.GetTexture("_Mask").name);
 		Assert.Equal("==/Alpha Green", hero.shader.name);
-		Assert.False(AtlasSwitch.IsTablet);
+		// The stand-in screen, 1024x768 at 96 dpi, is a 13.3-inch 4:3 screen.
+		Assert.True(AtlasSwitch.IsTablet && AtlasSwitch.Is43);
+		Assert.Equal(AtlasSwitch.MaxScreenSize, AtlasSwitch.ScreenSize);
 
 		GameObject sd = new GameObject("SD"), hd = new GameObject("HD"), uhd = new GameObject("UHD");
 		ResolutionObjectChooser chooser = Made("Chooser", go =>
