@@ -42,6 +42,8 @@ public class Collectable : Entity
 
     public void Generate()
     {
+        foreach (MeshRenderer mr in mRenderers)
+            mr.enabled = true;
         if (mAnimation != null)
             mAnimation.Play();
         // The id is kept so Reset and a pickup can stop the blink timer.
