@@ -5,6 +5,7 @@ public class DisableIfAndroid : MonoBehaviour
     void Awake()
     {
         // Runs in Awake, so the object is inactive before Start or its first frame.
-        gameObject.SetActive(false);
+        if (Application.platform == RuntimePlatform.Android)
+            gameObject.SetActive(false);
     }
 }

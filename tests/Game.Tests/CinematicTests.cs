@@ -370,7 +370,11 @@ public class CinematicTests : LevelTest
 		{
 			go.SetActive(true);
 		}
-		Assert.False(androidOnly.activeSelf);
+		Assert.True(androidOnly.activeSelf);
+		Application.platform = RuntimePlatform.Android;
+		GameObject onAndroid = Part("Android only", 0f, typeof(DisableIfAndroid));
+		onAndroid.SetActive(true);
+		Assert.False(onAndroid.activeSelf);
 		Assert.False(rich.activeSelf);
 		Engine.Run(0.2f);
 		Assert.True(smoke.activeSelf);
