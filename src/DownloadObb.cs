@@ -42,12 +42,12 @@ public class DownloadObb : MonoBehaviour
   IEnumerator LoadLevel()
   {
     string mainPath;
-    // Polls once a second, with no limit, until the path is non-null.
+    // Polls once a second, with no limit, until the path is non-empty.
     do
     {
       yield return new WaitForSeconds(1);
       mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
-    } while (mainPath == null);
+    } while (string.IsNullOrEmpty(mainPath));
     Application.LoadLevel("Intro"); //Wait for file to be fully downloaded
   }
 }
