@@ -70,6 +70,7 @@ public class FinanceBoss : Enemy
     
     // ControlledWalk keeps LateUpdate from retargeting the agent onto the player, so MoveTo can
     // bring the boss to the ATM.
+    StopJob(mIdleJobId);
     mCurrentState = EnemyState.ControlledWalk;
     MoveTo(new Vector3(ATMPos.x, mTransform.position.y, ATMPos.z), FixATM);
   }
