@@ -91,7 +91,10 @@ public class GUIManager : Entity
 
     IEnumerator ExchangeCo(string oldGui, string newGui, bool activateControls)
     {
-        ActivateControls(oldGui, false);
+        if (activateControls)
+        {
+            ActivateControls(oldGui, false);
+        }
         God.Instance.FadeOut(0.2f);
         yield return new WaitForSeconds(0.2f);
         Activate(oldGui, false);
