@@ -231,6 +231,9 @@ public class GameParticleController: Entity {
 	GameObject mPlasmagunBallAndRay;
 	long mGrowBallJobId = -1;
 	bool mIsRay = false;
+	ParticleEmitter mGrowEmitter;
+	float mGrowMinSize;
+	float mGrowMaxSize;
 	
 	#endregion
 	
@@ -766,6 +769,7 @@ public class GameParticleController: Entity {
 		// Stopping the job first keeps its later Stop and Destroy calls from hitting an object
 		// this method already returns to the pool.
 		this.StopJob(mShockwaveJobId);
+		this.DoingBirdShockWave = false;
 		StartJob(BirdShockwaveStopCo(),
 		         true, true, true);
 	}
@@ -952,6 +956,9 @@ public class GameParticleController: Entity {
 		// remember original
 		float minSize = pe.minSize;
 		float maxSize = pe.maxSize;
+		mGrowEmitter = pe;
+		mGrowMinSize = minSize;
+		mGrowMaxSize = maxSize;
 		// delta 
 		float minSizeDelta = minSize * 3f;
 		float maxSizeDelta = maxSize * 3f;
@@ -967,6 +974,9 @@ public class GameParticleController: Entity {
 		}
 		pe.minSize = minSize;
 		pe.maxSize = maxSize;
+		if(mGrowEmitter == pe) {
+			mGrowEmitter = null;
+		}
 	}
 	public void PlasmagunStopBallLoop() {
 		// Unlike the other jobs this one is started with false as the last flag.
@@ -975,6 +985,11 @@ public class GameParticleController: Entity {
 	IEnumerator StopBallLoopCo() {
 		// Stopping growth first stops it from raising sizes on a ball that is being pooled.
 		StopJob(mGrowBallJobId);
+		if(mGrowEmitter != null) {
+			mGrowEmitter.minSize = mGrowMinSize;
+			mGrowEmitter.maxSize = mGrowMaxSize;
+			mGrowEmitter = null;
+		}
 		if(!mIsRay) {
 			if(mPlasmagunBall != null) {
 				PlasmaGunTrail pgt = mPlasmagunBall.GetComponent<PlasmaGunTrail>();
