@@ -230,12 +230,18 @@ public class PauseMenuViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only Resume and Quit colliders are toggled; both buttons must still exist.
+    /// Only Resume and Quit colliders are toggled; a button that was destroyed is skipped.
     /// </summary>
     void ActivateButtons(bool activate)
     {
-        ResumeButton.GetComponent<Collider>().enabled = activate;
-        QuitButton.GetComponent<Collider>().enabled = activate;
+        if (ResumeButton != null)
+        {
+            ResumeButton.GetComponent<Collider>().enabled = activate;
+        }
+        if (QuitButton != null)
+        {
+            QuitButton.GetComponent<Collider>().enabled = activate;
+        }
     }
 
     void QuitButtonPress(GameObject go)
