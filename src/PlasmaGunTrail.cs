@@ -58,8 +58,15 @@ public class PlasmaGunTrail : MonoBehaviour
 	/// </summary>
 	public void Shoot() 
 	{
+		if (mIsPlayingHitEffect && mHitPropEffect != null)
+		{
+			mHitPropEffect.GetComponent<ParticleSystem>().Stop(true);
+			ObjectPoolController.Destroy(mHitPropEffect);
+			mHitPropEffect = null;
+		}
 		mIsPlayingHitEffect = false;
 		mIsStopping = false;
+		OffsetVector.x = 10;
 		
 		BallEmitter.minSize = mMinSize;
 		BallEmitter.maxSize = mMaxSize;
