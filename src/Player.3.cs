@@ -50,11 +50,13 @@ public partial class Player : Actor
 	
 	protected IEnumerator MoveToCo(Vector3 pos, System.Action reachedDestinationCallback)
 	{
-		// A fresh NavMeshAgent is added for each walk and destroyed on arrival, so path following
+		// A NavMeshAgent is added for each walk (or one left by a retargeted walk is reused) and destroyed on arrival, so path following
 		// only takes effect during a MoveTo. The very high acceleration gives instant top speed,
 		// and an angular speed of 0 stops the agent from rotating the hero, since facing comes
 		// from the scale instead.
-		var agent = gameObject.AddComponent<UnityEngine.NavMeshAgent>();
+		var agent = gameObject.GetComponent<UnityEngine.NavMeshAgent>();
+		if(agent == null)
+			agent = gameObject.AddComponent<UnityEngine.NavMeshAgent>();
 		agent.speed = 1.5f;
       	agent.acceleration = 4000;
     	agent.angularSpeed = 0;
@@ -234,9 +236,10 @@ public partial class Player : Actor
 					// Dividing the horizontal step by its own absolute value leaves only its sign
 					// (+1 or -1), and the next line scales it back to full speed. While air
 					// attacking, the hero drifts at a fixed horizontal speed whatever the wheel
-					// angle, with no depth movement. When the sine is zero this divides zero by
-					// zero.
-					totalSpeed.x = (Speed.x * Time.deltaTime * -Mathf.Sin(DragSpin.TargetAngle * Mathf.Deg2Rad)) / Mathf.Abs(Speed.x * Time.deltaTime * -Mathf.Sin(DragSpin.TargetAngle * Mathf.Deg2Rad));
+					// angle, with no depth movement. When the sine is zero there is no horizontal
+					// drift.
+					float airStep = Speed.x * Time.deltaTime * -Mathf.Sin(DragSpin.TargetAngle * Mathf.Deg2Rad);
+					totalSpeed.x = airStep != 0 ? airStep / Mathf.Abs(airStep) : 0;
 					totalSpeed.x *= (Speed.x * Time.deltaTime);
 				}
 			}
@@ -597,8 +600,12 @@ public partial class Player : Actor
 				// Strikes wait until the hero is high enough.
 				while(mTransform.position.y < MinHeightToAirStrike)
 				{
+					if(mYMovement < 0)
+						break;
 					yield return null;
 				}
+				if(mTransform.position.y < MinHeightToAirStrike)
+					break;
 				
 				// After the weapon's MaxSwingsWhileInAirWithoutHittingEnemy swings, more swings
 				// are only allowed while the last one connected. Eight swings is a hard cap in all

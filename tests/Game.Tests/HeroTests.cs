@@ -39,12 +39,12 @@ public class HeroTests : GameTest
 		Press(tag, false);
 	}
 
-	/// <summary>A touch pressed on the direction wheel, dx pixels right of its centre.</summary>
-	protected static void PressWheel(float dx)
+	/// <summary>A touch pressed on the direction wheel, dx pixels right of its centre and dy above it.</summary>
+	protected static void PressWheel(float dx, float dy = 0f)
 	{
 		GameObject wheel = GameObject.FindGameObjectWithTag("DirectionWheel");
 		Vector3 centre = GameObject.FindGameObjectWithTag("Ingame GUI Camera").camera.WorldToScreenPoint(wheel.transform.position);
-		UICamera.lastTouchPosition = new Vector2(centre.x + dx, centre.y);
+		UICamera.lastTouchPosition = new Vector2(centre.x + dx, centre.y + dy);
 		Press("DirectionWheel", true);
 	}
 
@@ -121,6 +121,23 @@ public class HeroTests : GameTest
 		}
 		Assert.True(peaks[0] > 0.5f);
 		Assert.True(peaks[1] > peaks[0] + 0.5f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SwingPressedInAJumpTooLowToStrikeStillLands()
+	{
+		Player hero = StartLevel(WeaponName.Bat);
+		hero.MinHeightToAirStrike = 1.5f;
+		float top = hero.Position.y, x = hero.Position.x;
+		PressAndRelease("JumpButton");
+		RunUntil(() => hero.Position.y > 0.2f);
+		PressAndRelease("AttackButton");
+		// The wheel held straight up steers at angle 0: no sideways drift.
+		PressWheel(0f, 100f);
+		RunUntil(() => { top = Math.Max(top, hero.Position.y); return !hero.IsJumping(); }, 5f);
+		Assert.True(top < hero.MinHeightToAirStrike);
+		Assert.Equal(x, hero.Position.x);
 		AssertNoErrors();
 	}
 
