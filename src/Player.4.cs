@@ -141,7 +141,8 @@ public partial class Player : Actor {
                     }
                 }
             }else {
-                if (AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingTime > 0f && wasPlayingStopShootingAnim) {
+                if (AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingTime > 0f && wasPlayingStopShootingAnim &&
+                AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingNonMoving != string.Empty) {
                     // The non-moving stop-shooting clip starts from the saved time so the weapon
                     // doesn't jump back to its first frame.
                     ActorBA[AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingNonMoving].time = mStopContinuousAnimationTime;
