@@ -290,7 +290,8 @@ public partial class Player : Actor {
       // stop clips to mStopContinuousAnimationTime, so the stop sounds do not play twice.
       if (mIsStopShooting) {
         ActorBA[AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShooting].time = mStopContinuousAnimationTime;
-        ActorBA[AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingNonMoving].time = mStopContinuousAnimationTime;
+        if (AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingNonMoving != "")
+          ActorBA[AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].FireArmAnimations.StopShootingNonMoving].time = mStopContinuousAnimationTime;
       } else {
         mIsStopShooting = true;
 
