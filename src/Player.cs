@@ -349,7 +349,10 @@ public partial class Player : Actor
 
         // Registered death callbacks run right away while the menu waits two seconds; with no
         // callback registered this delegate is null.
-        mPlayerDeathDelegates();
+        if (mPlayerDeathDelegates != null)
+        {
+            mPlayerDeathDelegates();
+        }
     }
 
     private IEnumerator PresentDeathMenu()
