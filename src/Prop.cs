@@ -291,13 +291,13 @@ public class Prop : Entity
     }
 
     /// <summary>
-    /// Splash damage grows with distance from the blast, up to 1.5x at 2.25 units or more. For
-    /// example, 0.75 units gives 0.5x. It is applied even when the prop is not Hittable.
+    /// Splash damage shrinks with distance from the blast, from 1.5x at the blast to none at 2.25
+    /// units or more. For example, 0.75 units gives 1x. It is applied even when the prop is not Hittable.
     /// </summary>
     public void MissileCollision(WeaponDamageInfo info)
     {
         float originalDistance = Vector3.Magnitude(mTransform.position - info.Position);
-        float damageFactor = Mathf.Clamp(originalDistance / 1.5f, 0f, 1.5f);
+        float damageFactor = Mathf.Clamp(1.5f - originalDistance / 1.5f, 0f, 1.5f);
         float damage = info.Damage * damageFactor;
 
         Damage((int)damage, false);

@@ -562,9 +562,11 @@ public class HeroTests : GameTest
 	[Fact]
 	public void BazookaMissileBlastsThePropAhead()
 	{
-		(int damage, int used, _) = Fire(WeaponName.Bazooka, 0.1f);
+		(int damage, int used, int behind) = Fire(WeaponName.Bazooka, 0.1f);
 		Assert.Equal(1, used);
 		Assert.True(damage >= DataManager.Instance.GetWeapon(WeaponName.Bazooka).DamagePerRound[0]);
+		// The blast's splash shrinks with distance: the prop behind takes less.
+		Assert.InRange(behind, 1, damage - 1);
 	}
 
 	/// <summary>Pellets go through an enemy (its shotgun collider) to the prop behind it, whichever way the hero faces.</summary>
