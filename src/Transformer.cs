@@ -737,13 +737,13 @@ public class Transformer : Enemy
 	//--------------------------------------------------------------
 	public override void MissileCollision(WeaponDamageInfo info)
 	{
-		// Damage is applied before the Hittable check, so a missile damages the boss even while it
-		// is not hittable.
+		// Damage shrinks with distance from the detonation. It is applied before the Hittable
+		// check, so a missile damages the boss even while it is not hittable.
 		float distToDetonation = Vector3.Magnitude(mTransform.position - info.Position);
 		float interpolation = Mathf.Clamp(distToDetonation/2F, 0F, 1f);
 		float damageDealt = info.Damage - info.Damage*interpolation;
 		
-		Damage(info.Damage);
+		Damage((int)damageDealt);
 		
 		if(!Hittable) return;
 

@@ -46,6 +46,12 @@ public class BossTests : GameTest
 		boss.WeaponCollider.SendMessageUpwards("MeleeHit", new WeaponDamageInfo(boss.transform.position, damage, false, MeleeHitType.Leftward, 0f, WeaponName.Katana));
 	}
 
+	/// <summary>A 300-damage missile blast one unit from the boss: half of it reaches him.</summary>
+	static void Missile(Enemy boss)
+	{
+		boss.EnemyCollider.SendMessageUpwards("MissileCollision", new WeaponDamageInfo(boss.transform.position + Vector3.right, 300, WeaponName.Bazooka));
+	}
+
 	/// <summary>The boss's death: his achievement, the bar hidden, the kill counted; his drops, and he is gone.</summary>
 	static void Dies(Enemy boss, string achievement)
 	{
@@ -100,6 +106,8 @@ public class BossTests : GameTest
 		Hit(boss, 300);
 		Assert.Equal(0.5f, Bar.fillAmount);
 		Assert.True(boss.ActorBA.IsPlaying("rotating_loop_t2"));
+		Missile(boss);
+		Assert.Equal(0.25f, Bar.fillAmount);
 		Hit(boss, 300);
 		Dies(boss, "grp.PuttingTrashOut");
 		Assert.True(DataManager.Instance.PuttingTrashOut);
