@@ -81,15 +81,16 @@ public class UIFadeButton : MonoBehaviour
 			{
 				sprite.MakePixelPerfect();
 			}
+			bool wasActive = t.gameObject.activeSelf;
 			t.gameObject.SetActive(false);
-			t.gameObject.SetActive(true);
+			t.gameObject.SetActive(wasActive);
 		}
 	}
 	void Start()
 	{
 
 		// The overlay stays hidden until a hover or press shows it.
-		tweenTarget.SetActive(false);
+		if (tweenTarget != null) tweenTarget.SetActive(false);
 		
 		PixelPerfect();
 
@@ -180,7 +181,7 @@ public class UIFadeButton : MonoBehaviour
 			tweenTarget.SetActive(true);
 			// Alpha is nudged off zero, because Update hides the target whenever alpha is exactly
 			// 0 and would hide it again straight away.
-			if (mWidget.color.a == 0)
+			if (mWidget != null && mWidget.color.a == 0)
 			{
 				Color col = mWidget.color;
 				col.a = 0.001f;
@@ -220,7 +221,7 @@ public class UIFadeButton : MonoBehaviour
 		if (isOver && enabled)
 		{
 			tweenTarget.SetActive(true);
-			if (mWidget.color.a == 0)
+			if (mWidget != null && mWidget.color.a == 0)
 			{
 				Color col = mWidget.color;
 				col.a = 0.001f;
