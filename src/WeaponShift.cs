@@ -124,7 +124,7 @@ public class WeaponShift : Entity {
         {
             // A release without a full flick counts as a tap, and the side of the wheel that was
             // hit picks the direction.
-            if(mCurrentDragDelta < DragThreshold && mCurrentDragDelta > -DragThreshold)
+            if(!mFlicked && mCurrentDragDelta < DragThreshold && mCurrentDragDelta > -DragThreshold)
             {
                 Slide(UICamera.lastHit.point.y<=-0.02515477f);
                 StopJob(mActivateWeaponJobId);

@@ -210,6 +210,15 @@ public class HeroTests : GameTest
 		Assert.Equal(WeaponName.Bat, hero.WeaponBeingUsed);
 		Assert.Equal(WeaponName.Bat, DataManager.Instance.WeaponBeingUsed);
 		Assert.Equal(DataManager.Instance.GetWeaponIconString(WeaponName.Bat), GameObject.FindGameObjectWithTag("WeaponIcon2").GetComponent<UISprite>().spriteName);
+
+		// A flick that just passes the threshold turns the wheel once; its release is no tap.
+		Press("WeaponShiftButton", true);
+		wheel.SendMessage("OnDrag", new Vector2(0f, 6f));
+		wheel.SendMessage("OnDrag", new Vector2(0f, 6f));
+		Press("WeaponShiftButton", false);
+		Engine.Run(3f);
+		WeaponName[] equipped = hero.EquippedWeapons;
+		Assert.Equal(equipped[(Array.IndexOf(equipped, WeaponName.Bat) + 1) % equipped.Length], hero.WeaponBeingUsed);
 		AssertNoErrors();
 	}
 
