@@ -804,15 +804,15 @@ public class FinanceBoss : Enemy
   
   public override void MissileCollision(WeaponDamageInfo info)
   {
-    // The damage falloff is 0 at the blast centre and full at 2 units or more; at 1 unit it would
-    // keep half of info.Damage.
+    // The damage falloff is 0 at the blast centre and full at 2 units or more; at 1 unit it
+    // keeps half of info.Damage.
     float distToExplosion = Vector3.Magnitude(mTransform.position - info.Position);
     float distProportional = Mathf.Clamp(distToExplosion / 2f, 0f, 1f);
     float damage = info.Damage - info.Damage * distProportional;
     
     if (mFixingATM)
     {
-      Damage(info.Damage);
+      Damage((int)damage);
     }
     
     if (Hittable)

@@ -88,6 +88,8 @@ public class BossTests : GameTest
 		RunUntil(() => boss.ActorBA.IsPlaying("mb"));
 		Hit(boss, 300);
 		Assert.Equal(0.5f, Bar.fillAmount);
+		Missile(boss);
+		Assert.Equal(0.25f, Bar.fillAmount);
 		Hit(boss, 300);
 		Dies(boss, "grp.MVA");
 		Assert.True(DataManager.Instance.MVA);
