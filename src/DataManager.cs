@@ -1230,37 +1230,37 @@ public class DataManager : MonoBehaviour
 		// Every WeaponName value, including Nada, is enumerated. mWeaponsLevel is sized by the
 		// enum count, so the checks in GetWeaponLevel and SetWeaponLevel hold for any defined
 		// value.
-		WeaponName[] array = (WeaponName[])System.Enum.GetValues(typeof(WeaponName));
+		WeaponName[] weaponNames = (WeaponName[])System.Enum.GetValues(typeof(WeaponName));
 		
 		mWeaponNameToWeaponIconString = new Dictionary<WeaponName, string>();
-		for(int i = 0; i < array.Length; i++)
+		for(int i = 0; i < weaponNames.Length; i++)
 		{
-			if(array[i] != WeaponName.Nada)
+			if(weaponNames[i] != WeaponName.Nada)
 			{
 				// The icon name is built from the enum name, for example "Shotgun icon". Renaming
 				// an enum member changes the icon name it looks up.
-				mWeaponNameToWeaponIconString.Add(array[i], array[i] + " icon");
+				mWeaponNameToWeaponIconString.Add(weaponNames[i], weaponNames[i] + " icon");
 			}
 			else
 			{
 				// Nada maps to the empty-slot icon, so every equipped slot, empty or not, has an
 				// icon.
-				mWeaponNameToWeaponIconString.Add(array[i], "Weapon slot");
+				mWeaponNameToWeaponIconString.Add(weaponNames[i], "Weapon slot");
 			}
 		}
 		
 		mWeaponNameToAmmoIconString = new Dictionary<WeaponName, string>();
-		for(int i = 0; i < array.Length; i++)
+		for(int i = 0; i < weaponNames.Length; i++)
 		{
 			// Nada gets no ammo icon. GetAmmoIconString(Nada) therefore throws
 			// KeyNotFoundException.
-			if(array[i] != WeaponName.Nada)
+			if(weaponNames[i] != WeaponName.Nada)
 			{
-				mWeaponNameToAmmoIconString.Add(array[i], array[i] + " ammo icon");
+				mWeaponNameToAmmoIconString.Add(weaponNames[i], weaponNames[i] + " ammo icon");
 			}
 		}
 			
-		int totalWeapons = array.Length;
+		int totalWeapons = weaponNames.Length;
 		mWeaponsLevel = new int[totalWeapons];
 		
 		mEquippedWeapons = new List<WeaponName>();
@@ -3857,14 +3857,14 @@ public class DataManager : MonoBehaviour
 				int totalWeaponsCurrentAmmoCloud = 0;
 				for(int i = 0; i < total; i++)
 				{
-					int level = EncryptedPlayerPrefs.GetInt("POWCA" + i);
-					totalWeaponsCurrentAmmo += level;
+					int ammo = EncryptedPlayerPrefs.GetInt("POWCA" + i);
+					totalWeaponsCurrentAmmo += ammo;
 				}
 				
 				for(int i = 0; i < total; i++)
 				{
-					int level = EncryptedPlayerPrefsCloud.GetInt("POWCA" + i);
-					totalWeaponsCurrentAmmoCloud += level;
+					int ammo = EncryptedPlayerPrefsCloud.GetInt("POWCA" + i);
+					totalWeaponsCurrentAmmoCloud += ammo;
 				}
 				
 				if(totalWeaponsCurrentAmmo > totalWeaponsCurrentAmmoCloud)
