@@ -354,7 +354,7 @@ public class DataManager : MonoBehaviour
 		{
 			// Returns a copy. Changing the array does not change the equipped list; use
 			// EquipWeapon and UnequipWeapon instead.
-			return (WeaponName[])mEquippedWeapons.ToArray();
+			return mEquippedWeapons.ToArray();
 		}
 	}
 	
@@ -2538,11 +2538,11 @@ public class DataManager : MonoBehaviour
 		
 		bazooka.DamagePerRound = new int[5];
 		// 80*20 gives 1600 damage per round at level 1, and this reaches 2400 at level 5.
-		bazooka.DamagePerRound[0] = (int)(80*20);
-		bazooka.DamagePerRound[1] = (int)(90*20);
-		bazooka.DamagePerRound[2] = (int)(90*20);
-		bazooka.DamagePerRound[3] = (int)(100*20);
-		bazooka.DamagePerRound[4] = (int)(120*20);
+		bazooka.DamagePerRound[0] = 80*20;
+		bazooka.DamagePerRound[1] = 90*20;
+		bazooka.DamagePerRound[2] = 90*20;
+		bazooka.DamagePerRound[3] = 100*20;
+		bazooka.DamagePerRound[4] = 120*20;
 		
 		bazooka.EnergySpentJumping = new float[5];
 		bazooka.EnergySpentJumping[0] = 1f;
