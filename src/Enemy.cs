@@ -367,9 +367,9 @@ public class Enemy : Actor
 		mInitShadowScale = mShadowTransform.localScale;
 		// Points are a tenth of the energy at Start, for example 50 energy gives 5 points.
 		mPoints = mCurrentEnergy / 10;
-		float x = mCamera.camera.ViewportToScreenPoint(new Vector3(1f, 0f, 0f)).x;
+		float rightEdgeScreenX = mCamera.camera.ViewportToScreenPoint(new Vector3(1f, 0f, 0f)).x;
 		// Half of the camera's viewport width, measured in world x units.
-		mHalfAScreenXInWorldCoordinates = (mCamera.camera.ScreenToWorldPoint(new Vector3(x, 0f, 0f)).x - mCamera.camera.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)).x) / 2f;
+		mHalfAScreenXInWorldCoordinates = (mCamera.camera.ScreenToWorldPoint(new Vector3(rightEdgeScreenX, 0f, 0f)).x - mCamera.camera.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)).x) / 2f;
 		Hash = GetHashCode();
 	}
 
@@ -390,21 +390,21 @@ public class Enemy : Actor
 			mNavMeshAgent.speed = AgentSpeed;
 			if (mTransform.position.x < mPlayerTransform.position.x)
 			{
-				Vector3 vector = mPlayerTransform.position - mAttackingDistanceVec;
+				Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
 				if (this is Thrower)
 				{
-					vector = CheckpointManager.Instance.GetInCheckpointDestination(vector);
+					destination = CheckpointManager.Instance.GetInCheckpointDestination(destination);
 				}
-				mNavMeshAgent.SetDestination(vector);
+				mNavMeshAgent.SetDestination(destination);
 			}
 			else
 			{
-				Vector3 vector = mPlayerTransform.position + mAttackingDistanceVec;
+				Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
 				if (this is Thrower)
 				{
-					vector = CheckpointManager.Instance.GetInCheckpointDestination(vector);
+					destination = CheckpointManager.Instance.GetInCheckpointDestination(destination);
 				}
-				mNavMeshAgent.SetDestination(vector);
+				mNavMeshAgent.SetDestination(destination);
 			}
 			mLastPos = mTransform.position;
 			mIsBeingAirHit = false;
@@ -527,24 +527,24 @@ public class Enemy : Actor
 
 	protected virtual bool IsPlayerCloseEnoughToAttack(float overrideXDistance = 0f)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float extraXDistance = 0f;
+		float extraZDistance = 0f;
 		if (mGotEnraged)
 		{
-			num = AdditionalXDistance;
-			num2 = AdditionalZDistance;
+			extraXDistance = AdditionalXDistance;
+			extraZDistance = AdditionalZDistance;
 		}
 		if (overrideXDistance == 0f)
 		{
 			// An enraged enemy reaches farther by the additional distances. An override replaces
 			// only the x reach, never the z reach.
-			if (Mathf.Abs(mTransform.position.x - mPlayerTransform.position.x) <= AttackingXDistance + num && Mathf.Abs(mTransform.position.z - mPlayerTransform.position.z) <= AttackingZDistance + num2)
+			if (Mathf.Abs(mTransform.position.x - mPlayerTransform.position.x) <= AttackingXDistance + extraXDistance && Mathf.Abs(mTransform.position.z - mPlayerTransform.position.z) <= AttackingZDistance + extraZDistance)
 			{
 				return true;
 			}
 			return false;
 		}
-		if (Mathf.Abs(mTransform.position.x - mPlayerTransform.position.x) <= overrideXDistance && Mathf.Abs(mTransform.position.z - mPlayerTransform.position.z) <= AttackingZDistance + num2)
+		if (Mathf.Abs(mTransform.position.x - mPlayerTransform.position.x) <= overrideXDistance && Mathf.Abs(mTransform.position.z - mPlayerTransform.position.z) <= AttackingZDistance + extraZDistance)
 		{
 			return true;
 		}
@@ -728,21 +728,21 @@ public class Enemy : Actor
 		mLastPos = mTransform.position;
 		if (mTransform.position.x < mPlayerTransform.position.x)
 		{
-			Vector3 vector = mPlayerTransform.position - mAttackingDistanceVec;
+			Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
 			if (this is Thrower)
 			{
-				vector = CheckpointManager.Instance.GetInCheckpointDestination(vector);
+				destination = CheckpointManager.Instance.GetInCheckpointDestination(destination);
 			}
-			mNavMeshAgent.SetDestination(vector);
+			mNavMeshAgent.SetDestination(destination);
 		}
 		else
 		{
-			Vector3 vector = mPlayerTransform.position + mAttackingDistanceVec;
+			Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
 			if (this is Thrower)
 			{
-				vector = CheckpointManager.Instance.GetInCheckpointDestination(vector);
+				destination = CheckpointManager.Instance.GetInCheckpointDestination(destination);
 			}
-			mNavMeshAgent.SetDestination(vector);
+			mNavMeshAgent.SetDestination(destination);
 		}
 		// Waits a frame after SetDestination before resuming the agent.
 		yield return null;
@@ -1430,14 +1430,14 @@ public class Enemy : Actor
 			case MeleeHitType.Downward:
 			{
 				yield return new WaitForSeconds(0.1f);
-				float dirX4 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				float dirY4 = -0.05f;
-				randX += dirX4;
-				randY += dirY4;
+				float dirX = UnityEngine.Random.Range(-0.05f, 0.05f);
+				float dirY = -0.05f;
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 4, 10, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				yield return new WaitForSeconds(0.1f);
-				randX += dirX4;
-				randY += dirY4;
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 2, 6, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				break;
 			}
@@ -1445,34 +1445,34 @@ public class Enemy : Actor
 			case MeleeHitType.Rightward:
 			{
 				yield return new WaitForSeconds(0.1f);
-				float dirX3 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				float dirY3 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				randX += dirX3;
-				randY += dirY3;
+				float dirX = UnityEngine.Random.Range(-0.05f, 0.05f);
+				float dirY = UnityEngine.Random.Range(-0.05f, 0.05f);
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 4, 10, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				yield return new WaitForSeconds(0.1f);
-				randX += dirX3;
-				randY += dirY3;
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 2, 6, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				break;
 			}
 			case MeleeHitType.KO:
 			{
 				yield return new WaitForSeconds(0.05f);
-				float dirX2 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				float dirY2 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				randX += dirX2;
-				randY += dirY2;
+				float dirX = UnityEngine.Random.Range(-0.05f, 0.05f);
+				float dirY = UnityEngine.Random.Range(-0.05f, 0.05f);
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 4, 10, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				yield return new WaitForSeconds(0.05f);
 				// The KO case undoes the first drift before rolling a new one, so the second splat
 				// is not offset twice.
-				randX -= dirX2;
-				randY -= dirY2;
-				dirX2 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				dirY2 = UnityEngine.Random.Range(-0.05f, 0.05f);
-				randX += dirX2;
-				randY += dirY2;
+				randX -= dirX;
+				randY -= dirY;
+				dirX = UnityEngine.Random.Range(-0.05f, 0.05f);
+				dirY = UnityEngine.Random.Range(-0.05f, 0.05f);
+				randX += dirX;
+				randY += dirY;
 				GameParticleController.Instance.Splat(-1f * -mPlayerTransform.localScale.x, 3f * -mPlayerTransform.localScale.x, 2f, 4f, 2, 6, new Vector3(randX, randY, 0f) + BloodOffset, parent, inCartoonPlane);
 				break;
 			}
@@ -1671,13 +1671,13 @@ public class Enemy : Actor
 			{
 				// Bazooka and bird kills pick a higher- or lower-impact blown death with equal
 				// chance. rand stays 0 here and is clamped into range later.
-				int rand2 = UnityEngine.Random.Range(0, 2);
-				if (rand2 < 1)
+				int impactRoll = UnityEngine.Random.Range(0, 2);
+				if (impactRoll < 1)
 				{
 					KOMove = true;
 					higherImpact = true;
 				}
-				else if (rand2 < 2)
+				else if (impactRoll < 2)
 				{
 					KOMove = true;
 					higherImpact = false;
@@ -1685,13 +1685,13 @@ public class Enemy : Actor
 			}
 			else if (weapon == WeaponName.Chainsaw)
 			{
-				int rand2 = UnityEngine.Random.Range(0, 3);
-				if (rand2 < 1)
+				int impactRoll = UnityEngine.Random.Range(0, 3);
+				if (impactRoll < 1)
 				{
 					KOMove = true;
 					higherImpact = true;
 				}
-				else if (rand2 < 2)
+				else if (impactRoll < 2)
 				{
 					KOMove = true;
 					higherImpact = false;
@@ -2216,22 +2216,22 @@ public class Enemy : Actor
 			// Root motion from the walk animation drives the agent. Only backward or zero x deltas
 			// on the motion bone count as movement; a positive delta (for example the loop
 			// wrapping) is dropped so the speed never spikes.
-			Vector3 vector2 = mMotion.localPosition - mLastMotionPos;
-			if (vector2.x <= 0f)
+			Vector3 motionDelta = mMotion.localPosition - mLastMotionPos;
+			if (motionDelta.x <= 0f)
 			{
 				mLastMotionPos = mMotion.localPosition;
 			}
 			else
 			{
 				mLastMotionPos = mMotion.localPosition;
-				vector2 = Vector3.zero;
+				motionDelta = Vector3.zero;
 			}
 			if (Time.deltaTime != 0f)
 			{
 				// Converts the per-frame bone travel into agent speed. A 0.02 step over a 0.016 s
 				// frame gives a speed of 1.25. The deltaTime check avoids dividing by zero while
 				// paused.
-				mNavMeshAgent.speed = Mathf.Abs(vector2.x) * (1f / Time.deltaTime);
+				mNavMeshAgent.speed = Mathf.Abs(motionDelta.x) * (1f / Time.deltaTime);
 			}
 			if (!mIsSliding)
 			{
@@ -2252,19 +2252,19 @@ public class Enemy : Actor
 		}
 		case EnemyState.Walk:
 		{
-			Vector3 vector = mMotion.localPosition - mLastMotionPos;
-			if (vector.x <= 0f)
+			Vector3 motionDelta = mMotion.localPosition - mLastMotionPos;
+			if (motionDelta.x <= 0f)
 			{
 				mLastMotionPos = mMotion.localPosition;
 			}
 			else
 			{
 				mLastMotionPos = mMotion.localPosition;
-				vector = Vector3.zero;
+				motionDelta = Vector3.zero;
 			}
 			if (Time.deltaTime != 0f)
 			{
-				mNavMeshAgent.speed = Mathf.Abs(vector.x) * (1f / Time.deltaTime);
+				mNavMeshAgent.speed = Mathf.Abs(motionDelta.x) * (1f / Time.deltaTime);
 			}
 			// Re-targets the player only once per TimeBetweenPathUpdates seconds rather than every
 			// frame.
