@@ -416,7 +416,7 @@ public class Enemy : Actor
 			mGotEnraged = false;
 			mIsDoingRageBite = false;
 			// Energy is scaled by difficulty: 50 at factor 1.2 gives 60.
-			mCurrentEnergy = (int)((float)Energy * mDifficultyFactor);
+			mCurrentEnergy = (int)(Energy * mDifficultyFactor);
 			mCurrentState = EnemyState.Walk;
 			FacePlayer();
 			// A ChanceOfSpawnInRage of 0 never spawns enraged; 1 always does.
@@ -462,7 +462,7 @@ public class Enemy : Actor
 		mIsGettingEnraged = false;
 		mGotEnraged = false;
 		mIsDoingRageBite = false;
-		mCurrentEnergy = (int)((float)Energy * mDifficultyFactor);
+		mCurrentEnergy = (int)(Energy * mDifficultyFactor);
 		mCurrentState = EnemyState.ControlledWalk;
 		PlayAnimation(WalkAnim);
 		FacePlayer();
@@ -637,7 +637,7 @@ public class Enemy : Actor
 					}
 					// Bite damage grows at half the difficulty rate. BiteEnergy 10 at difficulty
 					// 1.5 gives 10 × 1.25 = 12.5, truncated to 12.
-					mPlayer.Hit1Event((int)((float)BiteEnergy * (1f + (mDifficultyFactor - 1f) / 2f)));
+					mPlayer.Hit1Event((int)(BiteEnergy * (1f + (mDifficultyFactor - 1f) / 2f)));
 				}
 				else
 				{
@@ -701,7 +701,7 @@ public class Enemy : Actor
 				AudioController.Play("Snap");
 			}
 			// Uses the same difficulty-scaled bite damage as the normal attack.
-			mPlayer.Hit1Event((int)((float)BiteEnergy * (1f + (mDifficultyFactor - 1f) / 2f)));
+			mPlayer.Hit1Event((int)(BiteEnergy * (1f + (mDifficultyFactor - 1f) / 2f)));
 		}
 		else
 		{
@@ -1279,7 +1279,7 @@ public class Enemy : Actor
 		{
 			// Returns the gap only when the player stands to the right of the enemy with scale x
 			// 1, or to the left with scale x -1. In every other case it returns 0.
-			if ((double)mPlayerTransform.localScale.x == 1.0)
+			if (mPlayerTransform.localScale.x == 1.0)
 			{
 				result = mPlayerTransform.position.x - mTransform.position.x;
 			}
@@ -1288,7 +1288,7 @@ public class Enemy : Actor
 				result = 0f;
 			}
 		}
-		else if ((double)mPlayerTransform.localScale.x == -1.0)
+		else if (mPlayerTransform.localScale.x == -1.0)
 		{
 			result = mTransform.position.x - mPlayerTransform.position.x;
 		}
@@ -1952,7 +1952,7 @@ public class Enemy : Actor
 		// or more it deals 0.
 		float distance = Vector3.Magnitude(mTransform.position - info.Position);
 		float falloff = Mathf.Clamp(distance / 2f, 0f, 1f);
-		float damage = (float)info.Damage - (float)info.Damage * falloff;
+		float damage = info.Damage - info.Damage * falloff;
 		// Damage is applied before the Hittable check, so the hit always costs energy. The
 		// reaction is started only when the enemy is hittable.
 		Damage((int)damage, destructionSmoke: false);
