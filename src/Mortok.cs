@@ -299,13 +299,11 @@ public class Mortok : Enemy
             PlayAnimation(WalkAnim, PlayMode.StopAll);
             if(mTransform.position.x < mPlayerTransform.position.x)
             {
-                Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position - mAttackingDistanceVec);
             }
             else
             {
-                Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position + mAttackingDistanceVec);
             }
 
             yield return null;
@@ -340,13 +338,11 @@ public class Mortok : Enemy
             PlayAnimation("walk", PlayMode.StopAll);
             if(mTransform.position.x < mPlayerTransform.position.x)
             {
-                Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position - mAttackingDistanceVec);
             }
             else
             {
-                Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position + mAttackingDistanceVec);
             }
             
             yield return null;
@@ -405,13 +401,11 @@ public class Mortok : Enemy
             PlayAnimation(WalkAnim, PlayMode.StopAll);
             if(mTransform.position.x < mPlayerTransform.position.x)
             {
-                Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position - mAttackingDistanceVec);
             }
             else
             {
-                Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-                mNavMeshAgent.SetDestination(destination);
+                mNavMeshAgent.SetDestination(mPlayerTransform.position + mAttackingDistanceVec);
             }
 
             yield return null;

@@ -142,13 +142,11 @@ public class MrsSullivan : Enemy{
 		// Go to destination again
 		if( mTransform.position.x < mPlayerTransform.position.x )
 		{
-			Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-			mNavMeshAgent.SetDestination( destination );
+			mNavMeshAgent.SetDestination( mPlayerTransform.position - mAttackingDistanceVec );
 		}
 		else
 		{
-			Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-			mNavMeshAgent.SetDestination( destination );
+			mNavMeshAgent.SetDestination( mPlayerTransform.position + mAttackingDistanceVec );
 		}
 		
 		// If we got some time to become enraged, go for it
@@ -1124,13 +1122,11 @@ public class MrsSullivan : Enemy{
 			// Go to destination again
 			if( mTransform.position.x < mPlayerTransform.position.x )
 			{
-				Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-				mNavMeshAgent.SetDestination( destination );
+				mNavMeshAgent.SetDestination( mPlayerTransform.position - mAttackingDistanceVec );
 			}
 			else
 			{
-				Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-				mNavMeshAgent.SetDestination( destination );
+				mNavMeshAgent.SetDestination( mPlayerTransform.position + mAttackingDistanceVec );
 			}
 			
 			yield return null;
@@ -1189,13 +1185,11 @@ public class MrsSullivan : Enemy{
 			// Go to destination again
 			if( mTransform.position.x < mPlayerTransform.position.x )
 			{
-				Vector3 destination = mPlayerTransform.position - mAttackingDistanceVec;
-				mNavMeshAgent.SetDestination( destination );
+				mNavMeshAgent.SetDestination( mPlayerTransform.position - mAttackingDistanceVec );
 			}
 			else
 			{
-				Vector3 destination = mPlayerTransform.position + mAttackingDistanceVec;
-				mNavMeshAgent.SetDestination( destination );
+				mNavMeshAgent.SetDestination( mPlayerTransform.position + mAttackingDistanceVec );
 			}
 			
 			yield return null;
