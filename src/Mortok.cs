@@ -284,7 +284,7 @@ public class Mortok : Enemy
                 StartJob(DoViagra(), true, true, true);
             }
         }
-        else if(IsPlayerCloseEnoughToAttack(5) && Time.time - mLastTimeRan > 5)
+        else if(IsPlayerCloseEnoughToAttack(5) && Time.time - mLastTimeRan > TimeBetweenRuns)
         {
             mLastTimeRan = Time.time;
             StartJob(RunToPlayer(), true, true, true);
@@ -1269,7 +1269,7 @@ public class Mortok : Enemy
                             StartJob(DoViagra(), true, true, true);
                         }
                     }
-                    else if (IsPlayerCloseEnoughToAttack(5) && Time.time - mLastTimeRan > 5)
+                    else if (IsPlayerCloseEnoughToAttack(5) && Time.time - mLastTimeRan > TimeBetweenRuns)
                     {
                         mLastTimeRan = Time.time;
                         mIsWalking = false;
