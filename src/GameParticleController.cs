@@ -36,47 +36,47 @@ public class GameParticleController: Entity {
 	/// ones, are left alone.
 	/// </summary>
 	public void UnloadEverything() {
-		PoolableObject[] allPoolablesOfKind1 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.MeleeHitPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind1) {
+		PoolableObject[] meleeHitPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.MeleeHitPrefab, true);
+		foreach(PoolableObject poolableObject in meleeHitPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind2 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BillsPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind2) {
+		PoolableObject[] billsPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BillsPrefab, true);
+		foreach(PoolableObject poolableObject in billsPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind3 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.LoveHitPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind3) {
+		PoolableObject[] loveHitPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.LoveHitPrefab, true);
+		foreach(PoolableObject poolableObject in loveHitPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind4 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.CriticalHitPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind4) {
+		PoolableObject[] criticalHitPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.CriticalHitPrefab, true);
+		foreach(PoolableObject poolableObject in criticalHitPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
 		// One prefab per blood splat variant, so each variant's pool is cleared separately.
 		for(int i = 0; i < this.BloodSplats.Length; ++i) {
-			PoolableObject[] allPoolablesOfKind5 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BloodSplats[i], true);
-			foreach(PoolableObject poolableObject in allPoolablesOfKind5) {
+			PoolableObject[] bloodSplatPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BloodSplats[i], true);
+			foreach(PoolableObject poolableObject in bloodSplatPoolables) {
 				Destroy(poolableObject.gameObject);
 			}
 		}
-		PoolableObject[] allPoolablesOfKind6 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.Shockwave, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind6) {
+		PoolableObject[] shockwavePoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.Shockwave, true);
+		foreach(PoolableObject poolableObject in shockwavePoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind7 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BazookaBackRightSmoke, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind7) {
+		PoolableObject[] bazookaRightSmokePoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BazookaBackRightSmoke, true);
+		foreach(PoolableObject poolableObject in bazookaRightSmokePoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind8 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BazookaBackLeftSmoke, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind8) {
+		PoolableObject[] bazookaLeftSmokePoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.BazookaBackLeftSmoke, true);
+		foreach(PoolableObject poolableObject in bazookaLeftSmokePoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind9 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.SparksPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind9) {
+		PoolableObject[] sparksPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.SparksPrefab, true);
+		foreach(PoolableObject poolableObject in sparksPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
-		PoolableObject[] allPoolablesOfKind10 = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.ExplosionPrefab, true);
-		foreach(PoolableObject poolableObject in allPoolablesOfKind10) {
+		PoolableObject[] explosionPoolables = ObjectPoolController.GetAllPoolableObjectsOfMyKind(this.ExplosionPrefab, true);
+		foreach(PoolableObject poolableObject in explosionPoolables) {
 			Destroy(poolableObject.gameObject);
 		}
 	}

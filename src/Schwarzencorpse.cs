@@ -634,9 +634,9 @@ public class Schwarzencorpse : Enemy
 		
 		// Falloff is linear over 2 units: distance 0 takes full damage, 1 takes half, 2 or more
 		// takes none.
-		float extraDamage = Mathf.Clamp(distance / 2, 0, 1);
+		float falloff = Mathf.Clamp(distance / 2, 0, 1);
 		
-		float damage = info.Damage - (info.Damage * (extraDamage));
+		float damage = info.Damage - (info.Damage * (falloff));
 		
 		// The damage is cast to int, dropping any fraction.
 		Damage( (int)damage , false );
