@@ -1205,6 +1205,6 @@ public class FinanceBoss : Enemy
   {
     // Energy is the full amount, so the bar scales from 1 down to 0; for example 150 left of 600
     // gives a fill of 0.25. Registered in Start as an energy callback, so it runs on every change.
-    mBossHealthBar.fillAmount = (float)CurrentEnergy() / (float)Energy;
+    mBossHealthBar.fillAmount = (float)CurrentEnergy() / Energy;
   }
 }

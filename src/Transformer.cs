@@ -868,7 +868,7 @@ public class Transformer : Enemy
 	//--------------------------------------------------------------
 	// Updates the health bar, and transitions to T2 if in T1 and below half health
 	private void UpdateHealthBar() {
-		mBossHealthBar.fillAmount = (float) CurrentEnergy() / (float) Energy;
+		mBossHealthBar.fillAmount = (float) CurrentEnergy() / Energy;
 
 		// Integer division rounds down, so an initial energy of 101 gives a threshold of 50. The
 		// state check makes the switch to t2 happen once only, even though this callback runs on
