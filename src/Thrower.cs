@@ -371,10 +371,9 @@ public class Thrower : Enemy
 
 			// Both effect transforms are reparented to the throw anchor before the throw, so they
 			// follow the thrower's bones. This needs ThrowLeft and ThrowRight to both be present.
-			Transform rightLeft = mThrowLeftTransform;
 			Transform parent = mThrowObjectParent;
 			mThrowRightTransform.parent = parent;
-			rightLeft.parent = parent;
+			mThrowLeftTransform.parent = parent;
 			
 			if (ThrowType == ThrowObjectType.GameObject)
 			{
