@@ -313,8 +313,8 @@ public partial class Player : Actor
 			
 			if(s != null && s != string.Empty)
 			{
-				AnimationClip impact = (AnimationClip) Resources.Load("Frank anims/" + s, typeof(AnimationClip));
-				ActorBA.animation.AddClip(impact, s);
+				AnimationClip clip = (AnimationClip) Resources.Load("Frank anims/" + s, typeof(AnimationClip));
+				ActorBA.animation.AddClip(clip, s);
 			}
 		}
 		

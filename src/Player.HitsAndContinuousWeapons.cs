@@ -149,24 +149,24 @@ public partial class Player : Actor
     /// </summary>
     private void CheckForAllHits()
     {
-        RaycastHit[] hit;
+        RaycastHit[] hits;
 
         if(!AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].AlwaysRaycastFromOrigin)
         {
-            hit = Physics.RaycastAll(new Vector3(mFirearmTip.position.x, mFirearmTip.position.y, mTransform.position.z),
-                                     new Vector3(-mTransform.localScale.x, 0f, 0f),
-                                     mDataManager.GetWeapon(mWeaponBeingUsed).RangeX[mDataManager.GetWeapon(mWeaponBeingUsed).CurrentLevel - 1],
-                                     mHittableLayersMask);
+            hits = Physics.RaycastAll(new Vector3(mFirearmTip.position.x, mFirearmTip.position.y, mTransform.position.z),
+                                      new Vector3(-mTransform.localScale.x, 0f, 0f),
+                                      mDataManager.GetWeapon(mWeaponBeingUsed).RangeX[mDataManager.GetWeapon(mWeaponBeingUsed).CurrentLevel - 1],
+                                      mHittableLayersMask);
         }
         else
         {
-            hit = Physics.RaycastAll(new Vector3(mTransform.position.x + mTransform.localScale.x * 0.4f, mFirearmTip.position.y, mTransform.position.z),
-                                     new Vector3(-mTransform.localScale.x, 0f, 0f),
-                                     mDataManager.GetWeapon(mWeaponBeingUsed).RangeX[mDataManager.GetWeapon(mWeaponBeingUsed).CurrentLevel - 1] + Mathf.Abs(mTransform.position.x - mFirearmTip.position.x),
-                                     mHittableLayersMask);
+            hits = Physics.RaycastAll(new Vector3(mTransform.position.x + mTransform.localScale.x * 0.4f, mFirearmTip.position.y, mTransform.position.z),
+                                      new Vector3(-mTransform.localScale.x, 0f, 0f),
+                                      mDataManager.GetWeapon(mWeaponBeingUsed).RangeX[mDataManager.GetWeapon(mWeaponBeingUsed).CurrentLevel - 1] + Mathf.Abs(mTransform.position.x - mFirearmTip.position.x),
+                                      mHittableLayersMask);
         }
 
-        if(hit.Length > 0)
+        if(hits.Length > 0)
         {
             // The chainsaw slows the player to a fifth of normal speed while it is touching
             // something. Speed is restored on a frame with no hits.
@@ -175,9 +175,9 @@ public partial class Player : Actor
                 Speed = mOriginalSpeed / 5f;
             }
 
-            for(int i = 0; i < hit.Length; i++)
+            for(int i = 0; i < hits.Length; i++)
             {
-                HitPos = hit[i].point;
+                HitPos = hits[i].point;
 
                 if(AllWeapons[mWeaponNameToIndex[mWeaponBeingUsed]].AlwaysRaycastFromOrigin)
                 {
@@ -196,13 +196,13 @@ public partial class Player : Actor
                 switch(mWeaponBeingUsed)
                 {
                     case WeaponName.Chainsaw:
-                        hit[i].collider.SendMessageUpwards("ChainsawCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
+                        hits[i].collider.SendMessageUpwards("ChainsawCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
                         break;
                     case WeaponName.Flamethrower:
-                        hit[i].collider.SendMessageUpwards("FlamethrowerCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
+                        hits[i].collider.SendMessageUpwards("FlamethrowerCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
                         break;
                     default:
-                        hit[i].collider.SendMessageUpwards("WeaponCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
+                        hits[i].collider.SendMessageUpwards("WeaponCollision", new WeaponDamageInfo(HitPos, WeaponDamage, mInventoryWeaponBeingUsed.IsCriticalHit(), mWeaponBeingUsed), SendMessageOptions.DontRequireReceiver);
                         break;
                 }
             }
@@ -214,7 +214,7 @@ public partial class Player : Actor
     }
 
     private delegate void SingleShotCancelDelegate();
-    private delegate void CancelShotDelegate(bool b);
+    private delegate void CancelShotDelegate(bool midshotCancel);
     private delegate void ContinuousShotDelegate();
     private delegate void PressReleaseShotDelegate();
     private delegate IEnumerator SingleShotDelegate();
