@@ -263,7 +263,7 @@ public partial class Player : Actor
 				
 				// Each speed level adds 1% (0.1 / 10). Level 5 multiplies Speed by 1.05.
 				// mOriginalSpeed keeps that boosted value.
-				Speed							+= Speed * (float)mDataManager.PlayerSpeedLevel * 0.1f / 10f;
+				Speed							+= Speed * mDataManager.PlayerSpeedLevel * 0.1f / 10f;
 				mOriginalSpeed 					= Speed;
 				// Same 1% per level factor as Speed and SetAnimSpeed. Level 5 gives 1.05.
 				mPoseTimeDivider 				= 1f + mDataManager.PlayerSpeedLevel * 0.1f / 10f;
