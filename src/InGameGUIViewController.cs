@@ -660,8 +660,7 @@ public class InGameGUIViewController : Entity
 	{
 		if (ShowTimer)
 		{
-			string timeString = GetTimerString();
-			mTimerLabel.text = timeString;
+			mTimerLabel.text = GetTimerString();
 			
 			StopJob(mTimerJobId);
 			mTimerJobId = StartJob(UpdateTimer());
