@@ -117,20 +117,20 @@ public class ActorCamera : Entity
 	protected override void Awake()
 	{
 		base.Awake();
-		Camera component = GetComponent<Camera>();
-		if (component != null)
+		Camera cam = GetComponent<Camera>();
+		if (cam != null)
 		{
-			float num = Screen.width;
-			float num2 = Screen.height;
+			float screenWidth = Screen.width;
+			float screenHeight = Screen.height;
 			// Pillarbox screens wider than 16:9 by narrowing the viewport and centring it.
-			// Example: 2560x1080 gives a 1920-wide area, so num4 = 0.25 and the rect runs from x
-			// 0.125 with width 0.75.
-			if (num / num2 > 16f / 9f)
+			// Example: 2560x1080 gives a 1920-wide area, so unusedFraction = 0.25 and the rect runs
+			// from x 0.125 with width 0.75.
+			if (screenWidth / screenHeight > 16f / 9f)
 			{
-				float width = num2 * 16f / 9f;
-				float num3 = num - width;
-				float num4 = num3 / num;
-				component.rect = new Rect(num4 / 2f, 0f, 1f - num4, 1f);
+				float width = screenHeight * 16f / 9f;
+				float unusedWidth = screenWidth - width;
+				float unusedFraction = unusedWidth / screenWidth;
+				cam.rect = new Rect(unusedFraction / 2f, 0f, 1f - unusedFraction, 1f);
 			}
 		}
 		mTempXMax = CameraMaxX;
@@ -333,10 +333,10 @@ public class ActorCamera : Entity
 			if (Time.deltaTime < 1f / mOneDividedBySecondsOfInterpolation && (!mReachedTargetPosition || !mReachedTargetSize))
 			{
 				mPosition.z = mTransform.localPosition.z;
-				float num = Time.deltaTime * mOneDividedBySecondsOfInterpolation;
-				mPosition.x = mTransform.localPosition.x + (mTargetPos.x - mTransform.localPosition.x) * num;
-				mPosition.y = mTransform.localPosition.y + (mTargetPos.y - mTransform.localPosition.y) * num * 2f * OrthographicSizeSecondsOfInterpolationDivider;
-				mCamera.orthographicSize += (mTargetSize - mCamera.orthographicSize) * num * OrthographicSizeSecondsOfInterpolationDivider;
+				float easeFraction = Time.deltaTime * mOneDividedBySecondsOfInterpolation;
+				mPosition.x = mTransform.localPosition.x + (mTargetPos.x - mTransform.localPosition.x) * easeFraction;
+				mPosition.y = mTransform.localPosition.y + (mTargetPos.y - mTransform.localPosition.y) * easeFraction * 2f * OrthographicSizeSecondsOfInterpolationDivider;
+				mCamera.orthographicSize += (mTargetSize - mCamera.orthographicSize) * easeFraction * OrthographicSizeSecondsOfInterpolationDivider;
 				if (Mathf.Approximately(mPosition.x, mTargetPos.x) && Mathf.Approximately(mPosition.y, mTargetPos.y))
 				{
 					mReachedTargetPosition = true;
@@ -357,10 +357,10 @@ public class ActorCamera : Entity
 			// The allowed Y band depends on the current zoom. At ZoomOutOrthoSize the max is
 			// CameraZoomedOutMaxY, and it rises linearly as the camera zooms in. If
 			// ZoomOutOrthoSize equals ZoomInOrthoSize, this divides by zero.
-			float num2 = ZoomOutOrthoSize - ZoomInOrthoSize;
-			float num3 = Mathf.Abs(CameraZoomedInMaxY - CameraZoomedOutMaxY);
-			mCameraCurrentMaxY = CameraZoomedOutMaxY + (ZoomOutOrthoSize - mCamera.orthographicSize) / num2 * num3;
-			mCameraCurrentMinY = CameraZoomedInMinY + (mCamera.orthographicSize - ZoomInOrthoSize) / num2 * num3;
+			float zoomRange = ZoomOutOrthoSize - ZoomInOrthoSize;
+			float maxYSpan = Mathf.Abs(CameraZoomedInMaxY - CameraZoomedOutMaxY);
+			mCameraCurrentMaxY = CameraZoomedOutMaxY + (ZoomOutOrthoSize - mCamera.orthographicSize) / zoomRange * maxYSpan;
+			mCameraCurrentMinY = CameraZoomedInMinY + (mCamera.orthographicSize - ZoomInOrthoSize) / zoomRange * maxYSpan;
 			if (mPosition.y > mCameraCurrentMaxY)
 			{
 				mPosition.y = mCameraCurrentMaxY;
