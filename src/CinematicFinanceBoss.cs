@@ -89,11 +89,11 @@ public class CinematicFinanceBoss : CinematicScene
 		else
 			playerPos.z = mPlayer.Position.z;
 
-		GameObject mBossHealthBar = GameObject.FindGameObjectWithTag("BossHealthBar");
+		GameObject bossHealthBar = GameObject.FindGameObjectWithTag("BossHealthBar");
 
 		// The bar is refilled before the scene starts so that it shows full as soon as
 		// ShowBossHealth is called.
-		mBossHealthBar.GetComponent<UIFilledSprite>().fillAmount = 1.0f;
+		bossHealthBar.GetComponent<UIFilledSprite>().fillAmount = 1.0f;
 
 		//Run the scene
 		mSceneJobId 			= StartJob(SceneCo(playerPos), true, true, true);
@@ -226,8 +226,8 @@ public class CinematicFinanceBoss : CinematicScene
 			mFinanceBoss.CreditCardsContainer.transform.position = new Vector3(40000, 40000, 40000);
 
 		//RESTART BOSS HEALTH COMPONENT
-		GameObject mBossHealthBarContainer = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
-		mBossHealthBarContainer.animation.Play("BossHealthReset");
+		GameObject bossHealthBarContainer = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
+		bossHealthBarContainer.animation.Play("BossHealthReset");
 
 		//Resetear al player y activar la escena
 		mPlayer.ResetPlayer();

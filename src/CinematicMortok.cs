@@ -292,8 +292,8 @@ public class CinematicMortok : CinematicScene
 		}
 		
 		// resets healthbar
-		GameObject mObjHealthBar = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
-		mObjHealthBar.animation.Play("BossHealthReset");
+		GameObject healthBarContainer = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
+		healthBarContainer.animation.Play("BossHealthReset");
 		
 		mPlayer.ResetPlayer();
 		mPlayer.FadeIn(10);

@@ -223,8 +223,8 @@ public class CinematicMrsSullivan : CinematicScene
 		this.StopJob(mSceneJobId);
 		
 		// resets healthbar
-		GameObject mObjHealthBar = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
-		mObjHealthBar.animation.Play("BossHealthReset");
+		GameObject healthBarContainer = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
+		healthBarContainer.animation.Play("BossHealthReset");
 		
 		mPlayer.ResetPlayer();
 		mPlayer.FadeIn(10);

@@ -167,9 +167,9 @@ public class CinematicTransformer : CinematicScene
 		DialogBox1.gameObject.SetActive(false);
 		
 		StopJob(mSceneJobId);
-		GameObject boss = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
+		GameObject healthBarContainer = GameObject.FindGameObjectWithTag("BossHealthBarContainer");
 		// Resets the boss health bar; the bar's fill is set back to 1 when the scene starts again.
-		boss.animation.Play("BossHealthReset");
+		healthBarContainer.animation.Play("BossHealthReset");
 		mPlayer.ResetPlayer();
 		mPlayer.FadeIn(10);
 		// Camera values are restored to the fight settings from the end of the dialog branch, so
