@@ -229,10 +229,10 @@ public class AtlasSwitch : MonoBehaviour
     {
       // Runs for every resolution. A material whose name ends in " opaque", such as "Hero opaque",
       // keeps its shader. The flag is only ever set true.
-      int colonPos = (Materials[i].dummyMaterial.name).LastIndexOf(" ");
-      if (colonPos != -1 && colonPos + 1 < Materials[i].dummyMaterial.name.Length)
+      int spacePos = (Materials[i].dummyMaterial.name).LastIndexOf(" ");
+      if (spacePos != -1 && spacePos + 1 < Materials[i].dummyMaterial.name.Length)
       {
-        string TextureType = Materials[i].dummyMaterial.name.Substring(colonPos + 1, Materials[i].dummyMaterial.name.Length - colonPos - 1);
+        string TextureType = Materials[i].dummyMaterial.name.Substring(spacePos + 1, Materials[i].dummyMaterial.name.Length - spacePos - 1);
         if (TextureType.Equals("opaque"))
           Materials[i].AndroidDontChangeShader = true;
       }
