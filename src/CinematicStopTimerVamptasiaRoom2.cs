@@ -20,11 +20,11 @@ public class CinematicStopTimerVamptasiaRoom2 : CinematicScene
 		
 		DeathMenuViewController deathViewController = mInGameGUIViewController.DeathMenu.GetComponent<DeathMenuViewController>();
 		// Continue and restart both reset room two, overwriting earlier death menu callbacks.
-		deathViewController.ContinueCallback = new Action(ResetVamptasiaRoomOne);
-		deathViewController.RestartCallback = new Action(ResetVamptasiaRoomOne);
+		deathViewController.ContinueCallback = new Action(ResetVamptasiaRoomTwo);
+		deathViewController.RestartCallback = new Action(ResetVamptasiaRoomTwo);
 	}
 
-	private void ResetVamptasiaRoomOne()
+	private void ResetVamptasiaRoomTwo()
 	{
 		Fade.SetActive(false);
 		
