@@ -162,27 +162,27 @@ public class DeathMenuViewController : MonoBehaviour
 		}
 		
 		if (ActivateContinue == true) {
-			Vector3 vetor = ContinueButton.transform.localPosition;
-			vetor.y = y;
-			ContinueButton.transform.localPosition = vetor;
+			Vector3 buttonPosition = ContinueButton.transform.localPosition;
+			buttonPosition.y = y;
+			ContinueButton.transform.localPosition = buttonPosition;
 			y -= 100;
 		}
 		if (ActivateRestart == true) {
-			Vector3 vetor = RestartButton.transform.localPosition;
-			vetor.y = y;
-			RestartButton.transform.localPosition = vetor;
+			Vector3 buttonPosition = RestartButton.transform.localPosition;
+			buttonPosition.y = y;
+			RestartButton.transform.localPosition = buttonPosition;
 			y -= 100;
 		}
 		if (ActivateReplayLevel == true) {
-			Vector3 vetor = ReplayLevelButton.transform.localPosition;
-			vetor.y = y;
-			ReplayLevelButton.transform.localPosition = vetor;
+			Vector3 buttonPosition = ReplayLevelButton.transform.localPosition;
+			buttonPosition.y = y;
+			ReplayLevelButton.transform.localPosition = buttonPosition;
 			y -= 100;
 		}
 		if (ActivateQuit == true) {
-			Vector3 vetor = QuitButton.transform.localPosition;
-			vetor.y = y;
-			QuitButton.transform.localPosition = vetor;
+			Vector3 buttonPosition = QuitButton.transform.localPosition;
+			buttonPosition.y = y;
+			QuitButton.transform.localPosition = buttonPosition;
 			y -= 100;
 		}
 

@@ -55,8 +55,8 @@ public class InventoryWeapon
 	{
 		if (CriticalHitChance != null)
 		{
-			float f = Random.Range(0.0f, 1.0f);
-			if (f <= CriticalHitChance[CurrentLevel - 1])
+			float roll = Random.Range(0.0f, 1.0f);
+			if (roll <= CriticalHitChance[CurrentLevel - 1])
 			{
 				return true;
 			}

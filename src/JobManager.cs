@@ -14,8 +14,8 @@ public class JobManager : MonoBehaviour
         mInstance = FindObjectOfType(typeof(JobManager)) as JobManager;
         if (!mInstance)
         {
-          GameObject obj = new GameObject("JobManager");
-          mInstance = obj.AddComponent<JobManager>();
+          GameObject managerObject = new GameObject("JobManager");
+          mInstance = managerObject.AddComponent<JobManager>();
         }
       }
       return mInstance;

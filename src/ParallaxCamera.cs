@@ -20,17 +20,17 @@ public class ParallaxCamera : MonoBehaviour
 
 	private void Start()
 	{
-		Camera component = GetComponent<Camera>();
-		if (component != null)
+		Camera ownCamera = GetComponent<Camera>();
+		if (ownCamera != null)
 		{
-			float num = Screen.width;
-			float num2 = Screen.height;
-			if (num / num2 > 16f / 9f)
+			float screenWidth = Screen.width;
+			float screenHeight = Screen.height;
+			if (screenWidth / screenHeight > 16f / 9f)
 			{
-				float width = num2 * 16f / 9f;
-				float num3 = num - width;
-				float num4 = num3 / num;
-				component.rect = new Rect(num4 / 2f, 0f, 1f - num4, 1f);
+				float width = screenHeight * 16f / 9f;
+				float emptyWidth = screenWidth - width;
+				float emptyFraction = emptyWidth / screenWidth;
+				ownCamera.rect = new Rect(emptyFraction / 2f, 0f, 1f - emptyFraction, 1f);
 			}
 		}
 		CameraToFollow = GameObject.FindGameObjectWithTag(CameraToFollowTag).camera;
