@@ -134,11 +134,11 @@ public class DialogBox : Entity
 		
 		mGo.GetComponent<UIPanel>().alpha = 1f;
 		
-		UIFadeOutPanel bfip = mGo.AddComponent(typeof(UIFadeOutPanel)) as UIFadeOutPanel;
-		bfip.TimeIndependent = false;
-		bfip.DestroyGameObject = false;
-		bfip.FadeSpeed = 2f;
-		bfip.DestroyUIPanelAlpha = true;
+		UIFadeOutPanel bfop = mGo.AddComponent(typeof(UIFadeOutPanel)) as UIFadeOutPanel;
+		bfop.TimeIndependent = false;
+		bfop.DestroyGameObject = false;
+		bfop.FadeSpeed = 2f;
+		bfop.DestroyUIPanelAlpha = true;
 		StopJob(mJobId);
 		
 		if(TapIconPanel.GetComponent<UIPanel>().alpha > 0)
@@ -199,8 +199,8 @@ public class DialogBox : Entity
 				
 					mJobId = StartJob(TapCounter(),true,true,true);
 					MBLabel.GetComponent<UILabel>().text = string.Empty;
-					TypewriterEffectWithText tew2 = MBLabel.AddComponent<TypewriterEffectWithText>();
-					tew2.text = Messages[mCurrentTextIndex].Text;					
+					TypewriterEffectWithText nextTew = MBLabel.AddComponent<TypewriterEffectWithText>();
+					nextTew.text = Messages[mCurrentTextIndex].Text;					
 					MBLabel.transform.localPosition = Messages[mCurrentTextIndex].TextLocalPosition;
 					TalkerSprite.spriteName = Messages[mCurrentTextIndex].TalkerSpriteName;
 					TalkerSprite.MakePixelPerfect();

@@ -4,7 +4,7 @@ public class Explosion : MonoBehaviour {
 
     public ParticleSystem[] ExplosionParticleSystem;
 
-    private int mRandom;
+    private int mChosenIndex;
     private Transform mOrigin;
     private float mDir;
     private Transform mTransform;
@@ -26,17 +26,17 @@ public class Explosion : MonoBehaviour {
         mOrigin = origin;
         mDir = dir;
         mOffset = offset;
-        mRandom = Random.Range(0,ExplosionParticleSystem.Length);
+        mChosenIndex = Random.Range(0,ExplosionParticleSystem.Length);
         // Rotates the effect by pi when facing left and tilts it by -3 degrees when facing right.
         if(dir == -1)
         {
-            ExplosionParticleSystem[mRandom].startRotation = Mathf.PI;
+            ExplosionParticleSystem[mChosenIndex].startRotation = Mathf.PI;
         }
         else
         {
-            ExplosionParticleSystem[mRandom].startRotation = -3f*Mathf.PI/180f;
+            ExplosionParticleSystem[mChosenIndex].startRotation = -3f*Mathf.PI/180f;
         }
-        ExplosionParticleSystem[mRandom].Play();
+        ExplosionParticleSystem[mChosenIndex].Play();
 
     }
     void LateUpdate()
@@ -50,7 +50,7 @@ public class Explosion : MonoBehaviour {
 
         // Goes back to the pool as soon as the chosen system stops, so Blast must have been called
         // before LateUpdate first runs.
-        if(!ExplosionParticleSystem[mRandom].isPlaying)
+        if(!ExplosionParticleSystem[mChosenIndex].isPlaying)
         {
             ObjectPoolController.Destroy(gameObject);
         }
