@@ -99,7 +99,7 @@ public class Collectable : Entity
             }
 
             // Half of the equipped firearms, rounded: 3 gives 2, 1 gives 1, 0 gives 0.
-            int numWeaponsToRefill = (int)((float)prevWeapons.Count / 2.0f + 0.5f);
+            int numWeaponsToRefill = (int)(prevWeapons.Count / 2.0f + 0.5f);
 
             for (int i = 0; i < numWeaponsToRefill; ++i)
             {
@@ -108,7 +108,7 @@ public class Collectable : Entity
 
                 // Adds Ammo times the max at the 1-based level. A max of 30 with Ammo 0.5 adds 15.
                 DataManager.Instance.SetWeaponAmmo(prevWeapons[index].Name,
-                    (prevWeapons[index].CurrentAmmo + (int)((float)prevWeapons[index].MaxAmountOfAmmo[prevWeapons[index].CurrentLevel - 1] * Ammo)),
+                    (prevWeapons[index].CurrentAmmo + (int)(prevWeapons[index].MaxAmountOfAmmo[prevWeapons[index].CurrentLevel - 1] * Ammo)),
                     mPlayer.WeaponBeingUsed == prevWeapons[index].Name);
             }
         }

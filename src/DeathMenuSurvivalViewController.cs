@@ -264,10 +264,10 @@ public class DeathMenuSurvivalViewController : Entity
 	private void ActivateButtons (bool activate)
 	{
 		if (RestartButton != null) {
-			(RestartButton.GetComponent<Collider> () as Collider).enabled = activate;
+			RestartButton.GetComponent<Collider> ().enabled = activate;
 		}
 		if (QuitButton != null) {
-			(QuitButton.GetComponent<Collider> () as Collider).enabled = activate;
+			QuitButton.GetComponent<Collider> ().enabled = activate;
 		}
 	}
 	

@@ -271,16 +271,16 @@ public class DeathMenuViewController : MonoBehaviour
 		// The Activate flags are also checked because Destroy only takes effect at the end of the
 		// frame.
 		if (ContinueButton != null) {
-			(ContinueButton.GetComponent<Collider> () as Collider).enabled = activate && ActivateContinue;
+			ContinueButton.GetComponent<Collider> ().enabled = activate && ActivateContinue;
 		}
 		if (RestartButton != null) {
-			(RestartButton.GetComponent<Collider> () as Collider).enabled = activate && ActivateRestart;
+			RestartButton.GetComponent<Collider> ().enabled = activate && ActivateRestart;
 		}
 		if (ReplayLevelButton != null) {
-			(ReplayLevelButton.GetComponent<Collider> () as Collider).enabled = activate && ActivateReplayLevel;
+			ReplayLevelButton.GetComponent<Collider> ().enabled = activate && ActivateReplayLevel;
 		}
 		if (QuitButton != null) {
-			(QuitButton.GetComponent<Collider> () as Collider).enabled = activate && ActivateQuit;
+			QuitButton.GetComponent<Collider> ().enabled = activate && ActivateQuit;
 		}
 	}
 	
