@@ -13,8 +13,7 @@ public class LevelLoader : MonoBehaviour {
 	private int GetSublevel(string level) {
 		// The sublevel is the last character of the level name as a digit; a non-digit gives -1
 		// and an empty name throws.
-		int sublevel = (int)char.GetNumericValue(level[level.Length - 1]);
-		return sublevel;
+		return (int)char.GetNumericValue(level[level.Length - 1]);
 	}
 	
     IEnumerator Start() {
@@ -77,9 +76,7 @@ public class LevelLoader : MonoBehaviour {
         if(TipText != null) {
             TipText.text = DataManager.Instance.Tips[tip];
 
-            Color c = new Color(1, 1, 1, 1);
-
-            TipText.color = c;
+            TipText.color = new Color(1, 1, 1, 1);
         }
         yield return null;
     }
