@@ -84,17 +84,17 @@ public class Prop : Entity
     /// </summary>
     private void IssueCollectable()
     {
-        float val = UnityEngine.Random.Range(0f, 1f);
+        float roll = UnityEngine.Random.Range(0f, 1f);
 
-        if(val < ChanceOfCollectable)
+        if(roll < ChanceOfCollectable)
         {
-            val = UnityEngine.Random.Range(0f, 1f);
+            roll = UnityEngine.Random.Range(0f, 1f);
 
-            if(val < ChanceOfValuableCollectable)
+            if(roll < ChanceOfValuableCollectable)
             {
                 EnemyManagementSystem.Instance.InstantiateValuableCollectable(Sprite.transform.position + CollectableOffset);
             }
-            else if(val < ChanceOfValuableCollectable + ChanceOfAmmoCollectable)
+            else if(roll < ChanceOfValuableCollectable + ChanceOfAmmoCollectable)
             {
                 EnemyManagementSystem.Instance.InstantiateAmmoCollectable(Sprite.transform.position + CollectableOffset);
             }

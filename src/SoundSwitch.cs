@@ -112,26 +112,26 @@ public class SoundSwitch : MonoBehaviour {
     /// Resources.
     /// </summary>
     private void AddSound(SoundSet soundSet, bool HighResolution) {
-        AudioItem music = new AudioItem();
-        music.Name = soundSet.AudioName;
-        music.Loop = soundSet.Loop;
-        music.MinTimeBetweenPlayCalls = soundSet.MinTimeBetweenPlay;
-        music.Volume = soundSet.Volume;
-        music.SubItemPickMode = soundSet.Mode;
-        music.subItems = new AudioSubItem[soundSet.AudioFilenames.Length];
+        AudioItem audioItem = new AudioItem();
+        audioItem.Name = soundSet.AudioName;
+        audioItem.Loop = soundSet.Loop;
+        audioItem.MinTimeBetweenPlayCalls = soundSet.MinTimeBetweenPlay;
+        audioItem.Volume = soundSet.Volume;
+        audioItem.SubItemPickMode = soundSet.Mode;
+        audioItem.subItems = new AudioSubItem[soundSet.AudioFilenames.Length];
 
         for (int i = 0; i < soundSet.AudioFilenames.Length; i++) {
-            music.subItems[i] = new AudioSubItem();
+            audioItem.subItems[i] = new AudioSubItem();
             if (HighResolution) {
-                music.subItems[i].Clip = (AudioClip)Resources.Load(soundSet.AudioFilenames[i].HRAudioFilename, typeof(AudioClip));
+                audioItem.subItems[i].Clip = (AudioClip)Resources.Load(soundSet.AudioFilenames[i].HRAudioFilename, typeof(AudioClip));
             } else {
-                music.subItems[i].Clip = (AudioClip)Resources.Load(soundSet.AudioFilenames[i].LRAudioFilename, typeof(AudioClip));
+                audioItem.subItems[i].Clip = (AudioClip)Resources.Load(soundSet.AudioFilenames[i].LRAudioFilename, typeof(AudioClip));
             }
-            music.subItems[i].Volume = 1f;
+            audioItem.subItems[i].Volume = 1f;
         }
 
         // The category must already exist under soundSet.AudioCat.
-        AudioController.AddToCategory(AudioController.GetCategory(soundSet.AudioCat), music);
+        AudioController.AddToCategory(AudioController.GetCategory(soundSet.AudioCat), audioItem);
     }
 
     private bool DetectSoundResolution() {

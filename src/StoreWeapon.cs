@@ -380,9 +380,9 @@ public class StoreWeapon : MonoBehaviour
 	void TypewriteLabel(GameObject go, string newLabel)
 	{	
 		UILabel currentLabel = go.GetComponent<UILabel>();
-		string copy = currentLabel.font.WrapText(newLabel, currentLabel.lineWidth / currentLabel.cachedTransform.localScale.x,
+		string wrapped = currentLabel.font.WrapText(newLabel, currentLabel.lineWidth / currentLabel.cachedTransform.localScale.x,
 	    currentLabel.maxLineCount, false, UIFont.SymbolStyle.None);
-		if(!copy.Equals(currentLabel.text))
+		if(!wrapped.Equals(currentLabel.text))
 		{
 			TypewriterEffectWithText tewt = go.GetComponent<TypewriterEffectWithText>();
 			if(tewt != null)

@@ -84,7 +84,7 @@ public class WeaponShift : Entity {
         UIEventListener.Get(GameObject.FindGameObjectWithTag("WeaponShiftButton")).onPress += FlickEnd;
 	}
 	
-    void Flick(GameObject go, Vector2 vec)
+    void Flick(GameObject go, Vector2 delta)
     {
         if(mPlayer.DontAnswerToInput)
         {
@@ -93,7 +93,7 @@ public class WeaponShift : Entity {
         }
         // Drag deltas add up until they pass DragThreshold, and mFlicked allows only one slide per
         // press.
-        mCurrentDragDelta += vec.y;
+        mCurrentDragDelta += delta.y;
         if(mCurrentDragDelta > DragThreshold && !mFlicked)
         {
             mCurrentDragDelta = 0;
