@@ -159,13 +159,13 @@ public class StoreAmmo : MonoBehaviour {
 		InventoryWeapon weapon = DataManager.Instance.GetWeapon(mWeaponName);
 		// The unit price is the pack price over the level-1 pack size. Example: 100 coins a pack,
 		// 50 rounds, so 2 coins a round; 37 coins buy 18 rounds.
-		int ammount = (int)(DataManager.Instance.NumberOfCoins / ((float)weapon.AmmoPrice / (float) weapon.MaxAmountOfAmmo[0]));
+		int ammount = (int)(DataManager.Instance.NumberOfCoins / ((float)weapon.AmmoPrice / weapon.MaxAmountOfAmmo[0]));
 		// The purchase is capped at the free room left at the current level's capacity.
 		if(ammount > weapon.MaxAmountOfAmmo[weapon.CurrentLevel-1] - weapon.CurrentAmmo)
 			ammount = weapon.MaxAmountOfAmmo[weapon.CurrentLevel-1] - weapon.CurrentAmmo;
 		// The coin cost is truncated toward zero, so with fractional unit prices the charge is
 		// rounded down.
-		DataManager.Instance.NumberOfCoins -= (int) (ammount * ((float)weapon.AmmoPrice / (float) weapon.MaxAmountOfAmmo[0]));
+		DataManager.Instance.NumberOfCoins -= (int) (ammount * ((float)weapon.AmmoPrice / weapon.MaxAmountOfAmmo[0]));
 		DataManager.Instance.SetWeaponAmmo(mWeaponName, weapon.CurrentAmmo + ammount, true);
 	}
 	/// <summary>

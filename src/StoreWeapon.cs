@@ -164,7 +164,7 @@ public class StoreWeapon : MonoBehaviour
 			if(DataManager.Instance.PlayerSpeedLevel < DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed)
 			{
 				StatsSpeed.SetActive(true);
-				SpeedLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed).ToString("D1");
+				SpeedLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed.ToString("D1");
 				StatsSpeed.transform.localPosition = new Vector3(StatsSpeed.transform.localPosition.x,yOffset,StatsSpeed.transform.localPosition.z);
 				yOffset -= 80.0f;
 			}
@@ -177,7 +177,7 @@ public class StoreWeapon : MonoBehaviour
 				StatsStrength.transform.localPosition = new Vector3(StatsStrength.transform.localPosition.x,yOffset,StatsStrength.transform.localPosition.z);
 				yOffset -= 80.0f;
 				StatsStrength.SetActive(true);
-				StrengthLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredStrength).ToString("D1");
+				StrengthLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredStrength.ToString("D1");
 			}
 			else
 			{
@@ -188,7 +188,7 @@ public class StoreWeapon : MonoBehaviour
 				StatsFirepower.transform.localPosition = new Vector3(StatsFirepower.transform.localPosition.x,yOffset,StatsFirepower.transform.localPosition.z);
 				yOffset -= 80.0f;
 				StatsFirepower.SetActive(true);
-				FirepowerLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredFirepower).ToString("D1");
+				FirepowerLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredFirepower.ToString("D1");
 			}
 			else
 			{
@@ -283,7 +283,7 @@ public class StoreWeapon : MonoBehaviour
 			if(DataManager.Instance.PlayerSpeedLevel < DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed)
 			{
 				StatsSpeed.SetActive(true);
-				SpeedLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed).ToString("D1");
+				SpeedLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredSpeed.ToString("D1");
 				StatsSpeed.transform.localPosition = new Vector3(StatsSpeed.transform.localPosition.x,yOffset,StatsSpeed.transform.localPosition.z);
 				yOffset -= 80.0f;
 			}
@@ -296,7 +296,7 @@ public class StoreWeapon : MonoBehaviour
 				StatsStrength.transform.localPosition = new Vector3(StatsStrength.transform.localPosition.x,yOffset,StatsStrength.transform.localPosition.z);
 				yOffset -= 80.0f;
 				StatsStrength.SetActive(true);
-				StrengthLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredStrength).ToString("D1");
+				StrengthLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredStrength.ToString("D1");
 			}
 			else
 			{
@@ -307,7 +307,7 @@ public class StoreWeapon : MonoBehaviour
 				StatsFirepower.transform.localPosition = new Vector3(StatsFirepower.transform.localPosition.x,yOffset,StatsFirepower.transform.localPosition.z);
 				yOffset -= 80.0f;
 				StatsFirepower.SetActive(true);
-				FirepowerLabel.text = ((int)DataManager.Instance.GetWeapon(mWeaponName).RequiredFirepower).ToString("D1");
+				FirepowerLabel.text = DataManager.Instance.GetWeapon(mWeaponName).RequiredFirepower.ToString("D1");
 			}
 			else
 			{
