@@ -9,7 +9,7 @@ public class TabletResizer : MonoBehaviour {
 		if (AtlasSwitch.IsTablet == true) 
 		{
 			//Work out another scaling constant based on screen size
-			transform.localScale = new Vector3((Scale / ( 1 - ((AtlasSwitch.ScreenSize/11) * 0.02f))), Scale / (1 - ((AtlasSwitch.ScreenSize/11) * 0.02f)), Scale / (1 - ((AtlasSwitch.ScreenSize/11) * 0.02f)));
+			transform.localScale = new Vector3((Scale / ( 1 - ((AtlasSwitch.ScreenSize/AtlasSwitch.MaxScreenSize) * 0.02f))), Scale / (1 - ((AtlasSwitch.ScreenSize/AtlasSwitch.MaxScreenSize) * 0.02f)), Scale / (1 - ((AtlasSwitch.ScreenSize/AtlasSwitch.MaxScreenSize) * 0.02f)));
 		}
 	}
 }
