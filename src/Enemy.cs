@@ -381,7 +381,7 @@ public class Enemy : Actor
 		{
 			ActorBA.GetComponent<SmoothMoves.BoneAnimation>().enabled = true;
 			mRenderer.enabled = true;
-			// The pool hands the enemy out with the agent GoneToHeaven turned off.
+			// GoneToHeaven turned the agent off before the pool took the enemy back.
 			mNavMeshAgent.enabled = true;
 			mNavMeshAgent.Resume();
 			WeaponCollider.enabled = true;
