@@ -20,17 +20,17 @@ public class ParallaxCamera : MonoBehaviour
 
 	private void Start()
 	{
-		Camera ownCamera = GetComponent<Camera>();
-		if (ownCamera != null)
+		Camera cam = GetComponent<Camera>();
+		if (cam != null)
 		{
 			float screenWidth = Screen.width;
 			float screenHeight = Screen.height;
 			if (screenWidth / screenHeight > 16f / 9f)
 			{
 				float width = screenHeight * 16f / 9f;
-				float emptyWidth = screenWidth - width;
-				float emptyFraction = emptyWidth / screenWidth;
-				ownCamera.rect = new Rect(emptyFraction / 2f, 0f, 1f - emptyFraction, 1f);
+				float unusedWidth = screenWidth - width;
+				float unusedFraction = unusedWidth / screenWidth;
+				cam.rect = new Rect(unusedFraction / 2f, 0f, 1f - unusedFraction, 1f);
 			}
 		}
 		CameraToFollow = GameObject.FindGameObjectWithTag(CameraToFollowTag).camera;
