@@ -518,9 +518,10 @@ public class DataManager : MonoBehaviour
 	
 	/// <summary>
 	/// Puts a weapon into a specific slot. If the weapon is already equipped and the slot is taken,
-	/// the two swap places. If the slot holds Nada, the weapon is copied into it. A position past
-	/// the end pads with Nada first. For example, [Pistol] with position 3 gives [Pistol, Nada,
-	/// Nada, X]. A new weapon replaces the slot's occupant through UnequipWeapon.
+	/// the two swap places. If the slot holds Nada, or lies past the end, the weapon moves there and
+	/// its old slot becomes Nada. A position past the end pads with Nada first. For example,
+	/// [Pistol] with position 3 gives [Pistol, Nada, Nada, X]. A new weapon replaces the slot's
+	/// occupant through UnequipWeapon.
 	/// </summary>
 	public void EquipWeapon(WeaponName weaponName, int position)
 	{
@@ -530,6 +531,7 @@ public class DataManager : MonoBehaviour
 			{
 				if(mEquippedWeapons[position] == WeaponName.Nada)
 				{
+					mEquippedWeapons[mEquippedWeapons.IndexOf(weaponName)] = WeaponName.Nada;
 					mEquippedWeapons[position] = weaponName;
 				}
 				else
@@ -543,6 +545,7 @@ public class DataManager : MonoBehaviour
 			}
 			else
 			{
+				mEquippedWeapons[mEquippedWeapons.IndexOf(weaponName)] = WeaponName.Nada;
 				// fill spaces with nada!
 				for(int i = mEquippedWeapons.Count; i < position; i++)
 				{

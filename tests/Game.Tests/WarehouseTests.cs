@@ -91,6 +91,11 @@ public class WarehouseTests : MenuTest
 		Tap(club.EquipUnequipButton);
 		Assert.False(DataManager.Instance.IsWeaponEquipped(WeaponName.Club));
 		Assert.Equal("Weapon slot", mWarehouse.EquippedWeaponSlots[3].Icon.spriteName);
+		// An equipped weapon moved past the end or into an empty slot leaves its old slot empty.
+		DataManager.Instance.EquipWeapon(WeaponName.Pistol, 4);
+		DataManager.Instance.EquipWeapon(WeaponName.Shotgun, 3);
+		Assert.Equal(new[] { WeaponName.Nada, WeaponName.Nada, WeaponName.Bat, WeaponName.Shotgun, WeaponName.Pistol }, DataManager.Instance.EquippedWeapons);
+		Assert.Equal(3, DataManager.Instance.GetWeaponToAmmoDictionary().Count);
 		Assert.Empty(Engine.Errors);
 	}
 
