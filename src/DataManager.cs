@@ -2072,8 +2072,7 @@ public class DataManager : MonoBehaviour
 		pistol.RoundsPerSecond[3] = 1;
 		pistol.RoundsPerSecond[4] = 1;
 		
-		// Firearms set RoundsPerSecond. WeaponComparison and GetMostPowerfulWeaponWithAmmo treat a
-		// null RoundsPerSecond as melee.
+		// Firearms set RoundsPerSecond. WeaponComparison treats a null RoundsPerSecond as melee.
 		pistol.WType = WeaponType.FirearmSingleShot;
 		
 		mWeaponInventory.Add(WeaponName.Pistol, pistol);
@@ -4893,7 +4892,7 @@ public class DataManager : MonoBehaviour
 			}
 			else
 			{
-				if(mWeaponInventory[name].RoundsPerSecond == null)
+				if(mWeaponInventory[name].WType == WeaponType.Melee)
 				{
 					// use this weapon for melee
 					return name;

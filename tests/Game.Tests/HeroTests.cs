@@ -551,6 +551,19 @@ public class HeroTests : GameTest
 		}
 	}
 
+	/// <summary>An empty bowl is no melee weapon: a dry shot with every firearm empty switches to the bat.</summary>
+	[Fact]
+	public void DryShotWithTheFirearmsAndTheBowlEmptySwitchesToTheBat()
+	{
+		Player hero = StartLevel(WeaponName.Shotgun, _ => DataManager.Instance.EquipWeapon(WeaponName.Bowl));
+		foreach (WeaponName weapon in new[] { WeaponName.Pistol, WeaponName.Shotgun, WeaponName.Bowl })
+			DataManager.Instance.SetWeaponAmmo(weapon, 0, true);
+		PressAndRelease("AttackButton");
+		Engine.Run(1f);
+		Assert.Equal(WeaponName.Bat, hero.WeaponBeingUsed);
+		AssertNoErrors();
+	}
+
 	/// <summary>The flamethrower hits both props; the machinegun's bullets stopping at the first is checked by MachinegunFiresWhileHeldAndStopsOnRelease.</summary>
 	[Fact]
 	public void FlamesPierceToThePropBehindButBulletsStopAtTheFirst()
